@@ -1,0 +1,11 @@
+using Obremex.Download.Album;
+
+namespace Obremex.Download.Album.Baidu
+{
+    /// <summary>
+    /// Declares no members; all behaviour comes from Photo.
+    /// </summary>
+    public class TiebaPhoto :Photo
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Obremex.Download.Gather;
+
+namespace Obremex.Download.Album.Poco
+{
+    /// <summary>
+    /// Adds nothing to Photo.
+    /// </summary>
+    public class ActPhoto:Photo
+    {
+        public ActPhoto() : base() { }
+    }
+}

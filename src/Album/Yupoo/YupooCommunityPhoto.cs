@@ -1,0 +1,7 @@
+namespace Obremex.Download.Album.Yupoo {
+    /// <summary>
+    /// 又拍社区
+    /// </summary>
+    public class YupooCommunityPhoto : Photo {
+    }
+}
