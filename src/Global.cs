@@ -8,7 +8,7 @@ namespace Obremex.Download
     /// Shared state reached through Instance, which creates the object on first use. The public
     /// constructor still allows separate instances.
     /// </summary>
-    public class Global
+    public class Global : Obremex.CommonLib.App.Global
     {
         private static Global _Instance = null;
         private int baseNumber = 1001;
