@@ -7,6 +7,7 @@ using Obremex.CommonLib.App;
 using Obremex.CommonLib.Net;
 using System.Drawing;
 using System.IO;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download
 {

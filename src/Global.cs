@@ -1,5 +1,4 @@
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.Collection;
 using Obremex.CommonLib.Util;
 
 namespace Obremex.Download

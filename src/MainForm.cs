@@ -18,9 +18,9 @@ using Obremex.Download.Album.Others;
 using Obremex.Download.Gather;
 using Obremex.Download.MultiTask;
 using Obremex.Framework.UI.WinForm;
-using Obremex.Framework.WebServiceCaller;
 using Obremex.CommonLib.Hardware;
 using System.Linq;
+using Obremex.Download.General;
 namespace Obremex.Download
 {
     public class MainForm : Form
@@ -1183,7 +1183,7 @@ namespace Obremex.Download
                                 {
                                     string path = string.Format("{0}\\Help\\老师重要提示.htm", Application.StartupPath);
                                     string tempPath = string.Format("{0}\\Help\\老师重要提示_{1}.htm", Application.StartupPath, CurrentSite.CurrentTemplate.Number);
-                                    if (File.Exists(tempPath))
+                                    if (System.IO.File.Exists(tempPath))
                                     {
                                         path = tempPath;
                                     }
@@ -1594,7 +1594,7 @@ namespace Obremex.Download
         private void tsmiViewLog_Click(object sender, EventArgs e)
         {
             string savePath = string.Format(@"{0}\Log\LogFile_{1}.log", Application.StartupPath, DateTime.Now.ToString(@"yyyyMMdd"));
-            if (File.Exists(savePath))
+            if (System.IO.File.Exists(savePath))
             {
                 Process.Start(savePath);
             }
@@ -1608,7 +1608,7 @@ namespace Obremex.Download
         private void tsmiStartWMIService_Click(object sender, EventArgs e)
         {
             string path = string.Format(@"{0}\Tools\StartWMIService.exe", Application.StartupPath);
-            if (File.Exists(path))
+            if (System.IO.File.Exists(path))
             {
                 Process.Start(path);
             }
@@ -1617,7 +1617,7 @@ namespace Obremex.Download
         private void tsmiHelpLocal_Click(object sender, EventArgs e)
         {
             string savePath =string.Format(@"{0}\Help\Help.docx", Application.StartupPath, DateTime.Now.ToString(@"yyyyMMdd"));
-            if (File.Exists(savePath))
+            if (System.IO.File.Exists(savePath))
             {
                 Process.Start(savePath);
             }

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Obremex.CommonLib.App;
 using Obremex.Download.Album.Netease;
 using Obremex.Framework.UI.WinForm;
-using Obremex.Framework.WebServiceCaller;
 
 namespace Obremex.Download
 {

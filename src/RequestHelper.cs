@@ -4,7 +4,6 @@ using Obremex.CommonLib.App;
 using Obremex.CommonLib.IO;
 using Obremex.CommonLib.Util;
 using Obremex.Framework;
-using Obremex.Framework.WebServiceCaller;
 
 namespace Obremex.Download
 {

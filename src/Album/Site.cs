@@ -319,9 +319,9 @@ namespace Obremex.Download.Album
             List<Photo> photos = new List<Photo>();
             foreach (Album al in this.Albums)
             {
-                // Only albums still waiting (Plan false, Status Plan) give photos. Others are left
+                // Only albums still waiting (Plan and Status both Plan) give photos. Others are left
                 // out.
-                if (al.Plan == false && al.Status == DownloadStatus.Plan)
+                if (al.Plan == DownloadPlan.Plan && al.Status == DownloadStatus.Plan)
                 {
                     photos.AddRange(al.Photos);
                 }
@@ -368,7 +368,7 @@ namespace Obremex.Download.Album
             string cookies_string = "";
             // Pass a bare host name, since the http scheme is added here. Because the lookup uri
             // is plain http, cookies marked Secure are not returned.
-            CookieCollection cookies = this.cc.GetCookies(new Uri("http://" + domain));
+            CookieCollection cookies = this.cc.GetCookies(new System.Uri("http://" + domain));
             foreach (Cookie cke in cookies)
             {
                 cke.Value = HttpUtility.UrlDecode(cke.Value);
@@ -387,7 +387,7 @@ namespace Obremex.Download.Album
         public string getCookieValue(string domain, string name)
         {
             string value = "";
-            CookieCollection cookies = this.cc.GetCookies(new Uri("http://" + domain));
+            CookieCollection cookies = this.cc.GetCookies(new System.Uri("http://" + domain));
             foreach (Cookie cke in cookies)
             {
                 if (cke.Name == name)

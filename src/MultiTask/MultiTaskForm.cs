@@ -240,7 +240,7 @@ namespace Obremex.Download.MultiTask
                     this.lblProgress.Text = string.Format("完成: {0} 个, 失败: {1} 个, 过滤: {2} 个", successCount, failureCount, deCount);
                     break;
                 case GatherStatus.Abort:
-                    int i = GatherManager.Instance.AbortCauseTrial;
+                    bool i = GatherManager.Instance.AbortCauseTrial;
 
                     btnPause.Enabled = false;
                     btnBegin.Text = "开始";

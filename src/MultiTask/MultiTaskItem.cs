@@ -6,9 +6,7 @@ using Obremex.CommonLib.Util;
 using Obremex.CommonLib;
 using Obremex.CommonLib.IO;
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.IO.FileTxt;
 using Obremex.Download.Gather;
-using Obremex.Network.Http;
 using Obremex.Download.Album;
 
 namespace Obremex.Download.MultiTask

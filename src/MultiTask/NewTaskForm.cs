@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Obremex.MultiTask;
 using Obremex.CommonLib.App;
 using Obremex.CommonLib.App.Cryptography;
 

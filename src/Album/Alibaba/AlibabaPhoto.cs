@@ -68,7 +68,7 @@ namespace Obremex.Download.Album.Alibaba
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override int Download()
         {
-            if (File.Exists(Filepath))
+            if (System.IO.File.Exists(Filepath))
             {
                 Status = DownloadStatus.Success;
                 return 2;

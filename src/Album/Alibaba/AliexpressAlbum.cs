@@ -8,16 +8,15 @@ using Obremex.CommonLib.IO;
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
-using Obremex.Download.Interface;
 
 namespace Obremex.Download.Album.Alibaba
 {
-    using Album = Obremex.Download.Gather.Album;
+    using Album = Obremex.Download.Album.Album;
 
     /// <summary>
     /// Album built from one product page: its gallery, variant and description pictures.
     /// </summary>
-    public class AliexpressAlbum : Obremex.Download.Gather.Album
+    public class AliexpressAlbum : Obremex.Download.Album.Album
     {
         /// <summary>
         /// Returns null when the page has no product-name heading; QueryAlbums then drops it.

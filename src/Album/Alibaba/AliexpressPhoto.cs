@@ -10,7 +10,7 @@ using System.Text;
 
 namespace Obremex.Download.Album.Alibaba
 {
-    using Album = Obremex.Download.Gather.Album;
+    using Album = Obremex.Download.Album.Album;
 
     /// <summary>
     /// Photo that downloads itself into Filepath.
@@ -151,7 +151,7 @@ namespace Obremex.Download.Album.Alibaba
         /// </summary>
         public override int Download()
         {
-            if (File.Exists(Filepath))
+            if (System.IO.File.Exists(Filepath))
             {
                 this.Status = DownloadStatus.Success;
                 return 2;

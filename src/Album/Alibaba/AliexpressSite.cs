@@ -7,14 +7,13 @@ using Newtonsoft.Json.Linq;
 
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
-using Obremex.Download.Interface;
 
 using Obremex.CommonLib.IO;
 using Obremex.Download.Gather;
 
 namespace Obremex.Download.Album.Alibaba
 {
-    using Album = Obremex.Download.Gather.Album;
+    using Album = Obremex.Download.Album.Album;
 
     /// <summary>
     /// Site for one shop. Init sorts the start address into shop, category or single product.

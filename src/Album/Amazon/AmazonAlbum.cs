@@ -4,7 +4,6 @@ using Obremex.Download.Tools;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.App;
 using Obremex.Download.Gather;
-using Obremex.Download.Config;
 
 namespace Obremex.Download.Album.Amazon
 {
@@ -35,10 +34,10 @@ namespace Obremex.Download.Album.Amazon
             // 三级1 takes the first link text after the "&nbsp;&gt;&nbsp;" separator; any other rule
             // takes the link that follows a closing </a> and that separator.
             if (strName == "三级1") {
-                strFSU = RegexHelper.Instance.MatchOnce(aucontent, @"(?<=&nbsp;&gt;&nbsp;)(.|\n)+?(?=</a>)");
+                strFSU = Tools.RegexHelper.Instance.MatchOnce(aucontent, @"(?<=&nbsp;&gt;&nbsp;)(.|\n)+?(?=</a>)");
             }
             else {
-                strFSU = RegexHelper.Instance.MatchOnce(aucontent, @"(?<=</a>&nbsp;&gt;&nbsp;<a [^>]+>)(.|\n)+?(?=</a>)");
+                strFSU = Tools.RegexHelper.Instance.MatchOnce(aucontent, @"(?<=</a>&nbsp;&gt;&nbsp;<a [^>]+>)(.|\n)+?(?=</a>)");
             }
 
             // Fallback: bold text right after a separator.

@@ -145,12 +145,12 @@ namespace Obremex.Download.Album.Amazon {
             if (this.Type == "Class") {
                 // main region	
                 string regMainRegion = @"<div\s+id=(/)?""main.*?id=(/)?""category-view";
-                string mainContent = RegexHelper.Instance.MatchOnce(content, regMainRegion);
+                string mainContent = Tools.RegexHelper.Instance.MatchOnce(content, regMainRegion);
 
                 if (!string.IsNullOrEmpty(mainContent)) {
                     //SELLER STOREFRONT
                     string regSelName = @"(?<=<b>)(.+?)(?=</b>)";
-                    string storeName = RegexHelper.Instance.MatchOnce(mainContent, regSelName);
+                    string storeName = Tools.RegexHelper.Instance.MatchOnce(mainContent, regSelName);
 
                     if (!string.IsNullOrEmpty(storeName)) {
                         name = "Amazon-" + storeName;

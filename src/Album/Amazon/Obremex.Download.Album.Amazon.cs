@@ -21,9 +21,7 @@ using Obremex.CommonLib;
 using Obremex.CommonLib.Net;
 using Obremex.Download.Album;
 using Obremex.Download.Gather;
-using Obremex.Download.Script;
 using Obremex.CommonLib.Util;
-using Obremex.ThirdPart.UnityClass;
 
 namespace Obremex.Download.Album.Amazon
 {
@@ -321,7 +319,7 @@ namespace Obremex.Download.Album.Amazon
         {
             // An existing file counts as success without downloading. Return codes are 2 = already
             // present, 1 = downloaded, 0 = failed.
-            if (File.Exists(this.Filepath))
+            if (System.IO.File.Exists(this.Filepath))
             {
                 this.Status = DownloadStatus.Success;
                 return 2;

@@ -1,7 +1,6 @@
 using System;
 using Obremex.Download.Album;
 using Obremex.Download.Gather;
-using Obremex.Download.Event;
 
 namespace Obremex.Download.Album.Baidu
 {

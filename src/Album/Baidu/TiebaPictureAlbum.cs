@@ -3,8 +3,6 @@ using System.Text.RegularExpressions;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
 using Obremex.Download.Tools;
-using Obremex.CommonLib.Constant;
-using Obremex.Logger;
 using System.Web;
 
 namespace Obremex.Download.Album.Baidu

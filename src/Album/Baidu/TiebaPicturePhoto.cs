@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Text.RegularExpressions;
 
-using Obremex.CommonLib.Web;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.App;

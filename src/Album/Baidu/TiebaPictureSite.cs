@@ -9,7 +9,6 @@ using System.Web;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
 using Obremex.Download.Tools;
-using Obremex.Logger;
 using Obremex.CommonLib.Net;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

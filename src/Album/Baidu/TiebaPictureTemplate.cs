@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Web;
 using Obremex.CommonLib.Util; 
 using Obremex.Download.Gather;
-using Obremex.Logger;
 
 namespace Obremex.Download.Album.Baidu
 {

@@ -5,16 +5,12 @@ using System.Text;
 using System.IO;
 using System.Text.RegularExpressions;
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.WindowsControl;
 using Obremex.CommonLib.Util;
-using Obremex.Download.Album.Renren;
-using Obremex.Download.Plugin;
 using Obremex.CommonLib.Net;
 using System.Security.AccessControl;
 using System.Security.Principal;
 using Obremex.CommonLib.IO;
 using Obremex.Download.Tools;
-using Obremex.CommonLib.Common;
 using Obremex.Download.Gather;
 
 namespace Obremex.Download.Album.EBay
@@ -123,7 +119,7 @@ namespace Obremex.Download.Album.EBay
             {
                 return result;
             }
-            MatchCollection mc = RegexHelper.Instance.Match(content, @"(?<=jpg\?)[^'\)]*");
+            MatchCollection mc = Tools.RegexHelper.Instance.Match(content, @"(?<=jpg\?)[^'\)]*");
             int index = 1;
             string actualName = "";
             foreach (Match m in mc)
@@ -156,17 +152,17 @@ namespace Obremex.Download.Album.EBay
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static void createMainPhoto(Album album, string content)
         {
-            string vmitems = RegexHelper.MatchOnce(content, @"(?<=vmitems)[^\]]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string vmitems = CommonLib.Util.RegexHelper.MatchOnce(content, @"(?<=vmitems)[^\]]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             // Falls back to the pic_data(...) form. If neither form is present, no photo is added.
             if (string.IsNullOrEmpty(vmitems))
             {
-                vmitems = RegexHelper.MatchOnce(content, @"(?<=new\s*pic_data\()[^\)]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                vmitems = CommonLib.Util.RegexHelper.MatchOnce(content, @"(?<=new\s*pic_data\()[^\)]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (string.IsNullOrEmpty(vmitems))
                 {
                     return;
                 }
             }
-            MatchCollection mc = RegexHelper.Match(vmitems, @"(?<=\{)[^\}]*", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            MatchCollection mc = CommonLib.Util.RegexHelper.Match(vmitems, @"(?<=\{)[^\}]*", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             foreach (Match m in mc)
             {
                 // Numbering continues after the photos already in the album; with 3 existing
@@ -190,18 +186,18 @@ namespace Obremex.Download.Album.EBay
         {
             List<Photo> result = new List<Photo>();
 
-            string skuProps = RegexHelper.Instance.MatchOnce(content, @"(?<=vwItemsJson)[^\]]*");
+            string skuProps = Tools.RegexHelper.Instance.MatchOnce(content, @"(?<=vwItemsJson)[^\]]*");
             if (string.IsNullOrEmpty(skuProps))
             {
                 return result;
             }
-            MatchCollection mc = RegexHelper.Instance.Match(skuProps, @"(?<=\{)[^\}]*");
+            MatchCollection mc = Tools.RegexHelper.Instance.Match(skuProps, @"(?<=\{)[^\}]*");
 
             foreach (Match m in mc)
             {
-                string key = RegexHelper.Instance.MatchOnce(m.Value, @"(?<=key[\s\S]*:[\s\S]*"")[^""]*");
-                string pvid = RegexHelper.Instance.MatchOnce(m.Value, @"(?<=pvid[\s\S]*:[\s\S]*"")[^""]*");
-                string pid = RegexHelper.Instance.MatchOnce(m.Value, @"(?<=pid[\s\S]*:[\s\S]*"")[^""]*");
+                string key = Tools.RegexHelper.Instance.MatchOnce(m.Value, @"(?<=key[\s\S]*:[\s\S]*"")[^""]*");
+                string pvid = Tools.RegexHelper.Instance.MatchOnce(m.Value, @"(?<=pvid[\s\S]*:[\s\S]*"")[^""]*");
+                string pid = Tools.RegexHelper.Instance.MatchOnce(m.Value, @"(?<=pid[\s\S]*:[\s\S]*"")[^""]*");
                 // The combined text becomes the folder-name prefix for this variant's images.
                 pvid = "属性:" + pvid + ";PID:" + pid;
                 string domain = Global.config.getValue("DefaultDomain");
@@ -226,7 +222,7 @@ namespace Obremex.Download.Album.EBay
         public static List<Photo> createDescriptionPhoto4EBay(Album album, string content)
         {
             List<Photo> result = new List<Photo>();
-            MatchCollection mc = RegexHelper.Instance.Match(content, @"(?<=(img l|img r)[^\s+])[^;]*(i[0-9]*.ebayimg.com|p[0-9]*.ebaystatic.com)[^ ]*(?=[\s\S]*>)");
+            MatchCollection mc = Tools.RegexHelper.Instance.Match(content, @"(?<=(img l|img r)[^\s+])[^;]*(i[0-9]*.ebayimg.com|p[0-9]*.ebaystatic.com)[^ ]*(?=[\s\S]*>)");
 
             int index = 1;
             foreach (Match m in mc)
@@ -250,7 +246,7 @@ namespace Obremex.Download.Album.EBay
         {
             // Return codes are 2 when the file already exists, 1 when it was downloaded, and 0
             // when the download failed.
-            if (File.Exists(Filepath))
+            if (System.IO.File.Exists(Filepath))
             {
                 Status = DownloadStatus.Success;
                 return 2;

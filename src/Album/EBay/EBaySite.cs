@@ -6,22 +6,15 @@ using System.Text.RegularExpressions;
 using System.Collections;
 
 using Obremex.CommonLib;
-using Obremex.CommonLib.Http;
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.Serialize;
 using Obremex.CommonLib.Util;
-using Obremex.CommonLib.Log;
-using Obremex.Framework.Template;
-using Obremex.Framework.Rule;
-using Obremex.Framework.Config;
-using Obremex.Framework.Task;
 using Obremex.Framework;
 using Obremex.Download.Gather;
 using System.Windows.Forms;
 using Obremex.Download.Tools;
-using Obremex.Download.Engine;
 using Obremex.Download.Configs;
 using RegexHelper = Obremex.CommonLib.Util.RegexHelper;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.EBay
 {

@@ -4,22 +4,21 @@ using System.Text.RegularExpressions;
 using Obremex.Download.Gather;
 
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.Log;
 
 namespace Obremex.Download.Album.JD
 {
     /// <summary>
     /// Album for one product page. Instances are built only through createAlbum.
     /// </summary>
-    public class JDAlbum : Obremex.Download.Gather.Album
+    public class JDAlbum : Obremex.Download.Album.Album
     {
         /// <summary>
         /// Returns null when the site is not a JDSite or when no title can be found. QueryAlbums
         /// skips such results.
         /// </summary>
-        public static Obremex.Download.Gather.Album createAlbum(Site site, PreviewAlbum previewAlbum, int albumIndex, int albumCount)
+        public static Obremex.Download.Album.Album createAlbum(Site site, PreviewAlbum previewAlbum, int albumIndex, int albumCount)
         {
-            Obremex.Download.Gather.Album a = new JDAlbum();
+            Obremex.Download.Album.Album a = new JDAlbum();
 
             JDSite jdSite = site as JDSite;
 

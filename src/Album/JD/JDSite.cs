@@ -151,7 +151,7 @@ namespace Obremex.Download.Album.JD
 
             foreach (PreviewAlbum album in this.SelectedAlbums)
             {
-                Obremex.Download.Gather.Album newAlbum = JDAlbum.createAlbum(this, album, index++, this.SelectedAlbums.Count);
+                Obremex.Download.Album.Album newAlbum = JDAlbum.createAlbum(this, album, index++, this.SelectedAlbums.Count);
 
                 if (newAlbum != null)
                 {

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Obremex.CommonLib.IO;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.App.Note;
 using Obremex.Download.Gather;
 
 namespace Obremex.Download.Album.Moko
@@ -461,7 +460,7 @@ namespace Obremex.Download.Album.Moko
         {
             // An existing file counts as success without a request. Return values: 2 means already
             // present, 1 means downloaded, 0 means failed.
-            if (File.Exists(this.Filepath))
+            if (System.IO.File.Exists(this.Filepath))
             {
                 this.Status = DownloadStatus.Success;
                 return 2;

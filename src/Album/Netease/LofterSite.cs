@@ -9,12 +9,10 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 
-using Obremex.CommonLib.LOG;
 using Obremex.CommonLib.IO;
 using System.Runtime.InteropServices;
 
 using Obremex.CommonLib;
-using Obremex.Download.LoginForm;
 using System.Net.Security;
 
 namespace Obremex.Download.Album.Netease
@@ -78,7 +76,7 @@ namespace Obremex.Download.Album.Netease
         {
             // Returns true only when the dialog ends with OK. The cookies it collects are then
             // copied into piwr headers.
-            Obremex.Download.LoginForm.WebLoginForm loginForm = new Obremex.Download.LoginForm.WebLoginForm("https://www.lofter.com");
+            Obremex.Download.Album.WebLoginForm loginForm = new Obremex.Download.Album.WebLoginForm("https://www.lofter.com");
             loginForm.LoginSuccessFlag = CurrentTemplate.LoginSuccessFlag;
             loginForm.LoginTip = "你可以在不登录的情况下，点击确定进行采集。如果该博客是私有的，请登录后采集。";
             loginForm.cookie_domains.Add("lofter.com");
@@ -261,8 +259,8 @@ namespace Obremex.Download.Album.Netease
         public override bool AuthAlbum(PreviewAlbum previewAlbum, out string msg)
         {
             string url = string.Format("http://{0}.lofter.com", UserId);
-            Obremex.Download.LoginForm.WebLoginForm loginForm =
-                new Obremex.Download.LoginForm.WebLoginForm(url);
+            Obremex.Download.Album.WebLoginForm loginForm =
+                new Obremex.Download.Album.WebLoginForm(url);
             loginForm.LoginSuccessFlag = CurrentTemplate.LoginSuccessFlag;
             loginForm.cookie_domains.Add("lofter.com");
             msg = "";

@@ -1,7 +1,6 @@
 using Obremex.CommonLib.Net;
 using Newtonsoft.Json.Linq;
 using Obremex.CommonLib.Util;
-using Obremex.CommonLib.Data;
 using System.Runtime.CompilerServices;
 using Obremex.CommonLib.App;
 

@@ -295,7 +295,7 @@ namespace Obremex.Download.Album.Others
         public override int Download()
         {
             // 如果有本地文件存在，并不下载，直接返回
-            if (File.Exists(this.Filepath))
+            if (System.IO.File.Exists(this.Filepath))
             {
                 // Returns 2 when an existing file is kept. Its size and content are not checked.
                 this.Status = DownloadStatus.Success;

@@ -1,5 +1,4 @@
 using Obremex.CommonLib;
-using Obremex.CommonLib.Interface;
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;

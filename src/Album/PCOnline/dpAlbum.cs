@@ -2,10 +2,8 @@ using System;
 using System.Text;
 using System.Text.RegularExpressions;
 
-using Obremex.CommonLib.Xml;
 using Obremex.CommonLib.App;
 using Obremex.Download.Gather;
-using Obremex.Download.Site.Template;
 
 namespace Obremex.Download.Album.PCOnline
 {

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.IO;
-using Obremex.Download.Site.Template;
 
 namespace Obremex.Download.Album.PCOnline
 {

@@ -6,11 +6,8 @@ using System.Text.RegularExpressions;
 using Obremex.CommonLib.Util;
 using Newtonsoft.Json.Linq;
 using System.Windows.Forms;
-using Obremex.CommonLib.File;
 using System.Web;
 using System.Security.Cryptography;
-using Obremex.CommonLib.Web;
-using Obremex.CommonLib.String;
 using System.Runtime.CompilerServices;
 using System.Collections;
 

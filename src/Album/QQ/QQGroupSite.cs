@@ -188,7 +188,7 @@ namespace Obremex.Download.Album.QQ
                 string my_qq = "";
                 // The uin cookie holds the signed-in number after leading '0' or 'o' characters.
                 // For example, "o0123456" gives the prefix "o0" and MyQQ "123456".
-                foreach (System.Net.Cookie cookie in cc.GetCookies(new Uri("http://photo.qq.com/")))
+                foreach (System.Net.Cookie cookie in cc.GetCookies(new System.Uri("http://photo.qq.com/")))
                 {
                     if (cookie.Name == "uin")
                     {
@@ -460,7 +460,7 @@ namespace Obremex.Download.Album.QQ
             string _mypwd = System.Web.HttpUtility.UrlEncode(form.Question);
             // The question goes URL-encoded in myQa, and the answer goes as an upper-case MD5 hex
             // string in myQaPwpen.
-            string _mypwpen = Cryptography.MD5.Encrypt(form.Answer).ToUpper();
+            string _mypwpen = CommonLib.App.Cryptography.MD5.Encrypt(form.Answer).ToUpper();
             string authpwd_url = string.Format("http://photo.qq.com/fcgi-bin/java/friendgroup/g_cgi_attach_answer?refer=http://rk.photo.qq.com/icgi-bin/rooms/entry&u2={0}&uin={1}&albumid={2}&frnduin={3}&g_tk={4}&t2={5}"
                 + "&type={6}&myQa={7}&myQaPwpen={8}", targetQQGander, targetQQ, previewAlbum.Id, frndkey, gtk, targetQQOnline
                 , 0, _mypwd, _mypwpen);

@@ -2,18 +2,14 @@ using System;
 using System.Linq;
 using System.Text;
 using Obremex.Download.Gather;
-using Obremex.Download.ResourceParser;
 using System.Web;
 using Newtonsoft.Json.Linq;
 using Obremex.CommonLib.Util;
-using Obremex.CommonLib.Data.Memory;
 using System.Text.RegularExpressions;
 using System.Net;
 using Newtonsoft.Json;
-using Obremex.Framework.Log;
 using Obremex.CommonLib.App;
 using System.Runtime.CompilerServices;
-using Obremex.Download.GlobalConfig;
 
 namespace Obremex.Download.Album.QQ
 {

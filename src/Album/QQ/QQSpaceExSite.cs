@@ -3,7 +3,6 @@ using Obremex.CommonLib.App;
 using Obremex.CommonLib.IO;
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
-using Obremex.Download.Auth.QQ;
 using Obremex.Download.Gather;
 using System;
 using System.Collections;
@@ -162,7 +161,7 @@ namespace Obremex.Download.Album.QQ
                 piwr.SetHeaderValue("Cookie", getCookieString("http://user.qzone.qq.com"));
 
                 string guid = "";
-                foreach (Cookie c in cc.GetCookies(new Uri("http://qzone.qq.com")))
+                foreach (Cookie c in cc.GetCookies(new System.Uri("http://qzone.qq.com")))
                 {
                     if (c.Name == "p_skey")
                     {
@@ -265,7 +264,7 @@ namespace Obremex.Download.Album.QQ
                 a_tag = Attributes["a_tag"].ToString();
             String p_skey = "";
             // cc is set only by Login or OpenMainPage, so one of them must have run.
-            foreach (Cookie c in cc.GetCookies(new Uri("http://qzone.qq.com")))
+            foreach (Cookie c in cc.GetCookies(new System.Uri("http://qzone.qq.com")))
             {
                 if (c.Name == "p_skey")
                 {
@@ -429,7 +428,7 @@ namespace Obremex.Download.Album.QQ
                                         t = (Int64)albumUpdateTime.Value;
                                 }
 
-                                DateTime temp = TimeHelper.Instance.toDateTime(t);
+                                DateTime temp = TimeHelper.toDateTime(t);
                                 //原始值与真实偏差8个小时
                                 dt = temp.AddHours(8);
                             }
@@ -494,7 +493,7 @@ namespace Obremex.Download.Album.QQ
                 piwr.SetHeaderValue("Cookie", getCookieString("http://user.qzone.qq.com"));
 
                 string guid = "";
-                foreach (Cookie c in cc.GetCookies(new Uri("http://qzone.qq.com")))
+                foreach (Cookie c in cc.GetCookies(new System.Uri("http://qzone.qq.com")))
                 {
                     if (c.Name == "p_skey")
                     {

@@ -6,6 +6,7 @@ using Obremex.CommonLib;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.IO;
 using Newtonsoft.Json.Linq;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.QQ
 {

@@ -3,6 +3,7 @@ using Obremex.CommonLib;
 using Obremex.CommonLib.IO;
 using Obremex.Download.Gather;
 using Obremex.CommonLib.App;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.QQ
 {

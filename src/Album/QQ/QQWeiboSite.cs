@@ -10,10 +10,10 @@ using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.UI;
 using System.Windows.Forms;
-using Obremex.CommonLib.FileUtil;
 using Obremex.CommonLib.IO;
 using Obremex.Download.Gather;
 using Newtonsoft.Json.Linq;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.QQ
 {
@@ -241,7 +241,7 @@ namespace Obremex.Download.Album.QQ
         string get_gtk()
         {
             String bkn = "";
-            foreach (Cookie ck in this.cc.GetCookies(new Uri("http://.qzone.qq.com")))
+            foreach (Cookie ck in this.cc.GetCookies(new System.Uri("http://.qzone.qq.com")))
             {
                 if (ck.Name == "p_skey")
                 {
@@ -468,7 +468,7 @@ namespace Obremex.Download.Album.QQ
                     piwr.SetHeaderValue("Cookie", this.getCookieString("qq.com"));
                 #endregion
                 String bkn = "";
-                foreach (Cookie ck in this.cc.GetCookies(new Uri("http://www.weibo.com")))
+                foreach (Cookie ck in this.cc.GetCookies(new System.Uri("http://www.weibo.com")))
                 {
                     if (ck.Name == "ALF")
                     {

@@ -1,10 +1,7 @@
 using System.Web;
 using Obremex.CommonLib;
 using Obremex.CommonLib.App;
-using Obremex.CommonLib.WindowsControl;
 using Obremex.CommonLib.Util;
-using Obremex.Download.Album.Renren;
-using Obremex.Download.Plugin;
 using Obremex.CommonLib.Net;
 using Obremex.Download.Gather;
 using Obremex.Download.Tools;

@@ -4,7 +4,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Text;
 
-using Obremex.CommonLib.Data;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
 

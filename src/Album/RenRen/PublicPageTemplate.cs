@@ -1,4 +1,3 @@
-using Obremex.CommonLib.Web;
 using Obremex.CommonLib.Net;
 
 namespace Obremex.Download.Album.RenRen

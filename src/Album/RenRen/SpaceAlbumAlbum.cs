@@ -4,13 +4,10 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 
-using Obremex.ThirdPart.MimeTypeDetector;
-using Obremex.Framework.Repository;
 using Obremex.CommonLib.App;
 using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib;
-using Obremex.CommonLib.Date;
 using Obremex.CommonLib.UI;
 
 namespace Obremex.Download.Album.RenRen

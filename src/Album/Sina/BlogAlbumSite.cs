@@ -4,7 +4,6 @@ using System.Text;
 using System.Web;
 using System.Text.RegularExpressions;
 using Obremex.Download.Gather;
-using Obremex.Download.Action;
 using Obremex.Download.Album;
 using System.Windows.Forms;
 using Obremex.CommonLib.Util;

@@ -5,10 +5,7 @@ using Obremex.CommonLib.Util;
 using Obremex.CommonLib;
 using Obremex.CommonLib.IO;
 using Obremex.CommonLib.App;
-using Obremex.Network.Http;
 using Obremex.Download.Gather;
-using Obremex.Download.Gather.Parse;
-using Obremex.CommonLib.IO.FileTxt;
 using Obremex.Download.Album;
 
 namespace Obremex.Download.Album.Sina

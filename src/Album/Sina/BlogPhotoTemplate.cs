@@ -2,9 +2,6 @@ using Obremex.CommonLib.Net;
 
 using Obremex.CommonLib.App;
 using Obremex.Download.Gather;
-using Obremex.CommonLib.Json;
-using Obremex.CommonLib.Array;
-using Obremex.CommonLib.XmlHelper;
 
 namespace Obremex.Download.Album.Sina {
     public class BlogPhotoTemplate : Template {

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 using Obremex.CommonLib.Util;
 using Newtonsoft.Json.Linq;
 using Obremex.Download.Gather;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.Sina
 {

@@ -10,6 +10,7 @@ using Obremex.CommonLib.App;
 using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
 using Newtonsoft.Json.Linq;
+using App = Obremex.CommonLib.App;
 
 namespace Obremex.Download.Album.Sina
 {

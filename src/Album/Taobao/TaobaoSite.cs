@@ -7,7 +7,6 @@ using Obremex.CommonLib.Net;
 using Obremex.CommonLib.Util;
 using Obremex.CommonLib.App;
 using Obremex.Download.Gather;
-using Obremex.CommonLib.Crypt;
 
 
 namespace Obremex.Download.Album.Taobao

@@ -1,6 +1,5 @@
 using System.Web;
 using Obremex.Download.Gather;
-using Obremex.Download.Action;
 using Obremex.Download.Album;
 using System.Windows.Forms;
 using Obremex.CommonLib.Util;

@@ -1,7 +1,6 @@
 using System;
 using Obremex.Download.Gather;
 using Obremex.Download;
-using Obremex.CommonLib.Entity;
 using Obremex.CommonLib.Util;
 using Obremex.ThirdPart;
 using Obremex.Framework;
@@ -9,11 +8,6 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Web;
-using Obremex.Framework.IO;
-using Obremex.Framework.Util;
-using log4net;
-using Obremex.ThirdPart.ScriptEngine;
-using Obremex.Framework.Template;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

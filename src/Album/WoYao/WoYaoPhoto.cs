@@ -3,7 +3,6 @@ using Obremex.Download.Gather;
 using Obremex.CommonLib.Util;
 using Obremex.ThirdPart;
 using Obremex.Framework;
-using log4net;
 
 namespace Obremex.Download.Album.WoYao
 {

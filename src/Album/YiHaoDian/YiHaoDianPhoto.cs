@@ -107,7 +107,7 @@ namespace Obremex.Download.Album.YiHaoDian
         public static List<Photo> createMainPhoto(Album album, string content, string name = "商品主图")
         {
             List<Photo> photos = new List<Photo>();
-            Gather.Parser parser = album.Parent;
+            Site parser = album.Parent;
 
             //查找图片列表元素,商品主图片已经直接写在页面上，不用太麻烦用js读取
             string itemView = RegexHelper.MatchOnce(content, @"id=[""]J_ImgBooth.*?(?=class)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -374,7 +374,7 @@ namespace Obremex.Download.Album.YiHaoDian
         /// </summary>
         public override int Download()
         {
-            if (File.Exists(this.Filepath))
+            if (System.IO.File.Exists(this.Filepath))
             {
                 this.Status = DownloadStatus.Success;
                 return 2;

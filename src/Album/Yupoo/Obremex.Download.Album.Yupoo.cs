@@ -14,9 +14,7 @@ using Obremex.CommonLib.App;
 using Obremex.CommonLib;
 using Obremex.CommonLib.Net;
 using Obremex.Download.Album;
-using Obremex.Download.Compress;
 using Obremex.Download.Gather;
-using Obremex.Download.Script;
 using Obremex.Download.Tools;
 
 namespace Obremex.Download.Album.Yupoo

@@ -7,10 +7,8 @@ namespace Obremex.Download.Album.Yupoo
     using Obremex.Download.Gather;
     using Obremex.CommonLib.IO;
     using Obremex.CommonLib.App;
-    using Obremex.CommonLib.Control;
     using Obremex.CommonLib.Net;
     using Obremex.CommonLib.Util;
-    using Obremex.Json;
 	/// <summary>
 	/// 又拍网专辑
 	/// </summary>

@@ -227,7 +227,7 @@ namespace Obremex.Download.Album.Yupoo
                                 string name = string.Format("Catalog-Passwd{0}", fn);//生成的名称
                                 string pass = CommonLib.App.Cryptography.MD5.Encrypt(frm2.Password).ToLower();//md5算法
 
-                                this.cc.Add(new Uri("http://x.yupoo.com/"), new Cookie(name, pass));
+                                this.cc.Add(new System.Uri("http://x.yupoo.com/"), new Cookie(name, pass));
                                 sues = CommonLib.Net.WebRequestHelper.getStringDataFromUrl(startUrl, "", this.cc, true);
                             }
                             else

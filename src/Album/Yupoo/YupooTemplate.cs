@@ -1,4 +1,3 @@
-using Obremex.CommonLib.Abstracts;
 
 namespace Obremex.Download.Album.Yupoo
 {
