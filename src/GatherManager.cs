@@ -286,6 +286,7 @@ namespace Obremex.Download
                     // One failed site query marks the whole gather as Abort, not just that site.
                     this.Status = GatherStatus.Abort;
                     item.site.Status = DownloadStatus.Abort;
+                    return false;
                 }
                 return true;
             }

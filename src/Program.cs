@@ -20,6 +20,7 @@ namespace Obremex.Download
             // the password-reset link.
             Global.ProductCode = "DL-ppDownload-40005044"; //产品编码
             Global.OfficalDomain = "www.vendor.example"; //产品对应的服务器域名
+            Global.OfficalWebsite = "http://" + Global.OfficalDomain; //产品官方网站
             Global.config.appType = AppType.WinForm;
             Global.Init();
             MultiLanguage.Instance.Init(Obremex.CommonLib.App.Language.CN);

@@ -74,7 +74,7 @@ namespace Obremex.Download.Album
             }
 
             // This setting only chooses the {$Key} wording. The path below is built from
-            // DownloadFolder and the album names.
+            // the save folder and the album names.
             string folderFormat = Global.config.getValue("DownloadFolderFormat");
             if (string.IsNullOrEmpty(folderFormat))
             {
@@ -128,15 +128,15 @@ namespace Obremex.Download.Album
             // parts have not been checked yet.
             filename = CheckName(filename,120);
 
-            // Example: DownloadFolder D:/pic, parent "Site", album "A", filename "x" and extension
+            // Example: save folder D:/pic, parent "Site", album "A", filename "x" and extension
             // "jpg" give D:/pic/Site/A/x.jpg. Without a parent name the result is D:/pic/A/x.jpg.
             if (string.IsNullOrEmpty(album.Parent.Name))
             {
-                Filepath = string.Format("{0}/{1}/{2}.{3}", Global.config.getValue("DownloadFolder"), album.Name, filename, extName);
+                Filepath = string.Format("{0}/{1}/{2}.{3}", Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder")), album.Name, filename, extName);
             }
             else
             {
-                Filepath = string.Format("{0}/{1}/{2}/{3}.{4}", Global.config.getValue("DownloadFolder"), album.Parent.Name, album.Name, filename, extName);
+                Filepath = string.Format("{0}/{1}/{2}/{3}.{4}", Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder")), album.Parent.Name, album.Name, filename, extName);
             }
         }
         /// <summary>
@@ -185,7 +185,7 @@ namespace Obremex.Download.Album
             {
                 // All photos under the same Parent.Parent write to the same url.txt in this
                 // folder.
-                string txtFolder = Global.config.getValue("DownloadFolder");
+                string txtFolder = Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder"));
                 if (!String.IsNullOrEmpty(Parent.Parent.Name))
                     txtFolder += "/" + Parent.Parent.Name;
                 Obremex.CommonLib.IO.Path.createFolder(txtFolder);

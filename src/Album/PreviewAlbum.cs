@@ -159,13 +159,13 @@ namespace Obremex.Download.Album
             string albumName = newAlbum.Name;
             string albumFilepath = "";
             // 没有预览相册名称时，相册文件夹直接放在保存路径下
-            if (string.IsNullOrEmpty(this.Name))
+            if (string.IsNullOrEmpty(site.Name))
             {
-                albumFilepath = string.Format(@"{0}\{1}\", Global.config.getValue("SavePath"), albumName);
+                albumFilepath = string.Format(@"{0}\{1}\", Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder")), albumName);
             }
             else
             {
-                albumFilepath = string.Format(@"{0}\{1}\{2}\", Global.config.getValue("SavePath"), newAlbum.CheckName(site.Name), albumName);
+                albumFilepath = string.Format(@"{0}\{1}\{2}\", Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder")), newAlbum.CheckName(site.Name), albumName);
             }
 
             // When the folder does not exist, LocalPhotoCount keeps its previous value, which is

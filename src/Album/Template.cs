@@ -114,7 +114,7 @@ namespace Obremex.Download.Album
         public static List<Template> getRules()
         {
             List<Template> templates = new List<Template>();
-            string rulePath = string.Format("{0}\\Rules", Application.StartupPath);
+            string rulePath = string.Format("{0}/Rules", Application.StartupPath);
             string pattern = "*.xml";
             // No Rules folder means no custom templates, not an error.
             if (!Directory.Exists(rulePath))

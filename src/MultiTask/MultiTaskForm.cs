@@ -349,7 +349,7 @@ namespace Obremex.Download.MultiTask
 
         private void btnOpenFolder_Click(object sender, EventArgs e)
         {
-            string path = Global.config.getValue("savePath");
+            string path = Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder"));
             // With no save path configured, the button does nothing.
             if (string.IsNullOrEmpty(path)) { return; }
 

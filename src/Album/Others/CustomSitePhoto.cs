@@ -87,7 +87,7 @@ namespace Obremex.Download.Album.Others
                             string thumbUrl = item[0];
                             string previewUrl = item[1];
                             string bigUrl = item[2];
-                            album.AddPhoto(Photo.createPhoto(album, thumbUrl, i, bigUrl, previewUrl, "", "", null, ""));
+                            album.AddPhoto(Photo.createPhoto(album, bigUrl, i, bigUrl, Obremex.CommonLib.IO.Path.getFileName(bigUrl), "", previewUrl, null, ""));
                             i++;
                         }
                     }
