@@ -447,7 +447,7 @@ namespace Obremex.Download.Album.QQ
             string targetQQOnline = this.Attributes["TargetQQ_Online"].ToString();
             string frndkey = this.Attributes["TargetQQ_Frndkey"].ToString();
 
-            QQQuestionForm4Album form = new QQQuestionForm4Album();
+            Sina.QuestionAnswerForm form = new Sina.QuestionAnswerForm();
             form.Question = previewAlbum.Attributes["Question"].ToString();
             form.AlbumName = previewAlbum.Name;
             // Cancelling sends nothing and returns false.
