@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
@@ -98,7 +97,7 @@ namespace Obremex.Download.Album.Alibaba
         /// <summary>
         /// 搜索关键字，Init 之前为空字符串
         /// </summary>
-        public string Keywords
+        private string Keywords
         {
             get { return this.GetAttributeStringValue("keywords"); }
         }
@@ -134,6 +133,7 @@ namespace Obremex.Download.Album.Alibaba
         public override bool QueryAlbums()
         {
             htItems.Clear();
+            this.PreviewAlbums.Clear();
             if (this.StartUrls.Count == 0)
             {
                 return false;
@@ -238,12 +238,14 @@ namespace Obremex.Download.Album.Alibaba
 
         /// <summary>
         /// 把一页搜索结果中的商品加入预览列表，返回新加入的商品数。
-        /// 同一商品的多个链接（图片链接、标题链接）合并：名称取第一个非空的链接标题或文字，
-        /// 图片数取链接附近的“N张”，预览图取链接附近的第一张图片；没有图片数时为 -1（未知）
+        /// 同一商品的多个链接（图片链接、标题链接）合并为一个：名称取链接的 title 或文字（都没有时取图片 alt），
+        /// 图片数取链接之后的“N张”，预览图取链接之后的第一张图片；没有图片数时为 -1（未知）
         /// </summary>
         private int detachAlbumsBySearchPage(string content, string pageUrl)
         {
             int added = 0;
+            // 名称取自图片 alt 的商品
+            Hashtable htAltNames = new Hashtable();
             MatchCollection links = Regex.Matches(content, DetailLinkPattern, RegexOptions.IgnoreCase | RegexOptions.Singleline);
             for (int i = 0; i < links.Count; i++)
             {
@@ -268,9 +270,23 @@ namespace Obremex.Download.Album.Alibaba
                     added++;
                 }
 
-                if (string.IsNullOrEmpty(album.Name))
+                // 名称优先取链接的 title 或文字；只有图片的链接取 alt，之后遇到文字链接时替换
+                if (string.IsNullOrEmpty(album.Name) || htAltNames.Contains(id))
                 {
-                    album.Name = getLinkName(link);
+                    bool isAlt;
+                    string name = getLinkName(link, out isAlt);
+                    if (!string.IsNullOrEmpty(name) && (string.IsNullOrEmpty(album.Name) || !isAlt))
+                    {
+                        album.Name = name;
+                        if (isAlt)
+                        {
+                            htAltNames[id] = "";
+                        }
+                        else
+                        {
+                            htAltNames.Remove(id);
+                        }
+                    }
                 }
 
                 // 本链接到下一个链接之间的文字属于这个商品
@@ -300,10 +316,11 @@ namespace Obremex.Download.Album.Alibaba
         }
 
         /// <summary>
-        /// 链接的名称：title 属性，其次链接文字，再次图片的 alt
+        /// 链接的名称：title 属性，其次链接文字，再次图片的 alt（isAlt 为 true）
         /// </summary>
-        private static string getLinkName(Match link)
+        private static string getLinkName(Match link, out bool isAlt)
         {
+            isAlt = false;
             string tag = link.Value.Substring(0, link.Value.IndexOf('>') + 1);
             string name = RegexHelper.MatchOnce(tag, @"\stitle=[""'](?<value>[^""']*)[""']", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (string.IsNullOrEmpty(name))
@@ -313,6 +330,7 @@ namespace Obremex.Download.Album.Alibaba
             if (string.IsNullOrEmpty(name))
             {
                 name = RegexHelper.MatchOnce(link.Groups["text"].Value, @"\salt=[""'](?<value>[^""']*)[""']", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                isAlt = true;
             }
             if (string.IsNullOrEmpty(name))
             {

@@ -88,12 +88,13 @@ namespace Obremex.Download.Album.JD
             {
                 string originalUrl = resizeUrl(thumbUrl, "n0");
                 string smallUrl = resizeUrl(thumbUrl, "n1");
+                // 地址无尺寸段时原图与小图相同：不设备用地址，也只下载一次
+                bool sameUrl = smallUrl == originalUrl;
                 if (wantOriginal)
                 {
-                    addPhoto(album, photos, productNo, "主图原图", originalIndex++, originalUrl, smallUrl, "");
+                    addPhoto(album, photos, productNo, "主图原图", originalIndex++, originalUrl, sameUrl ? "" : smallUrl, "");
                 }
-                // 地址无尺寸段时原图与小图相同，只下载一次
-                if (wantSmall && (!wantOriginal || smallUrl != originalUrl))
+                if (wantSmall && (!wantOriginal || !sameUrl))
                 {
                     addPhoto(album, photos, productNo, "主图小图", smallIndex++, smallUrl, "", "");
                 }
@@ -143,11 +144,12 @@ namespace Obremex.Download.Album.JD
                 }
 
                 string originalUrl = resizeUrl(thumbUrl, "n0");
+                bool sameUrl = thumbUrl == originalUrl;
                 if (wantOriginal)
                 {
-                    addPhoto(album, photos, sku, "颜色原图", groupIndex, originalUrl, thumbUrl, colorName);
+                    addPhoto(album, photos, sku, "颜色原图", groupIndex, originalUrl, sameUrl ? "" : thumbUrl, colorName);
                 }
-                if (wantSmall && (!wantOriginal || thumbUrl != originalUrl))
+                if (wantSmall && (!wantOriginal || !sameUrl))
                 {
                     addPhoto(album, photos, sku, "颜色小图", groupIndex, thumbUrl, "", colorName);
                 }

@@ -132,11 +132,14 @@ namespace Obremex.Download.Album.QQ
         /// </summary>
         private static JArray getPhotoList(string content)
         {
-            string block = StringHelper.getBlockContent(content, @"^\{", @"\}$");
-            if (string.IsNullOrEmpty(block))
+            // 返回可能带回调函数包裹（JSONP），取第一个 "{" 到最后一个 "}" 之间的 JSON
+            int start = content.IndexOf('{');
+            int end = content.LastIndexOf('}');
+            if (start < 0 || end <= start)
             {
                 return null;
             }
+            string block = content.Substring(start, end - start + 1);
             JObject root;
             try
             {
