@@ -186,15 +186,15 @@ namespace Obremex.Download.Album
 
         public Site CreateSiteInstance(string siteNumber, CookieContainer cc = null)
         {
-            // siteNumber alone picks the site class and is unrelated to this template's Number. An
-            // unknown code works only when this is a CustomTemplate; otherwise it throws.
+            // siteNumber is a template's Number and picks the site class. An unknown code works
+            // only when this is a CustomTemplate; otherwise it throws.
             Site site;
             switch (siteNumber)
             {
-                case "Yupoo":
+                case "1012":
                     site = new Yupoo.YupooSite();
                     break;
-                case "Taobao":
+                case "19101":
                     site = new Taobao.TaobaoSite();
                     break;
                 case "Alibaba":
@@ -206,13 +206,13 @@ namespace Obremex.Download.Album
                 case "JD":
                     site = new JD.JDSite();
                     break;
-                case "Amazon":
+                case "0000A":
                     site = new Amazon.AmazonSite();
                     break;
-                case "YiHaoDian":
+                case "2020052301":
                     site = new YiHaoDian.YiHaoDianSite();
                     break;
-                case "DHGate":
+                case "5":
                     site = new DHGate.DHGateSite();
                     break;
                 case "EBay":

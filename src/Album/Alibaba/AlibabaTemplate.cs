@@ -13,7 +13,7 @@ namespace Obremex.Download.Album.Alibaba
         public AlibabaTemplate()
         {
             base.Name = "阿里巴巴";
-            base.Number = "";
+            base.Number = "Alibaba";
             base.Domain = "http://www.1688.com";
             base.Remark = "此分支需要天喜的账号（现在也可以用其他系统账号间接登录）方可使用。";
             base.UserInputText = "产品关键字(URL)：";
