@@ -4,10 +4,11 @@
 set -u
 cd "$(dirname "$0")/.."
 dotnet build tests/Download.Tests.csproj -nologo -v q || exit 1
-runner="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: //')xunit.runner.console/2.9.3/tools/net472/xunit.console.exe"
+runner="$(dotnet nuget locals global-packages --list | sed "s/^global-packages: //")xunit.runner.console/2.9.3/tools/net472"
 out=tests/bin/Debug/net48
+cp "$runner"/* "$out"/
 export MONO_IOMAP=all
-xvfb-run -a mono "$runner" "$out/Download.Tests.dll" -noappdomain -parallel none -xml "$out/results.xml"
+xvfb-run -a mono "$out/xunit.console.exe" "$out/Download.Tests.dll" -noappdomain -parallel none -xml "$out/results.xml"
 rc=$?
 python3 - "$out/results.xml" <<'PY'
 import sys, xml.etree.ElementTree as ET

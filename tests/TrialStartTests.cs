@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+using Obremex.CommonLib.App;
+using Obremex.Download.Album;
+using Xunit;
+
+namespace Obremex.Download.Tests
+{
+    public class TrialStartTests
+    {
+        [Fact]
+        public void OfflineStartRunsAsTrialWithEveryTemplateUnlicensed()
+        {
+            // The start as Program.Main joins it, up to the main window.
+            Global.ProductCode = "DL-ppDownload-40005044";
+            Global.OfficalDomain = "www.vendor.example";
+            Global.Init();
+            Global.config.loadConfig();
+            User.Instance.listHost.Add(Global.OfficalDomain);
+            Assert.False(User.Instance.Init());
+            Global.IsTrial = true;
+
+            var templates = Template.GetUsableTemplate(!Global.IsTrial);
+
+            Assert.Equal(10, templates.Count);
+            Assert.All(templates, t => Assert.EndsWith("(未授权)", t.Name));
+            Assert.All(templates, t => Assert.False(t.HasLicense()));
+            Assert.All(templates, t => Assert.Equal(DateTime.MinValue, t.GetExpireDate()));
+        }
+    }
+}
