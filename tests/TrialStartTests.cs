@@ -22,10 +22,22 @@ namespace Obremex.Download.Tests
 
             var templates = Template.GetUsableTemplate(!Global.IsTrial);
 
-            Assert.Equal(10, templates.Count);
+            Assert.Equal(34, templates.Count);
             Assert.All(templates, t => Assert.EndsWith("(未授权)", t.Name));
             Assert.All(templates, t => Assert.False(t.HasLicense()));
             Assert.All(templates, t => Assert.Equal(DateTime.MinValue, t.GetExpireDate()));
+        }
+
+        [Fact]
+        public void EveryRegisteredTemplateHasItsOwnKeyAndCreatesASite()
+        {
+            var templates = Template.GetUsableTemplate(false);
+
+            Assert.Equal(templates.Count, templates.Select(t => t.Number).Distinct().Count());
+            foreach (Template template in templates)
+            {
+                Assert.NotNull(template.CreateSiteInstance(template.Number, null));
+            }
         }
     }
 }

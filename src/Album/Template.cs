@@ -148,6 +148,30 @@ namespace Obremex.Download.Album
             templates.Add(new Amazon.AmazonTemplate());
             templates.Add(new DHGate.DHGateTemplate());
             templates.Add(new EBay.EBayTemplate());
+            templates.Add(new QQ.QQGroupTemplate());
+            templates.Add(new QQ.QQSpaceExTemplate());
+            templates.Add(new QQ.QQWeiboTemplate());
+            templates.Add(new Sina.WeiboTemplate());
+            templates.Add(new Sina.BlogAlbumTemplate());
+            templates.Add(new Sina.BlogPhotoTemplate());
+            templates.Add(new Netease.ppTemplate());
+            templates.Add(new Netease.LofterTemplate());
+            templates.Add(new Baidu.TiebaTemplate());
+            templates.Add(new Baidu.TiebaPictureTemplate());
+            templates.Add(new RenRen.PublicPageTemplate());
+            templates.Add(new RenRen.SpaceAlbumTemplate());
+            templates.Add(new Poco.ActTemplate());
+            templates.Add(new Poco.SpaceAlbumTemplate());
+            templates.Add(new Searcher.BingSearchTemplate());
+            templates.Add(new Searcher.GoogleSearchTemplate());
+            templates.Add(new PCOnline.dpTemplate());
+            templates.Add(new Huaban.HuabanTemplate());
+            templates.Add(new Moko.MokoTemplate());
+            templates.Add(new WoYao.WoYaoTemplate());
+            templates.Add(new Others.DouBanTemplate());
+            templates.Add(new Others.DuiTangTemplate());
+            templates.Add(new Others.TopitTemplate());
+            templates.Add(new Yupoo.YupooCommunityTemplate());
             // Rule templates follow the built-in sites, and the blank CustomTemplate is always
             // added last.
             templates.AddRange(getRules());
@@ -217,6 +241,78 @@ namespace Obremex.Download.Album
                     break;
                 case "EBay":
                     site = new EBay.EBaySite();
+                    break;
+                case "QQ":
+                    site = new QQ.QQGroupSite();
+                    break;
+                case "v1.0.7":
+                    site = new QQ.QQSpaceExSite();
+                    break;
+                case "QQWEIBO_DOWNLOAD":
+                    site = new QQ.QQWeiboSite();
+                    break;
+                case "ZH0003":
+                    site = new Sina.WeiboSite();
+                    break;
+                case "8009002002":
+                    site = new Sina.BlogAlbumSite();
+                    break;
+                case "4":
+                    site = new Sina.BlogPhotoSite();
+                    break;
+                case "3":
+                    site = new Netease.ppSite();
+                    break;
+                case "Lofter":
+                    site = new Netease.LofterSite();
+                    break;
+                case "BaiduPost":
+                    site = new Baidu.TiebaSite();
+                    break;
+                case "Tieba":
+                    site = new Baidu.TiebaPictureSite();
+                    break;
+                case "RenRenPage":
+                    site = new RenRen.PublicPageSite();
+                    break;
+                case "3065":
+                    site = new RenRen.SpaceAlbumSite();
+                    break;
+                case "PocoAct":
+                    site = new Poco.ActSite();
+                    break;
+                case "TX-ARG-EXE-0001-V2.0.3":
+                    site = new Poco.SpaceAlbumSite();
+                    break;
+                case "30":
+                    site = new Searcher.BingSearchSite();
+                    break;
+                case "Searcher-001":
+                    site = new Searcher.GoogleSearchSite();
+                    break;
+                case "PC086":
+                    site = new PCOnline.dpSite();
+                    break;
+                case "U039":
+                    site = new Huaban.HuabanSite();
+                    break;
+                case "106002001":
+                    site = new Moko.MokoSite();
+                    break;
+                case "woyao_v1_a":
+                    site = new WoYao.WoYaoSite();
+                    break;
+                case "029":
+                    site = new Others.DouBanSite();
+                    break;
+                case "QQ014":
+                    site = new Others.DuiTangSite();
+                    break;
+                case "Other-001":
+                    site = new Others.TopitSite();
+                    break;
+                case "YUPOOALBUM":
+                    site = new Yupoo.YupooCommunitySite();
                     break;
                 default:
                     CustomTemplate custom = this as CustomTemplate;

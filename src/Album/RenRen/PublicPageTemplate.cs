@@ -11,7 +11,7 @@ namespace Obremex.Download.Album.RenRen
         public PublicPageTemplate()
         {
             Name = "人人网公共专页";
-            Number = "5";
+            Number = "RenRenPage";
             Domain = "renren.com";
             Remark = "支持格式：\n"
                     + "http://gossip.renren.com/getgossiplist.do?cp=1&gid=企业专页ID\n"
