@@ -153,7 +153,8 @@ namespace Obremex.Download
             {
                 DataGridViewTextBoxCell ctb = new DataGridViewTextBoxCell();
                 ctb.Value = "已具备权限";
-                row.Cells[8] = ctb;
+                row.Cells.RemoveAt(8);
+                row.Cells.Insert(8, ctb);
             }
             else
             {
