@@ -878,6 +878,8 @@ namespace Obremex.Download
         private void SaveConfig()
         {
             Global.config.setValue("userInput", tbxUserInput.Text,false);
+            if (cbxTemplate.SelectedValue != null)
+                Global.config.setValue("TemplateTypeName", cbxTemplate.SelectedValue.ToString(), false);
             Global.config.save(false);
         }
 
@@ -1821,7 +1823,7 @@ namespace Obremex.Download
 
         private void tsmiBuy_Click(object sender, EventArgs e)
         {
-             string url = string.Format("{0}", Global.OfficalDomain);
+             string url = string.Format("http://{0}", Global.OfficalDomain);
             Process.Start(url);
         }
 

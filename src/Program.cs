@@ -16,6 +16,8 @@ namespace Obremex.Download
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // What Mono cannot do from a menu or button (opening a folder or a web page) is logged, not fatal.
+            Application.ThreadException += (sender, e) => Log.OutputException(e.Exception);
             // The product code is sent with login and with the licence update, and it also forms
             // the password-reset link.
             Global.ProductCode = "DL-ppDownload-40005044"; //产品编码
