@@ -83,11 +83,11 @@ namespace Obremex.Download.Album.Amazon {
             }
             string url = this.StartUrls[0];
 
-            // Without QueryMode nothing is queried; Init sets only Type, not this key.
-            if (!this.Attributes.ContainsKey("QueryMode")) {
+            // Without the Type set by Init nothing is queried.
+            if (!this.Attributes.ContainsKey("Type")) {
                 return false;
             }
-            string modeType = this.Attributes["QueryMode"].ToString();
+            string modeType = this.Attributes["Type"].ToString();
 
             bool bNeedSelected = false;
             switch (modeType) {

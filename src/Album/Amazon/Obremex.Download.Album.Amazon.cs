@@ -176,7 +176,7 @@ namespace Obremex.Download.Album.Amazon
 
                         int position = album.Photos.Count + 1;
                         string name = position.ToString();
-                        album.AddPhoto(createPhoto(album, name, position, src, "第1页"));
+                        album.AddPhoto(createPhoto(album, name, position, src, "第1页" + name));
                     }
                 }
             }
@@ -275,7 +275,7 @@ namespace Obremex.Download.Album.Amazon
                         if (!string.IsNullOrEmpty(src))
                         {
                             string name = position.ToString();
-                            album.AddPhoto(createPhoto(album, name, position, src, "A+详情位置"));
+                            album.AddPhoto(createPhoto(album, name, position, src, "A+详情位置" + name));
                             position++;
                         }
                     }
@@ -294,7 +294,7 @@ namespace Obremex.Download.Album.Amazon
                         if (!string.IsNullOrEmpty(src))
                         {
                             string name = position.ToString();
-                            album.AddPhoto(createPhoto(album, name, position, src, "A+第1页"));
+                            album.AddPhoto(createPhoto(album, name, position, src, "A+第1页" + name));
                             position++;
                         }
                     }
@@ -309,7 +309,7 @@ namespace Obremex.Download.Album.Amazon
                 string src = m.Value;
                 src = Regex.Replace(src, "</?[a-zA-Z]+[^<>]*?>", "");
                 string name = position.ToString();
-                album.AddPhoto(createPhoto(album, name, position, src, "A+首位位置"));
+                album.AddPhoto(createPhoto(album, name, position, src, "A+首位位置" + name));
                 position++;
             }
         }

@@ -45,7 +45,7 @@ namespace Obremex.Download.Album.DHGate
                 //内容页相册名称
                 rootName = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(content,
                     //类型：<div class="xinjian2">【布贴画】</div>
-                    @"(?<=<div\sclass=""xinjian2"">)[【《][^</div>]+");
+                    @"(?<=<div\sclass=""xinjian2"">)[【《][^<]+");
             }
             // Fallback: the greedy match runs from primaryInfo to the last mar_info div on the
             // page.

@@ -116,8 +116,8 @@ namespace Obremex.Download.Album.DHGate
 
 
         /// <summary>
-        /// Reads big-image paths from the data-bigimg attributes inside the thumblist ul. The
-        /// lookbehind consumes the leading slash, and a path stops at the first comma.
+        /// Reads big-image paths from the data-bigimg attributes inside the thumblist ul. A path
+        /// stops at the closing quote or the first comma and is taken relative to www.dhgate.com.
         /// </summary>
         public static List<Photo> createMainPhoto(Album album, string content)
         {
@@ -125,7 +125,7 @@ namespace Obremex.Download.Album.DHGate
 
             string picBlockHtml = RegexHelper.MatchOnce(content, @"(?<=<ul\sclass=""thumb_list""\sid=""thumblist"">)[\s\S]+?(?=<\/ul>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
-            MatchCollection mBigImageUrls = RegexHelper.Match(picBlockHtml, @"(?<=<img\sdata-bigimg=""\/)[^,]*\.jpg", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            MatchCollection mBigImageUrls = RegexHelper.Match(picBlockHtml, @"(?<=<img\sdata-bigimg="")[^"",]*\.jpg", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             
             int photoId = 1;
             foreach (Match mBigImageUrl in mBigImageUrls)
@@ -133,7 +133,7 @@ namespace Obremex.Download.Album.DHGate
                 string descFolder = "主图";
                 string descFolderDetail = photoId.ToString();
 
-                photos.Add(Photo.createPhoto(album, descFolderDetail, photoId, mBigImageUrl.Value, descFolder, "", "", null, ""));
+                photos.Add(Photo.createPhoto(album, descFolderDetail, photoId, new Uri(new Uri("http://www.dhgate.com/"), mBigImageUrl.Value).AbsoluteUri, descFolder + descFolderDetail, "", "", null, ""));
                 photoId++;
             }
             return photos;
@@ -176,18 +176,14 @@ namespace Obremex.Download.Album.DHGate
         {
             List<Photo> photos = new List<Photo>();
 
-            // The matched text is appended to the host to form the description URL, and the
-            // request uses the template's charset.
+            // The pictures are read from the productContent block of the page itself.
             string productContent = Tools.RegexHelper.Instance.MatchOnce(content, "id=productContent[\\s\\S]+?(?=remove-blank-product-content)");
             if (string.IsNullOrEmpty(productContent))
             {
                 return photos;
             }
 
-            string Url = "http://www.dhgate.com" + productContent;
-            string xml = album.Parent.webRequest.getStringData(Url, album.Parent.cc, album.Parent.CurrentTemplate.CharSet, 2);
-
-            MatchCollection mImgs = Tools.RegexHelper.Instance.Match(xml, "(?<=src=\")http://[^\"]+");
+            MatchCollection mImgs = Tools.RegexHelper.Instance.Match(productContent, "(?<=src=\")http://[^\"]+");
             // Repeated image URLs are skipped, so detailId counts unique images only and stays
             // gapless.
             var hashTemp = new System.Collections.Hashtable();
@@ -200,7 +196,7 @@ namespace Obremex.Download.Album.DHGate
                 {
                     hashTemp.Add(url, url);
                     string id = detailId.ToString();
-                    Photo photo = Photo.createPhoto(album, id, detailId, url, "宝贝描述", "", "", null, "");
+                    Photo photo = Photo.createPhoto(album, id, detailId, url, "宝贝描述" + id, "", "", null, "");
                     photos.Add(photo);
                     detailId++;
                 }

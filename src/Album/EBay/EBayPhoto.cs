@@ -171,7 +171,7 @@ namespace Obremex.Download.Album.EBay
                 // Drops everything from an opening quote up to the last underscore before the next
                 // quote, e.g. "abc_def_x.jpg" becomes "x.jpg".
                 string url = Regex.Replace(m.Value, @"""[^""]*_", @"""");
-                album.AddPhoto(Photo.createPhoto(album, index.ToString(), index, url, ".jpg", "", "", null, ""));
+                album.AddPhoto(Photo.createPhoto(album, index.ToString(), index, url, index.ToString(), "jpg", "", null, ""));
             }
         }
 
@@ -224,12 +224,12 @@ namespace Obremex.Download.Album.EBay
             List<Photo> result = new List<Photo>();
             MatchCollection mc = Tools.RegexHelper.Instance.Match(content, @"(?<=(img l|img r)[^\s+])[^;]*(i[0-9]*.ebayimg.com|p[0-9]*.ebaystatic.com)[^ ]*(?=[\s\S]*>)");
 
-            int index = 1;
+            int index = album.Photos.Count + 1;
             foreach (Match m in mc)
             {
                 string value = m.Value;
                 string indexStr = index.ToString();
-                album.AddPhoto(Photo.createPhoto(album, indexStr, index, value, ".jpg", "", "", null, ""));
+                album.AddPhoto(Photo.createPhoto(album, indexStr, index, value, indexStr, "jpg", "", null, ""));
                 index++;
             }
 

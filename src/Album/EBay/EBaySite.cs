@@ -40,6 +40,7 @@ namespace Obremex.Download.Album.EBay
             if (Regex.Match(url, @"^http://www.ebay.com/sch/Album-Title_([^/]+)/m\.html\?_nkw=$").Success)
             {
                 Attributes.Add("type", "album");
+                Attributes.Add("furtherType", "CATEGORY");
                 return true;
             }
             else if (url.StartsWith("http://www.ebay."))
@@ -512,31 +513,23 @@ namespace Obremex.Download.Album.EBay
             var pictureFromDescription = App.Global.config.getValue(ConfigSettings.Configs.EBayPictureFromDescription);
 
             //主图
-            if (mainPictureFromZoomer != "true" || mainPictureFromMainFile != "false")
+            if (mainPictureFromZoomer != "no" || mainPictureFromMainFile != "no")
             {
                 EBayPhoto.createMainPhoto(alb, content);
             }
 
             //SKU图
-            if (picturesFromSkuPictures != "false" || picturesFromSkuPicturesFile != "false")
+            if (picturesFromSkuPictures != "no" || picturesFromSkuPicturesFile != "no")
             {
                 alb.AddPhotos(EBayPhoto.createSkuPhoto(alb, content));
             }
 
             //详情图
-            if (pictureFromDescription != "false")
+            if (pictureFromDescription != "no")
             {
                 var temp2 = RegexHelper.MatchOnce(content, @"(?<=id=""vi_desc_if_frame"" class=""desc_ifm"" src="").+?(?="">)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (!string.IsNullOrEmpty(temp2))
                 {
-                    // The scheme is removed before the value goes into the item query parameter of
-                    // the description URL.
-                    if (temp2.Contains("https://"))
-                    {
-                        temp2 = temp2.Replace("https://", "");
-                    }
-                    temp2 = string.Format("http://vi.vipr.ebaydesc.com/itmdesc/279491960456?item={0}&pass=0&rnd=1000000", temp2);
-
                     // From here on, content holds the description page, not the listing page.
                     content = site.webRequest.getStringData(temp2, site.cc, "utf-8", 2);
                     if (!string.IsNullOrEmpty(content))

@@ -100,22 +100,22 @@ namespace Obremex.Download.Album.YiHaoDian
                 album.GenerateName(previewAlbum.Name);
                 album.AddPhotos(YiHaoDianPhoto.createMainPagePhoto(album, pageSource));
             }
-            string needFocusImage = Global.config.getValue("NeedFocusImage");
-            string needSkuImage = Global.config.getValue("NeedSkuImage");
-            string needDescribePhoto = Global.config.getValue("NeedDescribePhoto");
-            // A setting turns its photos off only when it is exactly "false"; a missing or other
-            // value leaves them on.
-            if (needFocusImage != "false")
+            string needFocusImage = Global.config.getValue("DownMainPhoto");
+            string needSkuImage = Global.config.getValue("DownSKU");
+            string needDescribePhoto = Global.config.getValue("DownDescription");
+            // A setting of the settings dialog turns its photos off only when it is exactly "0"; a
+            // missing or other value leaves them on.
+            if (needFocusImage != "0")
             {
                 album.AddPhotos(YiHaoDianPhoto.createMainPhoto(album, pageSource, "mainp"));
             }
-            if (needSkuImage != "false")
+            if (needSkuImage != "0")
             {
                 album.AddPhotos(YiHaoDianPhoto.createSkuPhoto(album, pageSource, ""));
             }
 
             //描述图片
-            if (needDescribePhoto != "false")
+            if (needDescribePhoto != "0")
             {
                 if (YiHaoDianSite.Type == "Boy")
                 {

@@ -122,23 +122,23 @@ namespace Obremex.Download.Album.YiHaoDian
                 }
             }
 
-            MatchCollection imgMatch = RegexHelper.Match(itemView, @"\b(src|data-src)=[""'][^""'<>]+?\.(jpg|jpeg|png|gif)[""']$?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            MatchCollection imgMatch = RegexHelper.Match(itemView, @"\b(?:src|data-src)=[""']([^""'<>]+?\.(?:jpg|jpeg|png|gif))[""']", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             int index = 1;
             foreach (Match ma in imgMatch)
             {
-                string picUrl = ma.Value;
+                string picUrl = ma.Groups[1].Value;
                 // Cuts at the last underscore and re-appends the extension of the original match,
-                // e.g. "a_b_60x60.jpg" keeps "a_b" plus that extension. With no underscore, or one
-                // at position 0, the URL stays as matched.
+                // e.g. "a_b_60x60.jpg" becomes "a_b.jpg". With no underscore, or one at position
+                // 0, the URL stays as matched.
                 int pos = picUrl.LastIndexOf("_");
                 if (pos > 0)
                 {
                     picUrl = picUrl.Substring(0, pos);
-                    string ext = Obremex.CommonLib.IO.Path.getExtName(ma.Value);
-                    picUrl += ext;
+                    string ext = Obremex.CommonLib.IO.Path.getExtName(ma.Groups[1].Value);
+                    picUrl += "." + ext;
                 }
                 string idx = index.ToString();
-                album.AddPhoto(createPhoto(album, idx, index, picUrl, name));
+                album.AddPhoto(createPhoto(album, idx, index, picUrl, name + idx));
                 index++;
             }
             return photos;
@@ -247,12 +247,11 @@ namespace Obremex.Download.Album.YiHaoDian
         /// <summary>
         /// 生成描述信息图片列表,天猫商城使用
         /// </summary>
-        /// <param name="url"></param>
+        /// <param name="content">描述区的HTML</param>
         /// <returns></returns>
-        public static List<Photo> createDescriptionPhoto4Tmall(Album album, string url)
+        public static List<Photo> createDescriptionPhoto4Tmall(Album album, string content)
         {
             List<Photo> photos = new List<Photo>();
-            string content = WebRequestHelper.getStringDataFromUrl(url, "", album.Parent.cc, Encoding.GetEncoding(album.Parent.CurrentTemplate.CharSet), 20000, true);
             MatchCollection matchs = RegexHelper.Match(content, @"<img.*?src=[""']([^""'<>]*.(jpg|jpeg|png|gif))[""']", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             Hashtable ht = new Hashtable();
             int index = 1;
@@ -271,7 +270,7 @@ namespace Obremex.Download.Album.YiHaoDian
                 {
                     ht.Add(picUrl, "");
                     string idx = index.ToString();
-                    photos.Add(createPhoto(album, idx, index, picUrl, "详情页"));
+                    photos.Add(createPhoto(album, idx, index, picUrl, "详情页" + idx));
                     index++;
                 }
             }
