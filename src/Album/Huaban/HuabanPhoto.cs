@@ -158,7 +158,7 @@ namespace Obremex.Download.Album.Huaban
                                                             if (!string.IsNullOrEmpty(_description))
                                                             {
                                                                 album.Parent.LastMessage = string.Format("正在获取第{0}/{1}相册,{2}第{3}/{4}张图片数据！", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, index, photoCount);
-                                                                album.AddPhoto(Photo.createPhoto(album, _id, index, _description, _name, @"http://img.hb.aicdn.com/" + _fileName, _remark, null, ""));
+                                                                album.AddPhoto(Photo.createPhoto(album, _id, index, @"http://img.hb.aicdn.com/" + _fileKey, _name, "", "", null, _description));
                                                                 photoId = _id;
                                                                 index++;
                                                             }

@@ -154,17 +154,17 @@ namespace Obremex.Download.Album.Huaban
             {
                     Match m1 = Regex.Match(url, @"""board_id"":([\w\W]+?),");
                     if (m1.Success)                    {
-                        Match m2 = Regex.Match(url, @"""pin_count"":\d+");                        
+                        Match m2 = Regex.Match(url, @"""pin_count"":(\d+)");                        
                         if (m2.Success)
                         {
                                 Match m4 = Regex.Match(url, @"""board_id"":(\w+)\,");
                                 if (m4.Success)
                                 {
-                                    string siteAlbumCount = m2.Value;
+                                    string siteAlbumCount = m2.Groups[1].Value;
 
-                                    string siteAlbumName = m1.Value;
+                                    string siteAlbumName = m1.Groups[1].Value;
                                     string siteAlbumDesc = "";
-                                    string siteAlbumId = m4.Value;
+                                    string siteAlbumId = m4.Groups[1].Value;
 
                                     PreviewAlbum previewAlbum = new PreviewAlbum();
                                     previewAlbum.Name = "花瓣网" + " " + siteAlbumName;

@@ -212,7 +212,7 @@ namespace Obremex.Download.Album.Moko
                     String s2 = RegexHelper.MatchOnce(s1,@"pagequery.*?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     String s3 = RegexHelper.MatchOnce(s2,@"和 \d+/(\d+) 回到", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     String startUrl = string.Format(
-                     @"http://photo.moko.cc/post/30/list/0_album-user-30.html?pageno={0}", s3);
+                     @"{0}?pageno={1}", url, s3);
                     this.getAllAlbums(startUrl);
                     success = true;
                     break;
@@ -266,7 +266,7 @@ namespace Obremex.Download.Album.Moko
             }
 
             //每个分类的link列表
-            String categoryBox = RegexHelper.MatchOnce(content, @"<UL class=livetag id=categoryBox(.|\n)+?</UL>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            String categoryBox = RegexHelper.MatchOnce(content, @"<UL class=livetag id=categoryBox(?:.|\n)+?</UL>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
 
             if (String.IsNullOrEmpty(categoryBox))
@@ -281,7 +281,7 @@ namespace Obremex.Download.Album.Moko
 
             {
                 
-                String categoryUrl = String.Format("http://{0}/list/0_album-user-30.html", m1.Value);
+                String categoryUrl = String.Format("http://{0}/list/0_album-user-30.html", m1.Groups[1].Value);
                 
                 // Passes this category's 1-based position and the total number of category links
                 // for the progress text.
@@ -300,8 +300,8 @@ namespace Obremex.Download.Album.Moko
                 return;
             }
 
-            String s1 = RegexHelper.MatchOnce(content, @"<div class=tagbox tag-boxbg2>(.|\n)+?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            this.Name = RegexHelper.MatchOnce(s1, @"<h1>(.|\n)+?</h1>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            String s1 = RegexHelper.MatchOnce(content, @"<div class=tagbox tag-boxbg2>(?:.|\n)+?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            this.Name = RegexHelper.MatchOnce(s1, @"<h1>(.+?)</h1>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             this.Name = "moko_" + Site.CheckName(this.Name);
         }
 
@@ -322,7 +322,7 @@ namespace Obremex.Download.Album.Moko
 
             this.getModelName(content);
             
-            var s1 = RegexHelper.MatchOnce(content, @"class=mokotag(.|\n)+?class=wbox clrfix", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            var s1 = RegexHelper.MatchOnce(content, @"class=mokotag(?:.|\n)+?class=wbox clrfix", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             // The category heading becomes ClassName on every album listed from this page.
             var s2 = RegexHelper.MatchOnce(s1, @"(?is)\<H3\>(.+?)\</h3\>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             
@@ -339,9 +339,9 @@ namespace Obremex.Download.Album.Moko
 
 
                 String aid = RegexHelper.MatchOnce(s3, @"(?is)\d+", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                String modelName = RegexHelper.MatchOnce(s3, @"title=.+?\>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                String modelName = RegexHelper.MatchOnce(m1.Value, @"title=.+?\>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 String link = String.Format("http://www.moko.cc/post/{0}.html", aid);
-                String pic = RegexHelper.MatchOnce(s3, @"(https|http):(.+?).(jpg|png|gif|jpeg)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                String pic = RegexHelper.MatchOnce(m1.Value, @"(?:https|http):(?:.+?).(?:jpg|png|gif|jpeg)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 modelName = Obremex.CommonLib.Util.HtmlHelper.removeHtmlCode(modelName);
 
                 PreviewAlbum previewAlbum = new PreviewAlbum();
@@ -388,14 +388,14 @@ namespace Obremex.Download.Album.Moko
                 return null;
             }
 
-            String s2 = RegexHelper.MatchOnce(content, @"class=title-(.*?)</span>(.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            String s2 = RegexHelper.MatchOnce(content, @"class=title-(?:.*?)</span>(?:.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (string.IsNullOrEmpty(s2))
             {
                 return null; 
             }
             // The first link text inside the title block, with tags removed, is passed to
             // GenerateName.
-            String s3 = RegexHelper.MatchOnce(s2, @"(?is)<a(.*?)>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            String s3 = RegexHelper.MatchOnce(s2, @"(?is)<a(?:.*?)>(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             s3 = HtmlHelper.removeHtmlCode(s3);
 
             album.AuthMode = AuthMode.Public;
@@ -433,11 +433,11 @@ namespace Obremex.Download.Album.Moko
             int index = 1;
             foreach (Match m in t1)
             {
-                String t2 = RegexHelper.MatchOnce(m.Value, @"(<P>|<p>)(.+?)(</P>|</p>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                String t3 = RegexHelper.MatchOnce(t2, @"(https|http):(.+?).(jpg|png|gif|jpeg)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                String t2 = RegexHelper.MatchOnce(m.Value, @"(?:<P>|<p>)(.+?)(</P>|</p>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                String t3 = RegexHelper.MatchOnce(t2, @"(?:https|http):(?:.+?).(?:jpg|png|gif|jpeg)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                
                 photos.Add(MokoPhoto.createPhoto(
-                   album, t3, index, t2,
+                   album, t3, index, t3,
                    index.ToString(), "", "", null, ""));           
 
                 index++;

@@ -153,7 +153,7 @@ namespace Obremex.Download.Album.Others
         {
             // Only the first start address is read, because one album address maps to exactly one
             // album.
-            string html = webRequest.getStringData(this.StartUrls[0], this.cc, "PAGE_CHARSET", 2);
+            string html = webRequest.getStringData(this.StartUrls[0], this.cc, this.CurrentTemplate.CharSet, 2);
 
             if (string.IsNullOrEmpty(html))
                 return;
@@ -280,7 +280,7 @@ namespace Obremex.Download.Album.Others
             for (int i = 0; i < times; i++)
             {
                 string pageurl = string.Format("http://www.douban.com/photos/album/{0}/?start={1}&sortby=7", album.Id, startIndex);
-                string pagecontent = album.Parent.webRequest.getStringData(pageurl, album.Parent.cc, "PAGE_CHARSET", 2);
+                string pagecontent = album.Parent.webRequest.getStringData(pageurl, album.Parent.cc, album.Parent.CurrentTemplate.CharSet, 2);
                 // Passing startIndex makes photo indexes run across the whole album, so the first
                 // photo on the second page gets index 19.
                 detachPhotos(album, pagecontent, photoCount, startIndex);

@@ -66,7 +66,7 @@ namespace Obremex.Download.Album.Others
                                 int fileIndex = album.Photos.Count + 1;
                                 album.Parent.LastMessage = string.Format("第{0}张 总共{1}张 {2}", fileIndex, photoCount, vid);
 
-                                album.AddPhoto(Photo.createPhoto(album, picture, fileIndex, title, vid, "", "", null, ""));
+                                album.AddPhoto(Photo.createPhoto(album, title, fileIndex, picture, vid, "", "", null, ""));
                             }
                         }
                     }

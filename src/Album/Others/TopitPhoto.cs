@@ -43,7 +43,7 @@ namespace Obremex.Download.Album.Others
                 Match m_PhotoName = System.Text.RegularExpressions.Regex.Match(strHtml, "alt=\"(.+?)\"");
                 if (m_PhotoName.Success)
                 {
-                    strPhotoName = m_PhotoName.Value;
+                    strPhotoName = m_PhotoName.Groups[1].Value;
                 }
                 else
                 {
@@ -69,15 +69,15 @@ namespace Obremex.Download.Album.Others
                
                 if (!String.IsNullOrEmpty(strPicUrl))
                 {
-                    // The picture page is fetched without cookies. The photo URL kept is the whole
-                    // img tag text up to its closing bracket.
+                    // The picture page is fetched without cookies. The photo URL is the src of the
+                    // first img tag that starts with an id attribute.
                     String strHref = album.Parent.webRequest.getStringData(strPicUrl, (System.Net.CookieContainer)null, System.Text.Encoding.GetEncoding("utf-8"));
                     if (!String.IsNullOrEmpty(strHref))
                     {
-                        Match m_href = System.Text.RegularExpressions.Regex.Match(strHref, "\\<img\\s+id.*?(?=\\>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                        Match m_href = System.Text.RegularExpressions.Regex.Match(strHref, "\\<img\\s+id[^>]*?src=\"(.+?)\"", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         if (m_href.Success)
                         {
-                            strUrl = m_href.Value;
+                            strUrl = m_href.Groups[1].Value;
                         }
                     }
                     if (!String.IsNullOrEmpty(strUrl))

@@ -211,7 +211,7 @@ namespace Obremex.Download.Album.WoYao
                                                 if (!hs.Contains(id))
                                                 {
                                                     hs.Add(id, id);
-                                                    this.AddPhoto(Photo.createPhoto(this, originalUrl, pageIndex, id, pageUrl));
+                                                    this.AddPhoto(Photo.createPhoto(this, id, pageIndex, originalUrl, pageUrl));
                                                     Parent.LastMessage = string.Format(@"正在采集第 {0}/{1} 个专辑 {2}， 第 {3} 张图片地址，共计 {4} 张图片", albumIndex, Parent.SelectedAlbums.Count, Name, pageIndex, photoCount);
                                                     pageIndex++;
                                                 }

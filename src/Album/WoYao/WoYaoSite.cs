@@ -53,6 +53,7 @@ namespace Obremex.Download.Album.WoYao
             if (!url.StartsWith("http://suruitu.woyao.com/album"))
                 return false;
             this.MainPageUrl = url;
+            this.SetAttributeStringValue("userId", RegexHelper.MatchOnce(url, @"/album/(\d+)", RegexOptions.IgnoreCase));
             return true;
         }
 
@@ -147,7 +148,7 @@ namespace Obremex.Download.Album.WoYao
                         album.Index = this.PreviewAlbums.Count + 1;
                         album.Id = aId;
                         album.ClassName = "WoYaoAlbum";
-                        album.Url = String.Format("http://suruitu.woyao.com/album/{0}/card/0", UserId, aId);
+                        album.Url = String.Format("http://suruitu.woyao.com/album/{1}/card/0", UserId, aId);
                         album.PreviewUrl = "";
                         album.PhotoCount = photoCount;
                         album.GenerateLocalAlbumFolderPhotoCount(this, true);
@@ -196,7 +197,7 @@ namespace Obremex.Download.Album.WoYao
             this.PreviewAlbums.Clear();
             // The extra cookie is sent in a manually set Cookie header, so automatic cookie
             // posting is turned off.
-            string cookieString = this.getCookieString("suruitu_log=1;path=/");
+            string cookieString = "suruitu_log=1;path=/";
             this.webRequest.SetHeaderValue("Cookie", cookieString);
             this.webRequest.IsManualPostCookie = true;
             this.webRequest.IsAllowAutoRedirect = true;

@@ -67,7 +67,7 @@ namespace Obremex.Download.Album.Yupoo {
                     match = match.NextMatch();
 
                     Match match2 = Regex.Match(goodValue, @"(?<= data-path="").+?(?=_m\w+?"")", RegexOptions.Singleline);
-                    Match match2_1 = Regex.Match(goodValue, @"(?<=data-src="").+?(?="" ""data-path="")", RegexOptions.Singleline);
+                    Match match2_1 = Regex.Match(goodValue, @"(?<=data-src="").+?(?="" data-path="")", RegexOptions.Singleline);
                     Match match3 = Regex.Match(goodValue, @"(?<=<source media="".*?original.*?"" srcset="").{0,50}(?="")", RegexOptions.Singleline);
                     Match match4 = Regex.Match(goodValue, @"(?<=original.*"" srcset="").{0,50}(?="")", RegexOptions.Singleline);
 
@@ -105,7 +105,7 @@ namespace Obremex.Download.Album.Yupoo {
                         // the photo's name.
                         if (!string.IsNullOrEmpty(referUrl)) {
                             string photoName = photoIndex.ToString();
-                            album.AddPhoto(Photo.createPhoto(album, photoName, photoIndex, referUrl, match2.Value, "", "", null, ""));
+                            album.AddPhoto(Photo.createPhoto(album, match2.Value, photoIndex, referUrl, photoName, "", "", null, ""));
                             photoIndex += 1;
                         }
                     }

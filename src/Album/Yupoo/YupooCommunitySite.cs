@@ -33,15 +33,15 @@ namespace Obremex.Download.Album.Yupoo
             // Domain forms the start of the mode patterns below, so it must agree with the link's
             // scheme. It is only overwritten for https links.
             if (url.StartsWith("https://")) {
-                CurrentTemplate.Domain = "https://yupoo.com";
+                CurrentTemplate.Domain = "https://";
             }
-            // Only hosts under yupoo.com are accepted. The matched scheme and host become part of
-            // the site name.
+            // Only hosts under yupoo.com are accepted. The matched scheme and host, less the
+            // characters a folder name cannot hold, become part of the site name.
             Match m = Regex.Match(url, @"^(http|https)://.+?\.yupoo\.com");
             if (!m.Success) {
                 return false;
             }
-            Name = "又拍社区-" + m.Value;
+            Name = "又拍社区-" + CheckName(m.Value);
             // A single-album link needs a numeric album id, then a query string with a numeric
             // uid. The album patterns are tried before the category pattern.
             string matchUrl1 = CurrentTemplate.Domain + @".+?yupoo\.com/albums/\d+\?.*?uid=\d+.*?";
@@ -69,7 +69,7 @@ namespace Obremex.Download.Album.Yupoo
         public override bool Login(string loginUrl = "")
         {
             WebLoginForm loginForm = new WebLoginForm("https://yupoo.com/login");
-            loginForm.cookie_domains.Add("https://yupoo.com");
+            loginForm.cookie_domains.Add("yupoo.com");
             // Cookies are taken only when the dialog returns OK. On cancel, cc keeps its previous
             // value.
             if (loginForm.ShowDialog() == DialogResult.OK) {
@@ -206,20 +206,20 @@ namespace Obremex.Download.Album.Yupoo
                 if (match2.Success) {
                     string regexStr3 = @"(?<=title="").*(?=""><span)";
                     Match match3 = Regex.Match(match2.Value, regexStr3, RegexOptions.Singleline);
-                    string regexStr4 = @"(?<=<a href=""/albums/).*(?=>)";
+                    string regexStr4 = @"(?<=<a href=""/albums/)[^""]*";
                     Match match4 = Regex.Match(match2.Value, regexStr4, RegexOptions.Singleline);
                     string regexStr6 = @"(?<=src="").*(?=""></a></div>)";
                     Match match6 = Regex.Match(match2.Value, regexStr6, RegexOptions.Singleline);
 
                     string regexStr5 = @"(?<=albums/)\d+(?=\?)";
-                    Match match5 = Regex.Match(match4.Value, regexStr5, RegexOptions.Singleline);
+                    Match match5 = Regex.Match(match2.Value, regexStr5, RegexOptions.Singleline);
 
                     item.Name = match3.Value;
                     item.Id = match5.Value;
                     // Numbering continues across pages: with 20 albums already stored and 3 parsed
                     // on this page, the next album gets 24.
                     item.Index = PreviewAlbums.Count + previewAlbums.Count + 1;
-                    item.Url = match4.Value;
+                    item.Url = Regex.Match(url, @"^https?://[^/]+").Value + "/albums/" + match4.Value;
                     item.ClassName = "又拍社区";
                     item.PreviewUrl = match6.Value;
                     item.AuthMode = AuthMode.Public;
