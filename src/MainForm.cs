@@ -819,7 +819,7 @@ namespace Obremex.Download
 
         private bool ExecuteCallbackFunction(object param)
         {
-            String url = "https://auth.vendor.example/ThirdPart/TestDownExe.aspx?ProductCode=" + this.ProductVersion;
+            String url = "https://auth.vendor.example/ThirdPart/TestDownExe.aspx?ProductCode=" + Global.ProductCode;
             string destFilePath = string.Format("{0}\\updateTemp.exe", Application.StartupPath);
 
             PIWebRequest request = new PIWebRequest();
@@ -1370,7 +1370,7 @@ namespace Obremex.Download
         }
         private void CheckVersion(bool isTip = false)
         {
-            string url = "https://auth.vendor.example/ThirdPart/GetUpdateInfo4Software.aspx?productCode=";
+            string url = "https://auth.vendor.example/ThirdPart/GetUpdateInfo4Software.aspx?productCode=" + Global.ProductCode;
 
             PIWebRequest request = new PIWebRequest();
             request.Timeout = 2000;
