@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Windows.Forms;
 using Obremex.CommonLib.App;
 using Obremex.Download.Album;
 using Xunit;
@@ -37,6 +38,22 @@ namespace Obremex.Download.Tests
             foreach (Template template in templates)
             {
                 Assert.NotNull(template.CreateSiteInstance(template.Number, null));
+            }
+        }
+        [Fact]
+        public void MainWindowOpensAsTrialWithEveryLicenceUnbought()
+        {
+            Global.IsTrial = true;
+            using (var form = new MainForm())
+            {
+                form.Show();
+                Application.DoEvents();
+
+                Assert.EndsWith("试用版本", form.Text);
+                var licences = (ListView)form.Controls.Find("lvBuyTemplate", true).Single();
+                Assert.Equal(Template.GetUsableTemplate(false).Count, licences.Items.Count);
+                Assert.All(licences.Items.Cast<ListViewItem>(), item => Assert.Equal("尚未购买", item.SubItems[1].Text));
+                form.Hide();
             }
         }
     }
