@@ -105,6 +105,7 @@ namespace Obremex.Download
             this.llHelp = new System.Windows.Forms.LinkLabel();
             this.llPrivateSetting = new System.Windows.Forms.LinkLabel();
             this.tsmiBuy = new System.Windows.Forms.ToolStripMenuItem();
+            this.tsmiMultiTask = new System.Windows.Forms.ToolStripMenuItem();
             this.panelFile.SuspendLayout();
             this.menuStrip1.SuspendLayout();
             this.SuspendLayout();
@@ -381,6 +382,7 @@ namespace Obremex.Download
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.会员功能ToolStripMenuItem,
             this.tsmiSetting,
+            this.tsmiMultiTask,
             this.tsmiBuy,
             this.更多功能ToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
@@ -493,6 +495,13 @@ namespace Obremex.Download
             this.tsmiBuy.Text = "购买";
             this.tsmiBuy.Click += new System.EventHandler(this.tsmiBuy_Click);
             // 
+            // tsmiMultiTask
+            // 
+            this.tsmiMultiTask.Name = "tsmiMultiTask";
+            this.tsmiMultiTask.Size = new System.Drawing.Size(80, 21);
+            this.tsmiMultiTask.Text = "多任务下载";
+            this.tsmiMultiTask.Click += new System.EventHandler(this.tsmiMultiTask_Click);
+            // 
             // MainForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
@@ -579,6 +588,7 @@ namespace Obremex.Download
         private System.Windows.Forms.ToolStripMenuItem tsmiLiveUpdate;
         private System.Windows.Forms.ToolStripMenuItem tsmiWebSite;
         private System.Windows.Forms.ToolStripMenuItem tsmiBuy;
+        private System.Windows.Forms.ToolStripMenuItem tsmiMultiTask;
 
         public MainForm()
         { 

@@ -71,7 +71,7 @@ namespace Obremex.Download.MultiTask
             }
             Template template = cbxTemplate.SelectedItem as Template;
             if (template == null) { return; }
-            // SelectedValue is the template Id because ValueMember is "Id".
+            // SelectedValue is the template Number because ValueMember is "Number".
             Site n1site = template.CreateSiteInstance(cbxTemplate.SelectedValue.ToString(), null);
             MultiTaskItem item = new MultiTaskItem();
             item.site = n1site;
@@ -337,8 +337,8 @@ namespace Obremex.Download.MultiTask
             }
             cbxTemplate.DataSource = list;
             cbxTemplate.DisplayMember = "Name";
-            cbxTemplate.ValueMember = "Id";
-            // If the stored Id matches no template, SelectedItem stays null and the first template
+            cbxTemplate.ValueMember = "Number";
+            // If the stored Number matches no template, SelectedItem stays null and the first template
             // is used.
             cbxTemplate.SelectedValue = Global.config.getValue("cbxTemplate");
             if (cbxTemplate.SelectedItem == null)
@@ -366,6 +366,19 @@ namespace Obremex.Download.MultiTask
         private void btnBatch_Click(object sender, EventArgs e)
         {
             New();
+        }
+
+        private void btnDelete_Click(object sender, EventArgs e)
+        {
+            foreach (DataGridViewRow row in dgvTask.SelectedRows)
+            {
+                MultiTaskItem item = listItems.GetValueByGroup("未完成").Find(i => i.dgvr == row);
+                if (item != null)
+                {
+                    listItems.Remove(item.md5);
+                }
+                dgvTask.Rows.Remove(row);
+            }
         }
 
         private void btnClear_Click(object sender, EventArgs e)

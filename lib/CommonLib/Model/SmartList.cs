@@ -70,6 +70,22 @@ namespace Obremex.CommonLib.Model
         }
 
         /// <summary>
+        /// Removes the entry under key, if any.
+        /// </summary>
+        public void Remove(string key)
+        {
+            lock (entries)
+            {
+                Entry entry;
+                if (byKey.TryGetValue(key, out entry))
+                {
+                    entries.Remove(entry);
+                    byKey.Remove(key);
+                }
+            }
+        }
+
+        /// <summary>
         /// Removes everything.
         /// </summary>
         public void Clear()
