@@ -184,8 +184,9 @@ namespace Obremex.Download.MultiTask
             if (!this.tbxUserInput.Text.EndsWith("\n"))
             {
                 this.tbxUserInput.Text += "\n";
-                // Setting Text moves the caret to the start, so it is put back at the end.
-                this.tbxUserInput.SelectionStart = this.tbxUserInput.Text.Length;
+                // Setting Text moves the caret to the start, so it is put back before the added
+                // newline, where the typing goes on.
+                this.tbxUserInput.SelectionStart = this.tbxUserInput.Text.Length - 1;
             }
         }
 
