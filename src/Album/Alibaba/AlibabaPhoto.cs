@@ -35,7 +35,7 @@ namespace Obremex.Download.Album.Alibaba
 					});
                 string pageContent = WebRequestHelper.getStringDataFromUrl(u, "", album.Parent.cc, Encoding.GetEncoding("gb2312"), 20000, true);
                 // Group 1 is the image src; group 2 is the rest of the img tag up to '>', which
-                // becomes the photo name through CheckName.
+                // becomes the photo name through CheckName, after the page number.
                 string pattern_1 = "\\$\\(\"\\.detail-proImg\"\\).html\\(\"<img\\s*src=\"\"([^\"]+)\"([^>]+)";
 
                 Match m_1 = Regex.Match(pageContent, pattern_1, RegexOptions.Singleline);
@@ -45,7 +45,7 @@ namespace Obremex.Download.Album.Alibaba
                     Photo photo = new AlibabaPhoto();
                     // The page number doubles as the photo id, so ids are unique within one album.
                     string photoId = photoIndex.ToString();
-                    photo.setPhotoInfo(album, photoId, photoIndex, m_1.Groups[1].Value, Photo.CheckName(m_1.Groups[2].Value, 80), "", "", null, "");
+                    photo.setPhotoInfo(album, photoId, photoIndex, m_1.Groups[1].Value, photoId + "_" + Photo.CheckName(m_1.Groups[2].Value, 80), "", "", null, "");
                     album.Parent.LastMessage = string.Format("加入下载列表 相册{0}/{1} {2} 图片：{3} / {4}", new Object[]
 					    {
 						    albumIndex,

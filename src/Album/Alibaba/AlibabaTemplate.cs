@@ -14,7 +14,8 @@ namespace Obremex.Download.Album.Alibaba
         {
             base.Name = "阿里巴巴";
             base.Number = "Alibaba";
-            base.Domain = "http://www.1688.com";
+            // A bare host: AlibabaPhoto puts "http://" in front of it.
+            base.Domain = "www.1688.com";
             base.Remark = "此分支需要天喜的账号（现在也可以用其他系统账号间接登录）方可使用。";
             base.UserInputText = "产品关键字(URL)：";
             base.UserInputTip = "例1：http://www.1688.com/page/searchcollection.htm?keywords=iPhone+6+手机壳";

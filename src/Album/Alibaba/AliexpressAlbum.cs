@@ -99,7 +99,7 @@ namespace Obremex.Download.Album.Alibaba
                     , index
                     , i
                     , m.Value
-                    , "0"
+                    , "主图" + index
                     , ""
                     , ""
                     , null
@@ -137,8 +137,8 @@ namespace Obremex.Download.Album.Alibaba
                     this.AddPhoto(Photo.createPhoto(album
                         , index
                         , i
-                        , name
                         , url
+                        , name
                         , ""
                         , ""
                         , null
@@ -154,17 +154,16 @@ namespace Obremex.Download.Album.Alibaba
         /// Duplicate addresses are skipped through the Hashtable, and i counts only distinct ones.
         /// Only src values beginning with "http" are kept.
         /// </summary>
-        private void createDescriptionPhoto4Aliexpress(Album album, string url)
+        private void createDescriptionPhoto4Aliexpress(Album album, string html)
         {
-            string desContent = WebRequestHelper.getStringDataFromUrl(url, "", album.Parent.cc, Encoding.GetEncoding("utf-8"), 20000, true);
             //<img src="http://img02.taobaocdn.com/imgextra/i2/T1j_ExXjBaXXbk9zHX_026.jpg" />
-            MatchCollection mcUrl = RegexHelper.Match(desContent, @"(?<=<img\ssrc="").+?(?="")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            MatchCollection mcUrl = RegexHelper.Match(html, @"(?<=<img\ssrc="").+?(?="")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             Hashtable htable = new Hashtable();
             int i = 1;
             foreach (Match m in mcUrl)
             {
-                string imgUrl = RegexHelper.MatchOnce(m.Value, @"http.+?(?="")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                if (!string.IsNullOrEmpty(imgUrl) && !htable.Contains(imgUrl))
+                string imgUrl = m.Value;
+                if (imgUrl.StartsWith("http") && !htable.Contains(imgUrl))
                 {
                     htable.Add(imgUrl, "");
                     string index = i.ToString();
@@ -172,7 +171,7 @@ namespace Obremex.Download.Album.Alibaba
                         , index
                         , i
                         , imgUrl
-                        , "0"
+                        , "描述图" + index
                         , ""
                         , ""
                         , null

@@ -178,9 +178,10 @@ namespace Obremex.Download.Album.Alibaba
             {
                 return;
             }
-            string aurl = String.Format(@"http://{0}.aliexpress.com/store/categoryMain.htm?sellerPk={1}&page=1&t=0.6814652604424495",
+            // "domain" is the scheme and host of the start address, as Init stores it.
+            string aurl = String.Format(@"{0}store/categoryMain.htm?sellerPk={1}&page=1&t=0.6814652604424495",
 
-                                        this.GetAttributeStringValue("seller.id"), shopIdMatch.Value);
+                                        this.GetAttributeStringValue("domain"), shopIdMatch.Groups["id"].Value);
 
             string html = webRequest.getStringData(aurl, null, Encoding.GetEncoding("utf-8"));
 
@@ -330,7 +331,7 @@ namespace Obremex.Download.Album.Alibaba
         /// </summary>
         private void detachAlbumsByCategoryPage(string content)
         {
-             Match mnas = Regex.Match(content, @"<li class=""item &quot;&gt;.+?</li>",
+             Match mnas = Regex.Match(content, @"<li class=""item"">.+?</li>",
                                              RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
              while (mnas.Success)

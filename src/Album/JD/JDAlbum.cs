@@ -112,10 +112,18 @@ namespace Obremex.Download.Album.JD
             //经验值文件读取说明
             string expRet = Obremex.CommonLib.Util.RegexHelper.MatchOnce(content, "(?<=allData = \\{).+(?=\\})", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
+            // The lookup service's host comes from the setting "JDFetchDcHost", 203.0.113.10 when
+            // unset.
+            string dcHost = Global.config.getValue("JDFetchDcHost");
+            if (string.IsNullOrEmpty(dcHost))
+            {
+                dcHost = "203.0.113.10";
+            }
+
             // The lookup link carries the text between "allData = {" and the last "}" on the page.
             // The match is greedy and may span lines. When there is no match, the SpuNo part is
             // left empty.
-            string exp = string.Format("http://203.0.113.10/jd.info/Handlers/JDInfo.ashx?Method=GetSpuInfo&BrandCode=999999&SpuNo={0}", expRet);
+            string exp = string.Format("http://{0}/jd.info/Handlers/JDInfo.ashx?Method=GetSpuInfo&BrandCode=999999&SpuNo={1}", dcHost, expRet);
 
             //加上经验文件
             a.AddPhotos(JDPhoto.createFetchDcPhoto(a,exp));

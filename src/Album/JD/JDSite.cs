@@ -164,13 +164,13 @@ namespace Obremex.Download.Album.JD
 
         /// <summary>
         /// Name is always assigned, even to an empty brand when neither source matches. Brand
-        /// lookup runs only when the Type attribute is "network".
+        /// lookup runs only when Init stored MallType "network".
         /// </summary>
         private void getBrandName(string content)
         {
             string brand = string.Empty;
 
-            if (this.Type == "network")
+            if (this.GetAttributeStringValue("MallType") == "network")
             {
                 string match = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(content, Regex.Escape("<span class=\"sp-brand\">品牌：") + "[^<]*" + Regex.Escape("</span>"));
 

@@ -31,7 +31,7 @@ namespace Obremex.Download.Album.Taobao
             {
                 html = site.webRequest.getStringData(previewAlbum.Url, site.cc, Encoding.GetEncoding("gbk"));
             }
-            album.Attributes.Add("primehtml", previewAlbum.Url);
+            album.Attributes.Add("TaobaoPhotoRefer", previewAlbum.Url);
             String albumName = "";
             //提取专辑名称
             string checkMatch = Global.config.getValue("albumnameparserule");
@@ -121,22 +121,22 @@ namespace Obremex.Download.Album.Taobao
                 album.AddPhotos(TaobaoPhoto.createMainPagePhoto(album, html));
             }
             ///////////////////////////////////////开始为专辑添加照片///////////////////////////////////
-            string searchType = Global.config.getValue("searchType");
-            string searchSku = Global.config.getValue("searchSku");
-            string searchDescription = Global.config.getValue("searchDescription");
-            // Only the exact value "否" turns a picture kind off. An empty or missing setting
+            string searchType = Global.config.getValue("Taobao.Setting.DownloadMainPhoto");
+            string searchSku = Global.config.getValue("Taobao.Setting.DownloadSKUPhoto");
+            string searchDescription = Global.config.getValue("Taobao.Setting.DownloadDescriptionPhoto");
+            // The settings dialog's "0" turns a picture kind off. An empty or missing setting
             // leaves it on.
-            if (searchType != "否")
+            if (searchType != "0")
             {
                 album.AddPhotos(TaobaoPhoto.createMainPhoto(album, html));
             }
             //sku的那些图片
-            if (searchSku != "否")
+            if (searchSku != "0")
             {
                 album.AddPhotos(TaobaoPhoto.createSkuPhoto(album, html));
             }
 
-            if (searchDescription != "否")
+            if (searchDescription != "0")
             {
                 if (taobaoSite.Type.Contains("海外代购"))
                 {

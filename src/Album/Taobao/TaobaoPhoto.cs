@@ -54,7 +54,7 @@ namespace Obremex.Download.Album.Taobao
                         if (!hashtable.Contains(text))
                         {
                             hashtable.Add(text, "");
-                            list.Add(createPhoto(album, text3, num, text, Strings.kPlainName));
+                            list.Add(createPhoto(album, text3, num, text, Strings.kPlainName + num));
                             // num advances only for new URLs, so ids run 1..n without gaps.
                             num++;
                         }
@@ -123,7 +123,7 @@ namespace Obremex.Download.Album.Taobao
         {
             List<Photo> list = new List<Photo>();
             _ = album.Parent;
-            Match match = Regex.Match(content, "(?<=<ul\\s+id=\\\"J_UlThumb\\\"\\s+class=\\\"tb-thumb\\\">)[^<]*?(?=</ul>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Match match = Regex.Match(content, "(?<=<ul\\s+id=\\\"J_UlThumb\\\"\\s+class=\\\"tb-thumb\\\">).*?(?=</ul>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!match.Success)
             {
                 return list;
@@ -131,7 +131,7 @@ namespace Obremex.Download.Album.Taobao
             int num = 1;
             // The match stops before the "_50x50q90.jpg" suffix, so the URL has no thumbnail size:
             // "//x/a.jpg_50x50q90.jpg" gives "//x/a.jpg".
-            MatchCollection matchCollection = RegexHelper.Match(match.Value, "(?<=<img\\s+src=[\"\\'])//[^\\.\\\"\\']*?(\\.[a-z]+)(?=_50x50q90\\.jpg[\"\\'][^>]*>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            MatchCollection matchCollection = RegexHelper.Match(match.Value, "(?<=<img\\s+src=[\"\\'])//[^\\\"\\']*?(\\.[a-z]+)(?=_50x50q90\\.jpg[\"\\'][^>]*>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             foreach (Match item in matchCollection)
             {
                 string text = item.Value;
@@ -140,7 +140,7 @@ namespace Obremex.Download.Album.Taobao
                     text = "https://g" + text;
                 }
                 string text2 = num.ToString();
-                list.Add(createPhoto(album, text2, num, text, Strings.kMainPhotoName));
+                list.Add(createPhoto(album, text2, num, text, Strings.kMainPhotoName + num));
                 num++;
             }
             return list;
@@ -173,8 +173,12 @@ namespace Obremex.Download.Album.Taobao
                 if (match3.Success)
                 {
                     // The title follows an extra underscore: title "Red" gives name "Sku__Red".
-                    // Without a title the name stays "Sku_".
+                    // Without a title the name is "Sku_" and the item's number.
                     text = text + "_" + match3.Value;
+                }
+                else
+                {
+                    text += num;
                 }
                 // Both patterns stop before the "_WxH" size suffix, so "//x/a.jpg_40x40.jpg"
                 // becomes "//x/a.jpg".
@@ -228,7 +232,7 @@ namespace Obremex.Download.Album.Taobao
                 {
                     hashtable.Add(text2, "");
                     string id = num.ToString();
-                    list.Add(createPhoto(album, id, num, text2, Strings.kDescriptionName));
+                    list.Add(createPhoto(album, id, num, text2, Strings.kDescriptionName + num));
                     num++;
                 }
             }
@@ -263,7 +267,7 @@ namespace Obremex.Download.Album.Taobao
                 {
                     hashtable.Add(text, "");
                     string id = num.ToString();
-                    list.Add(createPhoto(album, id, num, text, Strings.kDescriptionName));
+                    list.Add(createPhoto(album, id, num, text, Strings.kDescriptionName + num));
                     num++;
                 }
             }
@@ -327,7 +331,7 @@ namespace Obremex.Download.Album.Taobao
                                 text3 = "https://g" + text3;
                             }
                             text7 = num.ToString();
-                            list.Add(createPhoto(album, text7, num, text3, Strings.kMainPhotoName));
+                            list.Add(createPhoto(album, text7, num, text3, Strings.kMainPhotoName + num));
                             num++;
                         }
                     }
@@ -362,7 +366,7 @@ namespace Obremex.Download.Album.Taobao
                             text7 = "https://g" + text7;
                         }
                         id = num.ToString();
-                        list.Add(createPhoto(album, id, num, text7, "Sku_"));
+                        list.Add(createPhoto(album, id, num, text7, "Sku_" + num));
                         num++;
                     }
                 }
@@ -372,11 +376,16 @@ namespace Obremex.Download.Album.Taobao
         }
 
         /// <summary>
-        /// Optional values default to empty strings and a null date.
+        /// Optional values default to empty strings and a null date. Page addresses without a
+        /// scheme ("//host/a.jpg") get "http:".
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static Photo createPhoto(Album album, string id, int index, string url, string name, string extName = "", string urlBak = "", DateTime? dt = default(DateTime?), string description = "")
         {
+            if (url.StartsWith("//"))
+            {
+                url = "http:" + url;
+            }
             TaobaoPhoto taobaoPhoto = new TaobaoPhoto();
             taobaoPhoto.setPhotoInfo(album, id, index, url, name, extName, urlBak, dt, description);
             return taobaoPhoto;

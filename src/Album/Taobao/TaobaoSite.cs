@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -31,13 +32,15 @@ namespace Obremex.Download.Album.Taobao
         public override bool Init(string url)
         {
             Attributes.Clear();
+            url = getShopUrl(url);
 
             // Surffix is derived from the Domain attribute, so Domain has to be stored before the
             // next line reads it.
             this.SetAttributeStringValue("Domain", Obremex.CommonLib.Net.Uri.getDomain(url));
             this.SetAttributeStringValue("Surffix", Obremex.CommonLib.Net.Uri.getSuffix(Domain));
 
-            if (Domain.Contains("taobao.com"))
+            // The template's own shop address counts as a Taobao shop.
+            if (Domain.Contains("taobao.com") || url.StartsWith("http://" + CurrentTemplate.Domain))
             {
                 // "search_shop" also contains "shop", so this test must come before the plain
                 // "shop" test or search pages would be taken for shops.
@@ -95,6 +98,20 @@ namespace Obremex.Download.Album.Taobao
             // Other domains leave Type unset, so a later QueryAlbums returns false at its Type
             // check.
             return false;
+        }
+
+        public override List<string> getStartURL(string args)
+        {
+            return base.getStartURL(getShopUrl(args));
+        }
+
+        /// <summary>
+        /// The prompt asks for the shop's user_id alone, which goes after the template's shop
+        /// address. Any other input is taken as an address as it is.
+        /// </summary>
+        private string getShopUrl(string input)
+        {
+            return Regex.IsMatch(input, @"^\d+$") ? "http://" + CurrentTemplate.Domain + input : input;
         }
 
         /// <summary>
@@ -256,8 +273,8 @@ namespace Obremex.Download.Album.Taobao
             }
 
             bool isLogin = false;
-            // Setting "taobao_show_login" to "1" forces the login window for every page type.
-            string showLogin = Obremex.CommonLib.App.Global.config.getValue("taobao_show_login");
+            // "1" in the settings dialog's ForceLogin forces the login window for every page type.
+            string showLogin = Obremex.CommonLib.App.Global.config.getValue("Taobao.Setting.ForceLogin");
             if (showLogin == "1")
             {
                 isLogin = true;
@@ -502,7 +519,7 @@ namespace Obremex.Download.Album.Taobao
             // value also runs it.
             if (gatherLimitationForAlbumTaobao != "0")
             {
-                string newUrl = String.Format("http://shop{0}.taobao.com/category.htm", this.Domain);
+                string newUrl = String.Format("http://{0}/category.htm", this.Domain);
                 //生成大类
                 if (!string.IsNullOrEmpty(newUrl))
                 {
@@ -541,7 +558,7 @@ namespace Obremex.Download.Album.Taobao
             string gatherLimitationForAlbumTaobao = Obremex.CommonLib.App.Global.config.getValue("taobao_interval_of_every_download");
             if (gatherLimitationForAlbumTaobao != "0")
             {
-                string newUrl = String.Format("http://shop{0}.tmall.com/search.htm", this.Domain);
+                string newUrl = String.Format("http://{0}/search.htm", this.Domain);
                 //生成大类
                 if (!string.IsNullOrEmpty(newUrl))
                 {
@@ -745,23 +762,6 @@ namespace Obremex.Download.Album.Taobao
 
             //第一页
             detachAlbumsByCategoryPage(content, 1, categoryName, curIndex, totalCount);
-
-            //分页
-            Match pageName = Regex.Match(content, "<div class=\"page\"[^>]*>.*?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-
-            if (pageName.Success)
-            {
-                Match mnextpage = Regex.Match(pageName.Value, "<span class=\"page-next\"><a href[^<]*?>[^<]*?</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                if (mnextpage.Success)
-                {
-                    string strUrl = mnextpage.Value.Trim();
-                    if (!string.IsNullOrEmpty(strUrl))
-                    {
-                        //总页数
-                        int pageValue = int.Parse(strUrl);
-                    }
-                }
-            }
         }
 
         /// <summary>

@@ -97,16 +97,14 @@ namespace Obremex.Download.Album.Yupoo
                     Log.OutputInfo(content + " error:" + text);
                     continue;
                 }
-                // A page without this block is skipped. In the non-detail modes, its matched text
-                // also becomes the photo URL after "https:".
+                // A page without this block is skipped.
                 string text2 = "(?<=<div[^<]*class=\"showindex__children\">)(.*).(?=<div[^<]*>[^<]*</div>[^<]*</div>[^<]*<div[^<]*>)";
                 Match match = Regex.Match(content, text2, RegexOptions.Singleline);
                 if (!match.Success)
                 {
                     continue;
                 }
-                // In "detail" mode, this album__main section is the base for the per-photo JSON
-                // request.
+                // A page without this album__main section is skipped as well.
                 string text3 = "(?<=<div[^<]*class=\"album__main\" data-id=\"[^\"]*\">)(.*?).(?=<div[^<]*class=\"showimg__container\">)";
                 Match match2 = Regex.Match(content, text3, RegexOptions.Singleline);
                 if (!match2.Success)
@@ -161,7 +159,7 @@ namespace Obremex.Download.Album.Yupoo
                         {
                             string text11 = string.Format("album captured from yumpo: {0}/({1}/{2}/{3}/{4})", albumIndex, album.Parent.SelectedAlbums.Count, text10, num2, previewAlbum.PhotoCount);
                             album.Parent.LastMessage = text11;
-                            string text12 = string.Format("{0}/json", match2.Value, match4.Value);
+                            string text12 = string.Format("{0}/json", match4.Value);
                             string stringDataFromUrl = WebRequestHelper.getStringDataFromUrl(text12, "", album.Parent.cc, true);
                             // This takes the "o" value from the per-photo JSON. A second
                             // http_sleep follows, so "detail" mode waits once per photo as well as
@@ -179,12 +177,12 @@ namespace Obremex.Download.Album.Yupoo
                             if (value3 == "download")
                             {
                                 album.Parent.LastMessage = $"album captured from yumpo: {albumIndex}/({album.Parent.SelectedAlbums.Count}/{text10}/{num2}/{previewAlbum.PhotoCount})";
-                                text9 = string.Format("https:{0}", match.Value, match6.Value);
+                                text9 = string.Format("https:{0}", match6.Value);
                             }
                             else
                             {
                                 album.Parent.LastMessage = $"album captured from yumpo: {albumIndex}/({album.Parent.SelectedAlbums.Count}/{text10}/{num2}/{previewAlbum.PhotoCount})";
-                                text9 = string.Format("https:{0}", match.Value, match6.Value);
+                                text9 = string.Format("https:{0}", match6.Value);
                             }
                         }
                         // data-src is used as the referer, and data-origin-src is passed alongside

@@ -352,8 +352,8 @@ namespace Obremex.Download.Album.Yupoo
                     // read.
                     album.Index = (this.PreviewAlbums.Count+list.Count + 1);
                     album.Id = m5.Value;
-                    // Url is Domain followed directly by the href.
-                    album.Url = this.CurrentTemplate.Domain + m2.Value;
+                    // The href is taken relative to the listing page.
+                    album.Url = new System.Uri(new System.Uri(url), m2.Value).AbsoluteUri;
                     album.ClassName = className;
                     album.PreviewUrl = m4.Value;
                     album.AuthMode = AuthMode.Public;
