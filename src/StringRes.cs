@@ -24,9 +24,9 @@ namespace Obremex.Download
         public const string 属性_UserId = "UserId";
 
         /// <summary>
-        /// 纯数字判断：匹配任意一个非数字字符。没有匹配说明输入是纯数字（用户ID）
+        /// 纯数字判断：整个输入都是数字（用户ID）
         /// </summary>
-        public const string 正则_纯数字 = @"\D";
+        public const string 正则_纯数字 = @"^\d+$";
 
         #endregion
 
@@ -73,9 +73,9 @@ namespace Obremex.Download
         public const string 地址_包含_相册ID_作者ID = "http://my.poco.cn/album/album_list.htx&{0}";
 
         /// <summary>
-        /// 相册图片列表，{0}=相册ID，{1}=用户ID
+        /// 相册图片列表，{0}=相册ID，{1}=用户ID，{2}=页码（从1起）
         /// </summary>
-        public const string 地址_拼装_查询相册 = "http://my.poco.cn/album/album_show.htx&album_id={0}&user_id={1}";
+        public const string 地址_拼装_查询相册 = "http://my.poco.cn/album/album_show.htx&album_id={0}&user_id={1}&p={2}";
 
         /// <summary>
         /// 大图页，{0}=正则_SpaceAlbum图片名称 取到的图片文件名

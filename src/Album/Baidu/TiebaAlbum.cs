@@ -96,7 +96,7 @@ namespace Obremex.Download.Album.Baidu
                             break;
                         string fname = fnameJvalue.Value as string;
                         string orgPostPage = string.Format("http://tieba.baidu.com/p/{0}?pn=1", tid);
-                        this.AddPhoto(TiebaPhoto.createPhoto(this, tid, (int)order, orgPostPage, fname, "", "", null,""));
+                        this.AddPhoto(TiebaPhoto.createPhoto(this, tid, (int)order, fname, orgPostPage, "", "", null,""));
 
                         // Shows album position among the selection, then the entry index within
                         // the current reply against photoCount.

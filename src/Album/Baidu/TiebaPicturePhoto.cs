@@ -25,13 +25,13 @@ namespace Obremex.Download.Album.Baidu
             // sample-quality images.
             bool needQuality = (quality == "no" ? false : true);
 
-            string username = album.Parent.GetAttributeStringValue("贴吧ID");
+            string username = album.Parent.GetAttributeStringValue("BD_USER_ID_URL_ENCODE");
             string indexUrl = String.Format("http://photo.tieba.baidu.com/photo/h?kw={0}&un={1}{2}", username, album.Id, needQuality ? "&quality=sample" : "");
             string refer = String.Format("http://photo.tieba.baidu.com/photo/u?un={0}&id={1}", username, album.Id);
             string html = WebRequestHelper.getStringDataFromUrl(indexUrl, refer, album.Parent.cc, true);
             if (string.IsNullOrEmpty(html))
                 return;
-            string regionPhotoCount = RegexHelper.MatchOnce(html, "现在(.*?)/(.*?)张图片</span>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string regionPhotoCount = RegexHelper.MatchOnce(html, "现在.*?/(.*?)张图片</span>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (string.IsNullOrEmpty(regionPhotoCount))
                 return;
             // int.Parse throws if the matched text is not a plain integer, and nothing in this
@@ -82,7 +82,6 @@ namespace Obremex.Download.Album.Baidu
                         string picUrl = RegexHelper.MatchOnce(match.Value, @"photo_url"":""(.*?)""", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         if (string.IsNullOrEmpty(picUrl))
                             continue;
-                        string photoName = RegexHelper.MatchOnce(match.Value, "title:\"(.*?)\"", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         album.Parent.LastMessage = String.Format("({0}/{1})正在获取专辑“{2}”第{3}/{4}张图片的信息..."
                                    , albumIndex, album.Parent.SelectedAlbums.Count, album.Name, photoIndex, photoCount);
                         string countPicUrl = picUrl;
@@ -90,7 +89,7 @@ namespace Obremex.Download.Album.Baidu
                         // startPicId only moves forward for entries that have a photo URL.
                         startPicId = picId;
                         album.AddPhoto(Photo.createPhoto(album, countPicUrl, photoIndex, string.Format("{0}", picUrl),
-                             photoName, "", "", null, ""));
+                             picId, "", "", null, ""));
                         // photoIndex counts added photos only, so skipped or duplicate entries
                         // leave no gaps.
                         photoIndex++;

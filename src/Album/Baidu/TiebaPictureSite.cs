@@ -125,14 +125,13 @@ namespace Obremex.Download.Album.Baidu
                 {
                     return false;
                 }
-                // The stored ID is the whole match, including the uid= text and the quotes, not
-                // just the digits. A page without it fails the query.
-                Match matchUid = Regex.Match(htmlContent, @"uid=""\d+""");
+                // The stored ID is the digits of uid="…". A page without it fails the query.
+                Match matchUid = Regex.Match(htmlContent, @"uid=""(\d+)""");
                 if (!matchUid.Success)
                 {
                     return false;
                 }
-                _id = matchUid.Value;
+                _id = matchUid.Groups[1].Value;
             }
             else
             { 

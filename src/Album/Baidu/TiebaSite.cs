@@ -160,7 +160,6 @@ namespace Obremex.Download.Album.Baidu
                 return;
             }
 
-            string qqNumber = this.Attributes["QQ"].ToString(); ;
             //取图片部分
             for (System.Text.RegularExpressions.Match imgMatch = System.Text.RegularExpressions.Regex.Match(alltieMatch.Value, @"(?<=<li>).+?(?=</li>)", System.Text.RegularExpressions.RegexOptions.Singleline);
                 imgMatch.Success; imgMatch = imgMatch.NextMatch())

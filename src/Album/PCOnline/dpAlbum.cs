@@ -22,7 +22,7 @@ namespace Obremex.Download.Album.PCOnline
 
             int index = 1;
             String listContent = site.piwr.getStringData(previewAlbum.Url, site.cc, Encoding.GetEncoding(TemplateConfig.getPageEncoding()));
-            Match albumMatch = Regex.Match(listContent, "<!-- 520图片 -->[.\\r\\n\\w\\W]+?<!-- 520图片[END] -->", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            Match albumMatch = Regex.Match(listContent, "<!-- 520图片 -->[.\\r\\n\\w\\W]+?<!-- 520图片\\[END\\] -->", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             while (albumMatch.Success)
             {
                 string content = albumMatch.Value;
@@ -35,10 +35,10 @@ namespace Obremex.Download.Album.PCOnline
                 Match imgTitleMatch = Regex.Match(content, "<div class=\"title\">[\\r\\n\\t]*<input type=\"hidden\" value=\"(.+)\" />", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (imgTitleMatch.Success && !string.IsNullOrEmpty(imgTitleMatch.Value))
                 {
-                    String title = imgTitleMatch.Value.Replace("\r\n", "");
+                    String title = imgTitleMatch.Groups[1].Value.Replace("\r\n", "");
 
                     String title_format = index.ToString();
-                    album.AddPhoto(Photo.createPhoto(album, title_format, index, title, imgSrc, "", "", null, ""));
+                    album.AddPhoto(Photo.createPhoto(album, title_format, index, imgSrc, title, "", "", null, ""));
                     album.Parent.LastMessage = string.Format("抓取结果, 第 {0}/{1} 相册, 【{2}】相册中第 {3} 个图片, 链接为{4}", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, index, "");
                     index++;
                 }

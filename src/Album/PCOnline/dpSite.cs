@@ -118,12 +118,12 @@ namespace Obremex.Download.Album.PCOnline
             Match userIdMatch = Regex.Match(userInfoMatch.Value, "<input [^>]+?id=\"name\"[^>]*?value=\"([^\"]*)\"[^>]*?>");
             if (userIdMatch.Success)
             {
-                this.SetAttributeStringValue("user_id", userIdMatch.Value);
+                this.SetAttributeStringValue("user_id", userIdMatch.Groups[1].Value);
             }
             // 获取用户名称
             if (string.IsNullOrEmpty(this.UserId)) return;
-            Match uNickNameMatch = Regex.Match(userInfoMatch.Value, "<div class=\"baseinfo_Nickname\">[\\w\\.\\r\\n\\t\u4e00-\u9fa5/]+<span class=\"userid\">ID:(.+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            this.Name = "galdemex-" + (uNickNameMatch.Success ? uNickNameMatch.Value : this.UserId);
+            Match uNickNameMatch = Regex.Match(userInfoMatch.Value, "<div class=\"baseinfo_Nickname\">([\\w\\.\\r\\n\\t\u4e00-\u9fa5/]+)<span class=\"userid\">ID:(.+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            this.Name = "galdemex-" + (uNickNameMatch.Success ? uNickNameMatch.Groups[1].Value.Trim() : this.UserId);
             // 用户相册列表第1页
             this.getAlbums(content_photo);
             // 相册总数
@@ -132,7 +132,7 @@ namespace Obremex.Download.Album.PCOnline
             {
                 return;
             }
-            String Sectotal = albumTotalMatch.Value;
+            String Sectotal = albumTotalMatch.Groups[1].Value;
             if (string.IsNullOrEmpty(Sectotal)) return;
             int totalSec = int.Parse(Sectotal);
             int recordPerPage = 16;

@@ -44,7 +44,7 @@ namespace Obremex.Download.Album.Poco
                 site.webRequest.Refer = refUrl;
                 site.webRequest.IsAllowAutoRedirect = true;
                 site.webRequest.SetHeaderValue("Cookie", cookieHeader);
-                string html = site.webRequest.getStringData(currentUrl, site.cc, "&Refer=http://plus.poco.cn/act/ActDetailPhotos.aspx?AlbumUid=="+site.UserId, 2);
+                string html = site.webRequest.getStringData(currentUrl, site.cc, site.CurrentTemplate.CharSet, 2);
                 if (!string.IsNullOrEmpty(html))
                 {
                     Match m0 = Regex.Match(html, @"<ul id=""picList2"" class=""temp_li"">(.*?)</ul>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -62,20 +62,20 @@ namespace Obremex.Download.Album.Poco
                                 string downUrl = RegexHelper.MatchOnce(item, @"592""下载原图", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                                 string demo = RegexHelper.MatchOnce(item, @"592"">下载原图</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                                 demo = HtmlHelper.removeHtmlCode(demo);
-                                string sourceUrl = RegexHelper.MatchOnce(item, @"<a class=""d-pic"" href=""http(.*?)target=""_blank"">", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                                string sourceUrl = RegexHelper.MatchOnce(item, @"<a class=""d-pic"" href=""(http.*?)target=""_blank"">", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                                 // Only items with a "d-pic" link become photos, so photoIndex
                                 // counts added photos, not list items.
                                 if (!string.IsNullOrEmpty(sourceUrl))
                                 {
                                      // Cut to the text up to the closing quote when that matches.
                                      // Otherwise the first match is kept.
-                                     string temp= RegexHelper.MatchOnce(sourceUrl, @"http(.*?)""", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                                     string temp= RegexHelper.MatchOnce(sourceUrl, @"(http.*?)""", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                                      if (!string.IsNullOrEmpty(temp))
                                      {
                                          sourceUrl = temp;
                                      }
 
-                                    newAlbum.AddPhoto(Photo.createPhoto(newAlbum, downUrl,  photoIndex, sourceUrl, demo, "", "", null, ""));
+                                    newAlbum.AddPhoto(Photo.createPhoto(newAlbum, downUrl,  photoIndex, sourceUrl, demo + photoIndex, "", "", null, ""));
                                     site.LastMessage = string.Format("正在生成任务 专辑（{0}/{1}）：{2}\t照片{3}", albumIndex, site.SelectedAlbums.Count, newAlbum.Name, photoIndex);
                                     photoIndex++;  
                                 }

@@ -109,7 +109,8 @@ namespace Obremex.Download.Album.Poco
         {
             string url = string.Format("http://act.poco.cn/act/ActDetailAlbumsAjax.aspx?album_uid={0}&page_index={1}", this.UserId, page_index);
 
-            string html = this.webRequest.getStringData(url, this.cc, string.Format("&Refer={0}", url), 2);
+            this.webRequest.Refer = url;
+            string html = this.webRequest.getStringData(url, this.cc, CurrentTemplate.CharSet, 2);
 
             // An empty or failed response ends paging and keeps the previews already added.
             if (string.IsNullOrEmpty(html))
@@ -125,15 +126,13 @@ namespace Obremex.Download.Album.Poco
                 if (string.IsNullOrEmpty(href)) { continue; }
                 Match m1 = Regex.Match(href, @"class_id=([\d]+)");
                 if (!m1.Success) { continue; }
-                Match m2 = Regex.Match(href, @"<li [\w\W]+?>([\w\W]+)</li>");
+                Match m2 = Regex.Match(item, @"<li [\w\W]+?>([\w\W]+)</li>");
                 if (!m2.Success) { continue; }
                 Match m3 = Regex.Match(href, @"src=""([\w\W]+?jpg)""");
                 if (!m3.Success) { continue; }
-                // These are whole-match values, so Id holds the "class_id=…" text and PreviewUrl
-                // holds the "src=\"…jpg\"" text, not only the captured parts.
-                string class_id = m1.Value;
-                string class_name = m2.Value;
-                string cover= m3.Value;
+                string class_id = m1.Groups[1].Value;
+                string class_name = HtmlHelper.removeHtmlCode(m2.Groups[1].Value);
+                string cover= m3.Groups[1].Value;
 
                 PreviewAlbum previewAlbum = new PreviewAlbum();
                 previewAlbum.Name = class_name;
@@ -161,7 +160,7 @@ namespace Obremex.Download.Album.Poco
                     string item = mh.Value;
 
                     if (string.IsNullOrEmpty(item)) { continue; }
-                    string class_id = RegexHelper.MatchOnce(item, "class_id=\\d+", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    string class_id = RegexHelper.MatchOnce(item, "class_id=(\\d+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     if (string.IsNullOrEmpty(class_id)) { continue; }
                     string href = RegexHelper.MatchOnce(item, "<a href[\\W\\w]+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     if (string.IsNullOrEmpty(href)) { continue; }

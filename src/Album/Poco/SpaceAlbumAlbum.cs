@@ -40,11 +40,11 @@ namespace Obremex.Download.Album.Poco
             int photoIndex = 1;
 
             // The cookie string is read once and reused for every page request.
-            string tmpCookies = site.getCookieString(StringRes.请求头_Cookie);
+            string tmpCookies = site.getCookieString(StringRes.域名_SpaceAlbum_com);
 
             for (int i = 1; i <= pageCount; i++)
             {
-                string queryUrl = string.Format(StringRes.地址_拼装_查询相册, album.Id, site.UserId);
+                string queryUrl = string.Format(StringRes.地址_拼装_查询相册, album.Id, site.UserId, i);
 
                 site.webRequest.IsManualPostCookie = true;
                 site.webRequest.Refer = site.MainPageUrl;

@@ -52,10 +52,9 @@ namespace Obremex.Download.Album.Poco
             string testString = string.Empty;
             string aibumId = String.Empty;
 
-            // When the 正则_纯数字 pattern finds no match, the input is stored as the user id as is and
-            // accepted.
+            // Input of digits only (正则_纯数字) is stored as the user id as is and accepted.
             Match m = Regex.Match(args, StringRes.正则_纯数字);
-            if (!m.Success)
+            if (m.Success)
             {
                 this.SetAttributeStringValue(StringRes.属性_UserId, args);
                 return true;
@@ -261,7 +260,7 @@ namespace Obremex.Download.Album.Poco
                                     // referer.
                                     webRequest.IsManualPostCookie = true;
                                     webRequest.Refer = MainPageUrl;
-                                    webRequest.SetHeaderValue(StringRes.请求头_Cookie, getCookieString(StringRes.请求头_Cookie));
+                                    webRequest.SetHeaderValue(StringRes.请求头_Cookie, getCookieString(StringRes.域名_SpaceAlbum_com));
                                     string returnData = webRequest.getStringData(authUrl, cc, StringRes.编码_GBK, 2);
                                     if (!String.IsNullOrEmpty(returnData))
                                     {
@@ -279,14 +278,14 @@ namespace Obremex.Download.Album.Poco
 
 
                             PreviewAlbum tmpAlbum = new PreviewAlbum();
-                            tmpAlbum.Name = tmpStringUrl;
+                            tmpAlbum.Name = albumName;
                             tmpAlbum.Id = tmpId.ToString();
                             // 1-based, and it keeps counting across pages because PreviewAlbums is
                             // not cleared during recursion.
                             tmpAlbum.Index = this.PreviewAlbums.Count + 1;
                             tmpAlbum.ClassName = StringRes.网站名_空间相册;
                             tmpAlbum.Url = "";
-                            tmpAlbum.PreviewUrl = albumName;
+                            tmpAlbum.PreviewUrl = tmpStringUrl;
                             // Int32.Parse throws on a count that is not a plain integer or is too
                             // large, which ends the whole listing.
                             tmpAlbum.PhotoCount = Int32.Parse(tmpCount);

@@ -50,7 +50,8 @@ namespace Obremex.Download.Album.RenRen
 
 				if (!string.IsNullOrEmpty(data) && data.StartsWith("String.prototype.json=function(){return("))
 				{
-					JObject jo = JObject.Parse(data);
+					// The JSON sits between the 40-character prefix and the last ')'.
+					JObject jo = JObject.Parse(data.Substring(40, data.LastIndexOf(')') - 40));
 					if (jo != null)
 					{
 						JObject json = jo;

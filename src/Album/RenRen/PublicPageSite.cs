@@ -63,11 +63,13 @@ namespace Obremex.Download.Album.RenRen
 
             string pattern = @"^(https?\://)?(photo.renren.com)/";
             Match m = Regex.Match(args, pattern);
-            // Any input not starting with the photo host is taken as a user id as it stands, e.g.
+            // Any input not starting with the photo host is taken as a user id: the gid of a
+            // public-page address such as the template's sample, else the input as it stands, e.g.
             // "12345" gives .../photo/12345/albumlist/v7#albums?sortby=1.
             if (!m.Success)
             {
-                Attributes.Add("UserId", args);
+                Match gid = Regex.Match(args, @"[?&]gid=(\d+)");
+                Attributes.Add("UserId", gid.Success ? gid.Groups[1].Value : args);
                 MainPageUrl = string.Format("http://photo.renren.com/photo/{0}/albumlist/v7#albums?sortby=1", this.UserId);
                 this.Name = this.CurrentTemplate.Name + " " + this.UserId.ToString(); //默认会被地址入口页面的title替换
                 return true;

@@ -94,7 +94,7 @@ namespace Obremex.Download.Album.RenRen
                                         Match match_src = Regex.Match(match_Blog.Value, "((\"original\")|('original')):\"((http://(.+?)(.jpg))|(http://(.+?)(.jpeg))|(http://(.+?)(.gif))|(http://(.+?)(.png)))\"", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                                         if (match_src.Success)
                                         {
-                                            fullsize_url = match_src.Value;
+                                            fullsize_url = match_src.Groups[4].Value;
                                         }
                                     }
                                 }
@@ -108,7 +108,7 @@ namespace Obremex.Download.Album.RenRen
 
                                 string photo_index = photoIndex.ToString();
 
-                                album.AddPhoto(Photo.createPhoto(album, photo_index, photoIndex, fullsize_url, photo_url, "", photo_name, null,""));
+                                album.AddPhoto(Photo.createPhoto(album, photo_index, photoIndex, fullsize_url, photo_url, "", photo_url, null,""));
                                 // The progress text shows the album's place among the selected
                                 // albums, then the photo number against the count the preview
                                 // reported.

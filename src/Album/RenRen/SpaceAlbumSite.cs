@@ -101,7 +101,7 @@ namespace Obremex.Download.Album.RenRen
             {
                 this.webRequest.IsAllowAutoRedirect = true;
                 this.webRequest.IsManualPostCookie = true;
-                this.webRequest.SetHeaderValue("Cookie", this.getCookieString("http://id.change.com/"));
+                this.webRequest.SetHeaderValue("Cookie", this.getCookieString("id.change.com"));
                 string result = this.webRequest.getStringData(args, this.cc, "utf-8", 2);
                 if (!string.IsNullOrEmpty(result))
                 {

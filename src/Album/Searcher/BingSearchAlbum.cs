@@ -67,8 +67,6 @@ namespace Obremex.Download.Album.Searcher
                 // The match advances before the checks below, so the continue statements never
                 // revisit the same item.
                 mItem = mItem.NextMatch();
-                Match mtime =Regex.Match(htmlItem, @"<span class=""news_dt"">(.|\n)*?</span>");
-                string sTime = mtime.Success ? mtime.Value : "";
                 // Only links beginning with "http:" are captured. Any other item gives an empty
                 // URL and is skipped.
                 Match mURL = Regex.Match(htmlItem, @"(?<=<a\shref="")http:(.|\n)*?(?="")");
@@ -86,7 +84,7 @@ namespace Obremex.Download.Album.Searcher
                 int itemIndex =  startIndex + indexCount+1;
                 string itemId = itemIndex.ToString();
                 BingSearchPhoto photo = new BingSearchPhoto();
-                photo.setPhotoInfo(this, itemId, itemIndex, sURL, sTime, "","",null,"");
+                photo.setPhotoInfo(this, itemId, itemIndex, sURL, itemId, "","",null,"");
                 AddPhoto(photo);
                 indexCount++;
             }

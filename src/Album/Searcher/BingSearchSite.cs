@@ -6,6 +6,7 @@ using Obremex.CommonLib.Util;
 using Obremex.Download.Gather;
 using Obremex.Download.Tools;
 using System;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Web;
@@ -43,15 +44,16 @@ namespace Obremex.Download.Album.Searcher
             {
                 return false;
             }
-            string value = Global.config.getValue("BingQueryImageCountPerKeyword");
+            // The count is the settings dialog's 最大抓取数; BingSearchAlbum reads it as MaxPhotoCount.
+            string value = Global.config.getValue("SpiderMaxPictureCount");
             // A missing count defaults to 5 and is written back to the configuration. A
             // non-numeric stored value makes int.Parse throw.
             if (string.IsNullOrEmpty(value))
             {
                 value = "5";
-                Global.config.setValue("BingQueryImageCountPerKeyword", value, true);
+                Global.config.setValue("SpiderMaxPictureCount", value, true);
             }
-            SetAttributeIntValue("BingQueryImageCountPerKeyword", int.Parse(value));
+            SetAttributeIntValue("MaxPhotoCount", int.Parse(value));
             UserArgs = args;
             return num;
         }
@@ -65,11 +67,9 @@ namespace Obremex.Download.Album.Searcher
             int num = 1;
             int num2 = 35;
             AlbumCount = array.Length;
-            string value = Global.config.getValue("FilterImageSizeWidth");
-            string value2 = Global.config.getValue("FilterImageSizeHeight");
-            string value3 = Global.config.getValue("FilterImageColor");
-            string value4 = Global.config.getValue("FilterImageType");
-            string value5 = Global.config.getValue("FilterImageLayout");
+            // The filters the settings dialog stores, e.g. "imagesize:Large", joined with '+'.
+            string filters = string.Join("+", new string[] { Global.config.getValue("Bing_imagesize"), Global.config.getValue("Bing_color"),
+                Global.config.getValue("Bing_style"), Global.config.getValue("Bing_Format"), Global.config.getValue("Bing_Face") }.Where(f => !string.IsNullOrEmpty(f)));
             string[] array2 = array;
             foreach (string text in array2)
             {
@@ -84,9 +84,9 @@ namespace Obremex.Download.Album.Searcher
                     // A preview entry is added for every non-empty keyword even when createAlbum
                     // returns null, so previews can outnumber Albums.
                     SelectedAlbums.Add(new PreviewAlbum());
-                    // The keyword is URL-encoded as UTF-8; the filter values are inserted
-                    // unencoded.
-                    string url = string.Format("{6}/images/async?q={0}&first={1}&cw=1029&ch=598&relp={2}&tsc=ImageBasicHover&datsrc=I&layout=RowBased&mmasync=1&dgState=x*175_y*848_h*199_c*4_i*106_r*0&IG=0D6AD6CBAF43430EA716510605DFFAC8&SFX={3}&iid=images.5731&width={4}&height={5}&iss=1&adlt=moderate&insightsToken=ccid_HsTHn1fx*cp_IIrklzPxYCNC_sw_24*qs_WebP16QsAsnouncements*pn_2", HttpUtility.UrlEncode(text, Encoding.GetEncoding("utf-8")), num2, value, value2, value3, value4, value5);
+                    // The keyword and the filters are URL-encoded as UTF-8. first stays a {0}
+                    // placeholder that BingSearchAlbum fills with each page's offset.
+                    string url = string.Format("{0}/images/async?q={1}&first={{0}}&cw=1029&ch=598&relp={2}&tsc=ImageBasicHover&datsrc=I&layout=RowBased&mmasync=1&dgState=x*175_y*848_h*199_c*4_i*106_r*0&IG=0D6AD6CBAF43430EA716510605DFFAC8&SFX=1&iid=images.5731&qft={3}&iss=1&adlt=moderate&insightsToken=ccid_HsTHn1fx*cp_IIrklzPxYCNC_sw_24*qs_WebP16QsAsnouncements*pn_2", CurrentTemplate.Domain, HttpUtility.UrlEncode(text, Encoding.GetEncoding("utf-8")), num2, HttpUtility.UrlEncode(filters, Encoding.GetEncoding("utf-8")));
                     Album album = BingSearchAlbum.createAlbum(this, text, url, num2, num);
                     if (album != null)
                     {

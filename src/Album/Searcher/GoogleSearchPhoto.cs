@@ -36,7 +36,7 @@ namespace Obremex.Download.Album.Searcher
                 Match match2 = Regex.Match(value, pattern2);
 				// The thumbnail src is used as the referer, or "" when absent.
 				string refererUrl = match2.Success ? match2.Value : "";
-                string pattern3 = "(?<=href=\"/imgres\\?imgurl\\=)(.(?!&(imgrefurl|amp;imgrefurl)))*[^\"]*";
+                string pattern3 = "(?<=href=\"/imgres\\?imgurl\\=).*?(?=&(imgrefurl|amp;imgrefurl)|\")";
                 Match match3 = Regex.Match(value, pattern3);
 				string text = match3.Success ? match3.Value : "";
                 // Candidates with no imgurl, or ending in .gif or .pdf, are skipped and do not

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text;
 using System.Web;
 using Obremex.CommonLib.App;
@@ -38,15 +39,16 @@ namespace Obremex.Download.Album.Searcher
 			{
 				return false;
 			}
-            string value = Global.config.getValue("searcher_google_perpage_count");
+            // The count is the settings dialog's 采集数量; GoogleSearchAlbum reads it as photo_count.
+            string value = Global.config.getValue("SpiderMaxPictureCount");
 			if (string.IsNullOrEmpty(value))
 			{
-                // A missing per-page count is defaulted to 10 and written back to config.
+                // A missing count is defaulted to 10 and written back to config.
                 // int.Parse throws on a non-numeric stored value.
                 value = "10";
-                Global.config.setValue("searcher_google_perpage_count", value, true);
+                Global.config.setValue("SpiderMaxPictureCount", value, true);
 			}
-            SetAttributeIntValue("google_perpage_count", int.Parse(value));
+            SetAttributeIntValue("photo_count", int.Parse(value));
 			UserArgs = args;
 			return result;
 		}
@@ -65,46 +67,15 @@ namespace Obremex.Download.Album.Searcher
             int num = 1;
             int maxPhotoCount = 100;
             AlbumCount = array.Length;
-            int imageType = 0;
-            int minWidth = 0;
-            int minHeight = 0;
-            int? settingIntValue = GetSettingIntValue("google_image_type");
-            if (settingIntValue.HasValue)
-            {
-                imageType = settingIntValue.Value;
-                // Minimum width and height are only read when the image type is -1; otherwise both
-                // stay 0.
-                if (imageType == -1)
-                {
-                    int? settingIntValue2 = GetSettingIntValue("google_image_width");
-                    if (settingIntValue2.HasValue)
-                    {
-                        minWidth = settingIntValue2.Value;
-                    }
-                    int? settingIntValue3 = GetSettingIntValue("google_image_height");
-                    if (settingIntValue3.HasValue)
-                    {
-                        minHeight = settingIntValue3.Value;
-                    }
-                }
-            }
-            int preferred = 0;
-            int? settingIntValue4 = GetSettingIntValue("google_image_prefered");
-            if (settingIntValue4.HasValue)
-            {
-                preferred = settingIntValue4.Value;
-            }
+            // The filters the settings dialog stores, e.g. "isz:l" or "ic:specific,isc:red", joined
+            // into tbs.
+            string filters = string.Join(",", new string[] { Global.config.getValue("GoogleImageSize"), Global.config.getValue("ImageColor"),
+                Global.config.getValue("ImageStyle"), Global.config.getValue("ImageFormat"), Global.config.getValue("GoogleFaceType") }.Where(f => !string.IsNullOrEmpty(f)));
             string value = Global.config.getValue("google_image_safesearch");
             if (string.IsNullOrEmpty(value))
             {
                 // Safe search defaults to "off" when it is not configured.
                 value = "off";
-            }
-            int suggestDetail = 0;
-            int? settingIntValue5 = GetSettingIntValue("google_suggest_detail");
-            if (settingIntValue5.HasValue)
-            {
-                suggestDetail = settingIntValue5.Value;
             }
             foreach (string item in array)
             {
@@ -115,9 +86,10 @@ namespace Obremex.Download.Album.Searcher
                 if (!string.IsNullOrEmpty(item))
                 {
                     SelectedAlbums.Add(new PreviewAlbum());
-                    string url = string.Format("https://www.google.com/search?tbs=isz:lt,islt:{0}mp,iar:{7},ift:{3},sur:{4},imagesize:{5}x{6},sur:{4},safe:{8}&q={2}&tbm=isch&ijn={1}&start={3}&asearch=ichunk&async=_id:rg_s,_pms:s,_fmt:pc",
-                        new object[] { HttpUtility.UrlEncode(item, Encoding.GetEncoding("utf-8")), maxPhotoCount, imageType, minWidth,
-                        minHeight, preferred, value, suggestDetail });
+                    // ijn and start stay {0} and {1} placeholders that GoogleSearchAlbum fills for
+                    // each page.
+                    string url = string.Format("https://www.google.com/search?tbs={0}&safe={1}&q={2}&tbm=isch&ijn={{0}}&start={{1}}&asearch=ichunk&async=_id:rg_s,_pms:s,_fmt:pc",
+                        HttpUtility.UrlEncode(filters, Encoding.GetEncoding("utf-8")), value, HttpUtility.UrlEncode(item, Encoding.GetEncoding("utf-8")));
                     Album googleSearchAlbum = GoogleSearchAlbum.createAlbum(this, item, url, maxPhotoCount, num);
                     // A null album is not added, but its keyword still consumes an index.
                     if (googleSearchAlbum != null)
