@@ -340,14 +340,14 @@ namespace Obremex.Download.Album.Netease
                     continue;
                 //02.获取当期照片链接
                 string sub_url = RegexHelper.MatchOnce(img_raw, @" href=" + "\"" + @"(.*?)" + '\"', RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                string title = RegexHelper.MatchOnce(sub_url, @" data-user-id" + "=\"" + @"(.*?)" + '\"', RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string title = RegexHelper.MatchOnce(img_raw, @" data-user-id" + "=\"" + @"(.*?)" + '\"', RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 string cont2 = site.piwr.getStringData(sub_url, site.cc, site.CurrentTemplate.CharSet, 2);
                 if (string.IsNullOrEmpty(cont2))
                     continue;
 
                 // Tries the first "content" div pattern, then the "content load-end" form if that
                 // finds nothing.
-                string auto_attach_content = RegexHelper.MatchOnce(cont2, @" <div class=" + "\"" + @"content" + "\"" + ".*?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string auto_attach_content = RegexHelper.MatchOnce(cont2, @" <div class=" + "\"" + @"content" + "\"" + ">(.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (string.IsNullOrEmpty(auto_attach_content))
                 {
                     auto_attach_content = RegexHelper.MatchOnce(cont2, @"<div class=" + "\"" + @"content load-end" + "\"" + ">(.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -382,10 +382,11 @@ namespace Obremex.Download.Album.Netease
                         {
                             trueName = title;
                         }
-                        // The name is cut to 50, then numbered within the post. For example, the
-                        // second image of "Sunset" becomes "Sunset-2".
+                        // The name is cut to 50, then numbered within the album, so posts with the
+                        // same title do not share file names: the album's second image becomes
+                        // "Sunset-2" when its post is titled "Sunset".
                         trueName = StringHelper.cutString(trueName, 50, true);
-                        trueName = trueName + "-" + photo_link_index.ToString();
+                        trueName = trueName + "-" + photo_index.ToString();
                         Parent.LastMessage = string.Format("[{0}/{1}]正在分析相册[{2}][{3}]的图片：{4}", albumIndex, Parent.SelectedAlbums.Count, this.Name, photo_index, "");
                         this.AddPhoto(Photo.createPhoto(this, referer, photo_index, src_url, trueName, "", "", null, ""));
                         // photo_index counts across the whole album, while photo_link_index

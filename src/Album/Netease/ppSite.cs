@@ -64,7 +64,7 @@ namespace Obremex.Download.Album.Netease
                 cc = loginForm.cc;
                 // The browser's cookies become one string, which is sent as a manual Cookie header
                 // on every later request.
-                cookie_string = getCookieString("http://you.ps.netease.com");
+                cookie_string = getCookieString("you.ps.netease.com");
                 // Login turns the proxy flag on and AuthAlbum turns it off. Whichever ran last
                 // decides the setting for all later fetches.
                 piwr.IsUserProxy = true;
@@ -78,7 +78,7 @@ namespace Obremex.Download.Album.Netease
         }
 
         /// <summary>
-        /// Besides returning the list URL, this sets PlusvUserId and Name as side effects.
+        /// Besides returning the list URL, this sets UserId and Name as side effects.
         /// </summary>
         public override List<string> getStartURL(string args)
         {
@@ -86,15 +86,13 @@ namespace Obremex.Download.Album.Netease
             //采集初始化，即指定初始下载的采集拷贝网页
             var resultList = new List<string>();
             var str = piwr.getStringData(args, null, System.Text.Encoding.GetEncoding("utf-8"));
-            // The match includes its own prefix, so PlusvUserId holds the whole text. For example,
-            // GS_encruid="ab12 is stored as it stands, not as ab12.
-            var match = Regex.Match(str, @"GS_encruid=""[a-zA-Z0-9]*");
+            // For example, GS_encruid="ab12" gives the user id ab12.
+            var match = Regex.Match(str, @"(?<=GS_encruid="")[a-zA-Z0-9]*");
             if(match.Success){
-                SetAttributeStringValue("PlusvUserId", match.Value);
+                SetAttributeStringValue("UserId", match.Value);
             }
-            var match_name = Regex.Match(str, @"GS_netease_no = ""\S*"";");
-            // When it matches, Name likewise keeps the full matched text. Otherwise it falls back
-            // to UserId.
+            var match_name = Regex.Match(str, @"(?<=GS_netease_no = "")\S*(?="";)");
+            // The quoted number names the site; without it, UserId does.
             Name = "cobub" + (match_name.Success ? match_name.Value : UserId);
             // The format string has no {0}, so the URL is the same for every user. start=0 and
             // end=1000 bound the request.
@@ -144,7 +142,7 @@ namespace Obremex.Download.Album.Netease
             foreach (Match match in collection)
             {
                 var strItem = match.Value;
-                var albumName = RegexHelper.MatchOnce(strItem, @"(?<=<h3[^>]*>)[^>\<]*((?!<)(?!br))(?=</h3>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                var albumName = RegexHelper.MatchOnce(strItem, @"(?<=<h3[^>]*>)[^>\<]*(?:(?!<)(?!br))(?=</h3>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 var albumId = RegexHelper.MatchOnce(strItem, @"(?<=albumId=&quot;)\d*(?=&quot;)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 // Blocks without an album id are skipped silently.
                 if (!string.IsNullOrEmpty(albumId))
@@ -262,7 +260,7 @@ namespace Obremex.Download.Album.Netease
             if (loginForm.ShowDialog() == DialogResult.OK)
             {
                 cc = loginForm.cc;
-                cookie_string = getCookieString("http://you.ps.netease.com");
+                cookie_string = getCookieString("you.ps.netease.com");
                 piwr.IsUserProxy = false;
                 piwr.IsManualPostCookie = true;
                 piwr.IsAllowAutoRedirect = true;

@@ -169,9 +169,9 @@ namespace Obremex.Download.Album.QQ
             
             WebLoginForm form = new WebLoginForm(url);
             // Only cookies from these hosts are carried back from the login window.
-            form.cookie_domains.Add("://h.photo.qq.com");
-            form.cookie_domains.Add("://ptlogin2.photo.qq.com");
-            form.cookie_domains.Add("://p.photo.qq.com");
+            form.cookie_domains.Add("h.photo.qq.com");
+            form.cookie_domains.Add("ptlogin2.photo.qq.com");
+            form.cookie_domains.Add("p.photo.qq.com");
             if (form.ShowDialog() == DialogResult.OK)
             {
                 //保存Cookie
@@ -258,7 +258,7 @@ namespace Obremex.Download.Album.QQ
             string nickName = this.Attributes["TargetQQ_Nickname"].ToString();
             string gander = this.Attributes["TargetQQ_Gander"].ToString();
             
-            this.Name = "QQ:"+targetQQ;
+            this.Name = "QQ_"+targetQQ;
 
             // The form is created here but shown only after the silent query below has filled
             // PreviewAlbums.

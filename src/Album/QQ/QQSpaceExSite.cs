@@ -80,26 +80,22 @@ namespace Obremex.Download.Album.QQ
         {
             if (String.IsNullOrEmpty(args))
                 return false;
-            // Any non-empty argument that does not match this pattern is kept as the account
-            // number; a match returns false and leaves Attributes unchanged.
-            if (Regex.Match(args, "^http://user\\\\.qzone\\\\.qq\\\\.com/\\\\d+$").Success == false)
-            {
-                this.Attributes.Clear();
-                Attributes.Add("qq", args);
-                return true;
-            }
-            return false;
+            // A home page address gives its account number; any other argument is kept as the
+            // account number.
+            Match m = Regex.Match(args, @"^http://user\.qzone\.qq\.com/(\d+)");
+            this.Attributes.Clear();
+            Attributes.Add("qq", m.Success ? m.Groups[1].Value : args);
+            return true;
         }
 
         public override List<String> getStartURL(String args)
         {
             List<String> urls = new List<String>();
             Log.OutputInfo("start parse page:" + args);
-            // Add throws if the key already exists, so this runs once per site. "token" is also
-            // added below, so this must run before Login adds it.
+            // Add throws if the key already exists, so this runs once per site.
             Attributes.Add("url", args);
 
-            String url = String.Format("{0}/{1}", CurrentTemplate.Domain, Attributes["qq"].ToString());
+            String url = String.Format("http://user.qzone.qq.com/{0}", Attributes["qq"].ToString());
             urls.Add(url);
             MainPageUrl = url;
 
@@ -120,7 +116,7 @@ namespace Obremex.Download.Album.QQ
                 // The page must contain a title and scripts holding its text; a missing node
                 // throws on InnerText.
                 XmlNode token_node = doc.SelectSingleNode("//body//script[contains(text(),\"" + nameNode.InnerText + "\")]");
-                Attributes.Add("token", token_node.InnerText);
+                Attributes["token"] = token_node.InnerText;
 
                 XmlNode g_qzonetoken_node = doc.SelectSingleNode("//body//script[contains(text(),\"" + nameNode.InnerText + "\")]");
                 Attributes.Add("g_qzonetoken", g_qzonetoken_node.InnerText);
@@ -158,7 +154,7 @@ namespace Obremex.Download.Album.QQ
 
                 piwr.IsManualPostCookie = true;
                 // The cookie header is a snapshot of the cookies at sign-in.
-                piwr.SetHeaderValue("Cookie", getCookieString("http://user.qzone.qq.com"));
+                piwr.SetHeaderValue("Cookie", getCookieString("user.qzone.qq.com"));
 
                 string guid = "";
                 foreach (Cookie c in cc.GetCookies(new System.Uri("http://qzone.qq.com")))
@@ -183,9 +179,8 @@ namespace Obremex.Download.Album.QQ
                     }
                 }
 
-                // Add throws if "token" exists; OpenMainPage assigns instead, so it can run
-                // repeatedly.
-                Attributes.Add("token", guid);
+                // Assigned, as in OpenMainPage, so Login and getStartURL may run in either order.
+                Attributes["token"] = guid;
                 return true;
             }
             return false;
@@ -208,7 +203,7 @@ namespace Obremex.Download.Album.QQ
             String token = Attributes["token"].ToString();
             String g_qzonetoken = Attributes["g_qzonetoken"].ToString();
             String trueName = Attributes["truename"].ToString();
-            Name = "QQ:" + token;
+            Name = "QQ_" + TargetQQ;
 
             AlbumSelectForm selectForm = new AlbumSelectForm(this);
             // Fills PreviewAlbums before the selection form is shown, since the form lists them.
@@ -490,7 +485,7 @@ namespace Obremex.Download.Album.QQ
                 piwr.SetHeaderValue("User-Agent", "Mozilla/4.0 (compatible; MSIE 9.0; Windows NT 5.1; Trident/4.0; .NET4.0C; .NET CLR 2.0.50727; .NET CLR 3.0.4506.2152; .NET CLR 3.5.30729)");
 
                 piwr.IsManualPostCookie = true;
-                piwr.SetHeaderValue("Cookie", getCookieString("http://user.qzone.qq.com"));
+                piwr.SetHeaderValue("Cookie", getCookieString("user.qzone.qq.com"));
 
                 string guid = "";
                 foreach (Cookie c in cc.GetCookies(new System.Uri("http://qzone.qq.com")))

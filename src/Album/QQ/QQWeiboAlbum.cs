@@ -111,9 +111,9 @@ namespace Obremex.Download.Album.QQ
                         }
                         else
                             App.Log.OutputInfo("pic_size:" + size);
-                        desc = String.Format("{0}_{1:d5}", desc, photo_index);
                         photo_index = album.Photos.Count + 1;
-                        album.AddPhoto(Photo.createPhoto(album, desc, photo_index, url, pic_url, url_type, "", dt, ""));
+                        string name = String.Format("{0}_{1:d5}", desc, photo_index);
+                        album.AddPhoto(Photo.createPhoto(album, name, photo_index, url, name, "", "", dt, pic_url));
                         album.Parent.LastMessage = String.Format("解析第{0}页的第{1}个照片", page_index, photo_index);
                     }
                 }
@@ -128,7 +128,7 @@ namespace Obremex.Download.Album.QQ
                 if (hm == 1)
                 {
                     page_index++;
-                    string url = string.Format(@"http://{0}.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex={1}&fansuin={2}&picformat=4&gnum=90&qzreferrer=http%3A%2F%2F{0}.v.t.qq.com%2Fphoto-{0}&format=4&gtk={3}&_r={4}", page_index, last_photo, site.TargetAccount, gtk, site_name);
+                    string url = string.Format(@"http://{2}.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex={0}&fansuin={2}&picformat=4&gnum=90&qzreferrer=http%3A%2F%2F{2}.v.t.qq.com%2Fphoto-{0}&format=4&gtk={3}&_r={4}", page_index, last_photo, site.TargetAccount, gtk, site_name);
                     string fake_content = site.webRequest.getStringData(url, site.cc, "2370", 2);
                     // An empty response ends paging, and the photos gathered so far are kept.
                     if (!String.IsNullOrEmpty(fake_content))
@@ -157,7 +157,7 @@ namespace Obremex.Download.Album.QQ
             site.webRequest.Refer = @"http://user.photo.qq.com/photo";
             int photo_index = 1;
             site.webRequest.SetHeaderValue("Referer", String.Format(@"http://user.photo.qq.com/{0}/photo", site.TargetAccount));
-            string getAlbumListUrl = String.Format(@"http://{0}.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex={0}&fansuin={1}&picformat=4&gnum=90&qzreferrer=http%3A%2F%2F{0}.v.t.qq.com%2Fphoto&format=4&gtk={2}&_r=2531", page_index, site.TargetAccount, gtk);
+            string getAlbumListUrl = String.Format(@"http://{1}.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex={0}&fansuin={1}&picformat=4&gnum=90&qzreferrer=http%3A%2F%2F{1}.v.t.qq.com%2Fphoto&format=4&gtk={2}&_r=2531", page_index, site.TargetAccount, gtk);
             string fake_content = site.webRequest.getStringData(getAlbumListUrl, site.cc, "2370", 2);
 
             // If the first page is empty, the album is returned with no photos.
@@ -284,8 +284,8 @@ namespace Obremex.Download.Album.QQ
                             else
                                 App.Log.OutputInfo("pic_size:" + size);
                             // {1:d5} pads the index to five digits, so index 7 becomes 00007.
-                            desc = String.Format("{0}_{1:d5}", desc, photo_index);
-                            digkAlbum.AddPhoto(Photo.createPhoto(digkAlbum, desc, photo_index, url, pic_url, url_type, "", dt, ""));
+                            string name = String.Format("{0}_{1:d5}", desc, photo_index);
+                            digkAlbum.AddPhoto(Photo.createPhoto(digkAlbum, name, photo_index, url, name, "", "", dt, pic_url));
                             // The index advances once per added size record and carries across
                             // pages, so records are numbered in the order they are added.
                             photo_index++;

@@ -190,7 +190,8 @@ namespace Obremex.Download.Album.QQ
             AlbumSelectForm albumSelect = new AlbumSelectForm(this);
 
 
-            String downloadModel = App.Global.config.getValue("download_model");
+            // WeiboSettingForm stores "downloadbyalbum" (mode "1") or "downloadbyindex" (mode "0").
+            String downloadModel = App.Global.config.getValue("DownloadMethod") == "downloadbyalbum" ? "1" : "0";
             if (downloadModel == "1")
             {
                 // Silent mode fills PreviewAlbums first so the selection dialog can list them.
@@ -219,9 +220,9 @@ namespace Obremex.Download.Album.QQ
             foreach (PreviewAlbum pa in this.SelectedAlbums)
             {
                 Album new_album;
-                // Only "0" builds a full album. Every other mode, including silent "1", builds an
-                // index album.
-                if(downloadModel == "0"){
+                // Albums listed in mode "1" are built by album id; the start URL of mode "0" builds
+                // the index album.
+                if(downloadModel == "1"){
                     new_album = QQWeiboAlbum.createAlbum(this, pa, ai, this.get_gtk());
                 }else{
                     new_album = QQWeiboAlbum.createIndexAlbum(this, pa, ai, this.get_gtk());
@@ -241,7 +242,7 @@ namespace Obremex.Download.Album.QQ
         string get_gtk()
         {
             String bkn = "";
-            foreach (Cookie ck in this.cc.GetCookies(new System.Uri("http://.qzone.qq.com")))
+            foreach (Cookie ck in this.cc.GetCookies(new System.Uri("http://qzone.qq.com")))
             {
                 if (ck.Name == "p_skey")
                 {

@@ -131,7 +131,8 @@ namespace Obremex.Download.Album.Sina
             //截取function album_parm(){  return{ 到 };} 之间的任
             if (html.StartsWith("function album_parm(){  return{"))
             {
-                task_jsonString = html.Remove(0, "function album_parm(){  return{".Length);
+                task_jsonString = html.Remove(0, "function album_parm(){  return".Length);
+                task_jsonString = task_jsonString.Remove(task_jsonString.LastIndexOf(';'));
             }
             else
             {
@@ -310,7 +311,7 @@ namespace Obremex.Download.Album.Sina
                             // empty.
                             string description = m_description.Value.Replace(@"<span class=""f999"">", "").Replace("</span>", "");
                             string name = index.ToString();
-                            album.AddPhoto(BlogAlbumPhoto.createPhoto(album, name, index, description, m_name.Value, "", "", null, ""));
+                            album.AddPhoto(BlogAlbumPhoto.createPhoto(album, name, index, m_aurl.Value, name, "", "", null, description));
 
                             album.Parent.LastMessage = string.Format("【相册{0}/{1}】正在扫描【{2}】的第【{3}/{4}】张照片的信息", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, index, previewAlbum.PhotoCount);
                             index++;

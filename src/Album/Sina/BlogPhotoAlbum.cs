@@ -45,7 +45,7 @@ namespace Obremex.Download.Album.Sina
             foreach (Match photoDefMatch in photoDefMatchs)
             {
                 string photoDef = photoDefMatch.Value;
-                string photoUrlString = RegexHelper.MatchOnce(photoDef, @"<img[^<]((?!>)(.|\n))+>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string photoUrlString = RegexHelper.MatchOnce(photoDef, @"<img[^<](?:(?!>)(?:.|\n))+>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (!string.IsNullOrEmpty(photoUrlString))
                 {
                     // The index comes from the current photo count, so ids stay numbered 1, 2, 3
@@ -57,8 +57,7 @@ namespace Obremex.Download.Album.Sina
                     {
                         photoName = photoIndex.ToString();
                     }
-                    string photoUrl = Regex.Replace(photoUrlString, "(?<=src=\")[^\"]+(?=\")", "");
-                    photoUrl = photoUrl.Replace(@" src=""", "");
+                    string photoUrl = RegexHelper.MatchOnce(photoUrlString, "(?<=src=\")[^\"]+(?=\")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     string photoId = photoIndex.ToString();
                     album.AddPhoto(Photo.createPhoto(album, photoId, photoIndex, photoUrl, photoName, "", "",
                                                      null, ""));
@@ -77,7 +76,7 @@ namespace Obremex.Download.Album.Sina
                 foreach (Match photoDefMatch in photoDefMatchs)
                 {
                     string photoDef = photoDefMatch.Value;
-                    string photoUrlString = RegexHelper.MatchOnce(photoDef,@"<img[^<]+((?!\/?>).)*\/?>",RegexOptions.IgnoreCase|RegexOptions.Singleline);
+                    string photoUrlString = RegexHelper.MatchOnce(photoDef,@"<img[^<]+(?:(?!\/?>).)*\/?>",RegexOptions.IgnoreCase|RegexOptions.Singleline);
                     if (!string.IsNullOrEmpty(photoUrlString) && photoUrlString.StartsWith("<img"))
                     {
                         string photoName = RegexHelper.MatchOnce(photoDef, @"((?<=alt="")((?!"").(\r|\n)?)*(?=""))|(alt=%22((?!%22).(\r|\n)?)*%22)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -85,7 +84,7 @@ namespace Obremex.Download.Album.Sina
                         // than named by index.
                         if (!string.IsNullOrEmpty(photoName))
                         {
-                            string photoUrl = photoUrlString.Replace("src=%22", "");
+                            string photoUrl = RegexHelper.MatchOnce(photoUrlString, "(?<=src=%22).+?(?=%22)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                             photoIndex = album.Photos.Count + 1;
                             string photoId = photoIndex.ToString();
                             album.AddPhoto(Photo.createPhoto(album, photoId, photoIndex, photoUrl, photoName, "", "",

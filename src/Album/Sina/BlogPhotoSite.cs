@@ -39,9 +39,8 @@ namespace Obremex.Download.Album.Sina
         {
             // Clearing first means UserId reads "" whenever no branch below sets it.
             Attributes.Clear();
-            // Any input that is not purely digits is stored as the user id unchanged, with no page
-            // fetch.
-            if (!Regex.Match(args, @"^\s*\d+\s*$").Success)
+            // Input that is purely digits is stored as the user id unchanged, with no page fetch.
+            if (Regex.Match(args, @"^\s*\d+\s*$").Success)
             {
                 SetAttributeStringValue("UserId", args);
                 return true;
@@ -55,10 +54,10 @@ namespace Obremex.Download.Album.Sina
             string html=webRequest.getStringData(args, cc, "utf-8", 2);
             if (!string.IsNullOrEmpty(html))
             {
-                string userIdStr = RegexHelper.MatchOnce(html, @"data-uid=""\d+""",RegexOptions.IgnoreCase|RegexOptions.Singleline);
+                string userIdStr = RegexHelper.MatchOnce(html, @"data-uid=""(\d+)""",RegexOptions.IgnoreCase|RegexOptions.Singleline);
                 if (string.IsNullOrEmpty(userIdStr))
                 {
-                    userIdStr = RegexHelper.MatchOnce(html, @"\$uid=[^=]+=\s*'\d+'",RegexOptions.IgnoreCase|RegexOptions.Singleline);
+                    userIdStr = RegexHelper.MatchOnce(html, @"\$uid=[^=]+=\s*'(\d+)'",RegexOptions.IgnoreCase|RegexOptions.Singleline);
                 }
                 SetAttributeStringValue("UserId", userIdStr);
                 return true;
@@ -130,7 +129,7 @@ namespace Obremex.Download.Album.Sina
             {
                 string def = albumMatch.Value;
                 albumMatch = albumMatch.NextMatch();
-                Match nameMatch = Regex.Match(def, @"http://photo.weibo.com/[^/j]+/albums/detail(((?!title=)((?!>)(.|\n)))+)title="" ((?!"">)(.|\n))*"">", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                Match nameMatch = Regex.Match(def, @"http://photo.weibo.com/[^/j]+/albums/detail(((?!title=)((?!>)(.|\n)))+)title="" (?<name>((?!"">)(.|\n))*)"">", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (nameMatch.Success)
                 {
                     Match urlMatch = Regex.Match(def, @"http://photo.weibo.com/[^/]+/albums/detail((?!>).)+",
@@ -142,9 +141,7 @@ namespace Obremex.Download.Album.Sina
                         Match idMatch = Regex.Match(urlMatch.Value, @"(?<![\d+?])\d{16}(?![\d+?])", RegexOptions.IgnoreCase|RegexOptions.Singleline);
                         if (idMatch.Success)
                         {
-                            string name = nameMatch.Value;
-                            name = name.Replace(@"title=""",
-                                                "");
+                            string name = nameMatch.Groups["name"].Value;
                             string id = idMatch.Value;
                             PreviewAlbum previewAlbum = new PreviewAlbum();
                             previewAlbum.Name = name;

@@ -40,7 +40,7 @@ namespace Obremex.Download.Album.Sina
 
 
             // These two number repeated titles. Titles A, A, A, B get the suffixes "", "2", "3",
-            // "". An empty title adds nothing and leaves lastTitle unchanged.
+            // "". An empty title is named by its running index and leaves lastTitle unchanged.
             string lastTitle = "";
             int photoIndex = 1;
             // photoRealIndex runs from 1 across all pages. It becomes each photo's id and index.
@@ -143,7 +143,7 @@ namespace Obremex.Download.Album.Sina
 
                     if (string.IsNullOrEmpty(title))
                     {
-                        newTitle = "";
+                        newTitle = photoRealIndex.ToString();
                     }
                     else if (title != lastTitle)
                     {
@@ -200,13 +200,6 @@ namespace Obremex.Download.Album.Sina
                             // the backup is "{h}original/{p}".
                             dowloadurl_large = string.Format("{0}large/{1}", pic_large, photoId);
                             dowloadurl_large_bak = string.Format("{0}original/{1}", pic_large, photoId);
-
-                            extName = Obremex.CommonLib.IO.Path.getExtName(photoId);
-                            // An extension without a dot gets ".jpg" appended.
-                            if (!extName.Contains("."))
-                            {
-                                extName += ".jpg";
-                            }
 
                         }
                     }

@@ -131,7 +131,7 @@ namespace Obremex.Download.Album.Sina
             SetAttributeStringValue("uid", m.Value);            
 
             string url = string.Format("http://photo.weibo.com/albums/get_all?uid={0}", m.Value);
-            this.Attributes.Add("MainPageUrl", url);            
+            SetAttributeStringValue("MainPageUrl", url);
 
             // The single start address is page 1 of the album list with 21 entries and albumType
             // 3. QueryAlbumsBySilent reads only this page.
