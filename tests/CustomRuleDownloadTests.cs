@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
+using Obremex.Download.Album.Others;
 using Obremex.Download.Album;
 using Obremex.Download.Gather;
 using Obremex.Download.MultiTask;
@@ -73,6 +75,39 @@ namespace Obremex.Download.Tests
                 Assert.Equal(GatherStatus.Abort, GatherManager.Instance.Status);
                 Assert.Equal(DownloadStatus.Abort, site.Status);
                 GatherManager.Instance.Cancel(false);
+            }
+        }
+        [Fact]
+        public void RuleTemplateSavedInRulesRunsTheScriptClassItNames()
+        {
+            string folder = NewSaveFolder();
+            string rules = Path.Combine(Application.StartupPath, "Rules");
+            string module = Path.Combine(Application.StartupPath, "module", "local1");
+            Directory.CreateDirectory(rules);
+            Directory.CreateDirectory(module);
+            // Two classes with the same methods: only the one the rule names gives pictures.
+            File.WriteAllText(Path.Combine(module, "run.cs"),
+                "using System.Collections.Generic; using System.Text.RegularExpressions;\n" +
+                "public class Other { public static List<List<string>> getPhotoList(string h, int n) { return new List<List<string>>(); } public static string getNextUrl(string h) { return \"\"; } }\n" +
+                "public class LocalRule { public static List<List<string>> getPhotoList(string h, int n) { var l = new List<List<string>>(); foreach (Match m in Regex.Matches(h, \"src=\\\"([^\\\"]+)\")) l.Add(new List<string> { m.Groups[1].Value, m.Groups[1].Value, m.Groups[1].Value }); return l; } public static string getNextUrl(string h) { return \"\"; } }\n");
+            var rule = new CustomTemplate { Name = "本地测试", Number = "local1", CharSet = "utf-8", ClassName = "LocalRule" };
+            Assert.True(rule.SaveToXml(Path.Combine(rules, "local1.xml")));
+            try
+            {
+                using (var web = new LocalSite())
+                {
+                    string page = web.Page("rule.html", "<title>Rule</title><img src=\"" + web.Picture("r/x.jpg") + "\"><img src=\"" + web.Picture("r/y.jpg") + "\">");
+                    Template template = Template.GetUsableTemplate(false).Single(t => t.Number == "local1");
+
+                    Gather(template, page);
+
+                    Assert.Equal(2, Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories).Length);
+                }
+            }
+            finally
+            {
+                File.Delete(Path.Combine(rules, "local1.xml"));
+                Directory.Delete(module, true);
             }
         }
     }
