@@ -692,7 +692,7 @@ namespace Obremex.Download
                 }
                 else
                 {
-                    item = lvBuyTemplate.Items.Add(template.Name.Replace("*", ""));
+                    item = lvBuyTemplate.Items.Add(template.Name.Replace("(未授权)", ""));
                     item.SubItems.Add("尚未购买");
                     item.SubItems.Add("尚未购买");
                 }
