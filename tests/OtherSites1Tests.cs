@@ -194,6 +194,50 @@ namespace Obremex.Download.Tests
             }
         }
 
+        /// <summary>
+        /// 点击 on a closed album's permission cell: the question form opens with the album's
+        /// question, and the typed answer is posted; the site's reply decides.
+        /// </summary>
+        [Theory]
+        [InlineData("8009002002", "32427", "http://album.tweetblog.example/index.php?d=albumapi&m=albumlist&userid=32427",
+            "function album_parm(){  return{\"content\":{\"list\":[{\"more_access_ok\":false,\"id\":\"1394530\",\"counts\":\"2\",\"name\":\"Trip\",\"adpic\":\"\",\"describe\":\"\"}]}};}",
+            "http://album.tweetblog.example/include/checkvisit.php member_id=32427&wid=1394530&rpwd=%e5%8c%97%e4%ba%ac", "var msg=\"ok\";var isok=1;")]
+        [InlineData("ZH0003", "http://photo.weibo.com/albums/get_all?uid=1234567890", "http://photo.weibo.com/albums/get_all?uid=1234567890&page=1",
+            "{\"code\":\"A00006\",\"data\":{\"album_list\":[{\"iscomplete\":false,\"album_id\":\"555\",\"album_name\":\"Trip\",\"cover_pic\":\"\",\"album_desc\":\"\",\"count\":{\"photos\":2}}]}}",
+            "http://photo.weibo.com/password/pass_cert uid=1234567890&photo_aid=555&password=%e5%8c%97%e4%ba%ac", "{\"result\":true,\"msg\":\"ok\"}")]
+        public void ClosedSinaAlbumAsksItsQuestionAndPostsTheAnswer(string number, string input, string listUrl, string list, string posted, string accepted)
+        {
+            using (var web = new LocalWeb())
+            {
+                web.Page("http://photo.weibo.com/albums/get_all?uid=1234567890", "<title>Tester的相册</title><script>{\"ouid\":\"1234567890\"}</script>");
+                web.Page(listUrl, list);
+                web.Page(posted.Split(' ')[0], accepted);
+                Site site = CreateSite(number);
+                Assert.True(site.Init(input));
+                site.StartUrls = site.getStartURL(input);
+                site.QueryAlbumsBySilent();
+                PreviewAlbum closed = site.PreviewAlbums.Single();
+                string question = null;
+                var timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += (sender, e) =>
+                {
+                    var dialog = Application.OpenForms.OfType<Album.Sina.QuestionAnswerForm>().FirstOrDefault();
+                    if (dialog == null) return;
+                    timer.Stop();
+                    question = dialog.Question;
+                    ((TextBox)dialog.Controls.Find("tbxAnswer", true)[0]).Text = "北京";
+                    ((Button)dialog.Controls.Find("btnOK", true)[0]).PerformClick();
+                };
+                timer.Start();
+
+                string msg;
+                Assert.Equal(AuthMode.QA, closed.AuthMode);
+                Assert.True(site.AuthAlbum(closed, out msg));
+                Assert.Equal("", question);
+                Assert.True(web.Asked(posted), posted);
+            }
+        }
+
         [Fact]
         public void SinaBlogPhotoSavesTheImagesOfTheBloggersAlbum()
         {
@@ -362,20 +406,28 @@ namespace Obremex.Download.Tests
                     var reader = new StreamReader(stream, Encoding.ASCII);
                     string[] request = (reader.ReadLine() ?? "").Split(' ');
                     string host = "";
+                    int length = 0;
                     for (string line = reader.ReadLine(); !string.IsNullOrEmpty(line); line = reader.ReadLine())
                     {
                         if (line.StartsWith("Host:", StringComparison.OrdinalIgnoreCase))
                         {
                             host = line.Substring(5).Trim();
                         }
+                        if (line.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase))
+                        {
+                            length = int.Parse(line.Substring(15).Trim());
+                        }
                     }
+                    // A posted form is recorded after the address, behind a space.
+                    char[] form = new char[length];
+                    for (int read = 0; read < length; read += reader.Read(form, read, length - read)) { }
                     // A proxy request names the whole address; a direct one (127.0.0.1 may bypass
                     // the proxy) names the path.
                     string url = request.Length < 2 ? "" : request[1].StartsWith("/") ? "http://" + host + request[1] : request[1];
                     byte[] body;
                     lock (requests)
                     {
-                        requests.Add(url);
+                        requests.Add(length == 0 ? url : url + " " + new string(form));
                     }
                     lock (pages)
                     {

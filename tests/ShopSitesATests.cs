@@ -231,7 +231,7 @@ namespace Obremex.Download.Tests
 
                 Run(site);
 
-                Assert.Contains("Demo Brand", site.Name);
+                Assert.Equal("【Demo Brand", site.Name);
                 Assert.Equal(new[] { site.Name + "/Demo/经验图_1.jpg" }, Files(folder));
             }
         }

@@ -58,11 +58,11 @@ namespace Obremex.Download.Album.Baidu
             // neither matches, the Id becomes an empty string.
             string authorRime = "";
             string v1 = Obremex.CommonLib.Util.RegexHelper.MatchOnce(htmlContent,
- @"class=""apply-id"".+(?=</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
+ @"class=""apply-id"".+</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
             if (!string.IsNullOrEmpty(v1))
             { 
                 authorRime = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(v1,
-@">(.+?)(?=</a>)");
+@"(?<=>)(.+?)(?=</a>)");
             }
             else
             {

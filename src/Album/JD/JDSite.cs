@@ -193,7 +193,7 @@ namespace Obremex.Download.Album.JD
 
                     if (!string.IsNullOrEmpty(match2))
                     {
-                        string regNameUrl = @"name:'[^']*";
+                        string regNameUrl = @"(?<=name:')[^']*";
 
                         string match3 = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(match2, regNameUrl);
 

@@ -339,7 +339,7 @@ namespace Obremex.Download.Album.Moko
 
 
                 String aid = RegexHelper.MatchOnce(s3, @"(?is)\d+", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                String modelName = RegexHelper.MatchOnce(m1.Value, @"title=.+?\>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                String modelName = RegexHelper.MatchOnce(m1.Value, @"title=(.+?)\>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 String link = String.Format("http://www.moko.cc/post/{0}.html", aid);
                 String pic = RegexHelper.MatchOnce(m1.Value, @"(?:https|http):(?:.+?).(?:jpg|png|gif|jpeg)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 modelName = Obremex.CommonLib.Util.HtmlHelper.removeHtmlCode(modelName);

@@ -202,6 +202,7 @@ namespace Obremex.Download.Album.Sina
                 else
                 {
                     pa.AuthMode = AuthMode.QA;
+                    pa.Attributes["Question"] = "";
                 }
 
 

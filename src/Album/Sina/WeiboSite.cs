@@ -347,6 +347,7 @@ namespace Obremex.Download.Album.Sina
                 else
                 {
                     previewAlbum.AuthMode = AuthMode.QA;
+                    previewAlbum.Attributes.Add("QuestionS", "");
                 }
 
                 this.PreviewAlbums.Add(previewAlbum);

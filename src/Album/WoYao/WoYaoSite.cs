@@ -211,7 +211,7 @@ namespace Obremex.Download.Album.WoYao
 
             //获得店铺名称
             string divShopName = RegexHelper.MatchOnce(content, @"<div class=""subFun""(.*?)<h1 class=""switch""", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            string shopName = RegexHelper.MatchOnce(divShopName, @"店铺：<a href=""(.*?)"">(.*?)</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+            string shopName = RegexHelper.MatchOnce(divShopName, @"店铺：(<a href=""(.*?)"">(.*?)</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             string userName;
             if (!String.IsNullOrEmpty(shopName))
             {

@@ -335,7 +335,7 @@ namespace Obremex.Download.Album.Yupoo
                 // An item without a title anchor is still added, with default fields.
                 if (m.Success)
                 {
-                    string tempMatch = @"(?<=\"">).+(?=</a>)";
+                    string tempMatch = @"(?<=\"">).+";
                     Match m1 = Regex.Match(m.Value, tempMatch, RegexOptions.Singleline);
                     string urlMatch = @"(?<=href="").+?(?="")";
                     Match m2 = Regex.Match(m.Value, urlMatch, RegexOptions.Singleline);
