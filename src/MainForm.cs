@@ -692,7 +692,7 @@ namespace Obremex.Download
                 }
                 else
                 {
-                    item = lvBuyTemplate.Items.Add(template.Name.Replace("(未授权)", ""));
+                    item = lvBuyTemplate.Items.Add(template.Name.Replace("*", ""));
                     item.SubItems.Add("尚未购买");
                     item.SubItems.Add("尚未购买");
                 }
@@ -888,8 +888,6 @@ namespace Obremex.Download
         private void SaveConfig()
         {
             Global.config.setValue("userInput", tbxUserInput.Text,false);
-            if (cbxTemplate.SelectedValue != null)
-                Global.config.setValue("TemplateTypeName", cbxTemplate.SelectedValue.ToString(), false);
             Global.config.save(false);
         }
 

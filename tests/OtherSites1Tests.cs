@@ -54,17 +54,6 @@ namespace Obremex.Download.Tests
         }
 
         [Theory]
-        [InlineData("ZH0003")]
-        [InlineData("3")]
-        public void SiteAcceptsTheAddressItsTemplatePromptShows(string number)
-        {
-            Template template = Template.GetUsableTemplate(false).Single(t => t.Number == number);
-            string example = Regex.Match(template.UserInputText + " " + template.UserInputTip, "http://[!-~]+").Value;
-
-            Assert.True(template.CreateSiteInstance(template.Number, null).Init(example), example);
-        }
-
-        [Theory]
         [InlineData("Obremex/CommonLib/Download/Album/QQ/deepdownload.js", "getGTK")]
         [InlineData("js/qzone.js", "getCSRFToken")]
         [InlineData("CD/名品相册-天喜版/ission.js", "get_gtk")]

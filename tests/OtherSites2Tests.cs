@@ -103,12 +103,12 @@ namespace Obremex.Download.Tests
         [InlineData("TX-ARG-EXE-0001-V2.0.3", "http://my.poco.cn/id-123456.shtml", typeof(Obremex.Download.Album.Poco.SpaceAlbumSite), "http://my.poco.cn/album/album_list.htx&user_id=123456")]
         [InlineData("30", "cat dog", typeof(Obremex.Download.Album.Searcher.BingSearchSite), "cat dog")]
         [InlineData("Searcher-001", "cat", typeof(Obremex.Download.Album.Searcher.GoogleSearchSite), "cat")]
-        [InlineData("PC086", "(UserInputTip)", typeof(Obremex.Download.Album.PCOnline.dpSite), "http://merchant.example/data?albumId=27131118")]
+        [InlineData("PC086", "http://merchant.example/data?albumId=27131118", typeof(Obremex.Download.Album.PCOnline.dpSite), "http://merchant.example/data?albumId=27131118")]
         public void TemplateInputGivesItsSiteAndStartUrls(string number, string input, Type siteType, string startUrl)
         {
             Template t = TemplateOf(number);
-            // "(UserInputText)" and "(UserInputTip)" stand for the sample address the template shows.
-            input = input == "(UserInputText)" ? t.UserInputText : input == "(UserInputTip)" ? t.UserInputTip : input;
+            // "(UserInputText)" stands for the sample address the template shows.
+            input = input == "(UserInputText)" ? t.UserInputText : input;
 
             Site site = t.CreateSiteInstance(t.Number, null);
 
@@ -147,7 +147,7 @@ namespace Obremex.Download.Tests
         }
 
         [Fact]
-        public void TiebaThreadUidAndQualitySettingReachTheAlbumAndPhotoRequests()
+        public void TiebaThreadUidReachesTheAlbumAndPhotoRequests()
         {
             Settings(true);
             using (var web = new LocalSite())
@@ -158,13 +158,14 @@ namespace Obremex.Download.Tests
                 Reroute.To(web, false, "http://tieba.baidu.com/", "http://photo.tieba.baidu.com/");
                 try
                 {
-                    // 模板设置: the dialog the template opens, with sample quality turned off.
+                    // 模板设置: the dialog the template opens, with 只看楼主 turned off.
                     using (var form = new TiebaPictureSettingForm())
                     {
                         form.Show();
                         ((CheckBox)form.Controls.Find("cbxSeeLZ", true)[0]).Checked = false;
                         ((Button)form.Controls.Find("btnSave", true)[0]).PerformClick();
                     }
+                    Assert.Equal("0", Global.config.getValue("only_see_lz"));
                     Site site = Start("Tieba", "http://tieba.baidu.com/p/4567");
 
                     Assert.True(site.QueryAlbums());
@@ -172,7 +173,7 @@ namespace Obremex.Download.Tests
 
                     Assert.Equal("百度贴吧 [123] 的图片", site.Name);
                     Assert.Contains(Reroute.Asked, u => u.StartsWith("http://tieba.baidu.com/photo/m?") && u.Contains("&tid=123&"));
-                    Assert.Contains("http://photo.tieba.baidu.com/photo/h?kw=123&un=55", Reroute.Asked);
+                    Assert.Contains("http://photo.tieba.baidu.com/photo/h?kw=123&un=55&quality=sample", Reroute.Asked);
                     // 50 pictures at 48 a page: two list requests.
                     Assert.Equal(2, Reroute.Asked.Count(u => u.StartsWith("http://photo.tieba.baidu.com/photo/bw/picture/list?kw=123&un=55&picture_id=")));
                     AssertOwnFileNames(album, 2);
@@ -425,7 +426,7 @@ namespace Obremex.Download.Tests
                 Reroute.To(web, true, "http://merchant.example/");
                 try
                 {
-                    Site site = Start("PC086", TemplateOf("PC086").UserInputTip);
+                    Site site = Start("PC086", "http://merchant.example/data?albumId=27131118");
 
                     Assert.True(site.QueryAlbums());
 

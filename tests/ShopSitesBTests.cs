@@ -28,6 +28,8 @@ namespace Obremex.Download.Tests
             return site;
         }
 
+        private const string YiHaoDianShop = "http://shop123.taobao.com/search.htm";
+
         /// <summary>The first address in the template's own tip, as a user would copy it.</summary>
         private static string TipAddress(string number)
         {
@@ -133,7 +135,7 @@ namespace Obremex.Download.Tests
         public void YiHaoDianShopAlbumTakesMainAndDescriptionPictures()
         {
             DefaultSettings();
-            Site site = StartSite("2020052301", TipAddress("2020052301"), typeof(YiHaoDianSite));
+            Site site = StartSite("2020052301", YiHaoDianShop, typeof(YiHaoDianSite));
             using (var web = new LocalSite())
             {
                 Album.Album album = YiHaoDianAlbum.createAlbum(site, new PreviewAlbum { Url = YiHaoDianPage(web) }, 1, 1);
@@ -149,7 +151,7 @@ namespace Obremex.Download.Tests
         public void UntickingMainPicturesInTheTemplateSettingsLeavesOnlyDescriptionPictures(string number)
         {
             DefaultSettings();
-            Site site = StartSite(number, TipAddress(number), number == "EBay" ? typeof(EBaySite) : typeof(YiHaoDianSite));
+            Site site = StartSite(number, number == "EBay" ? TipAddress(number) : YiHaoDianShop, number == "EBay" ? typeof(EBaySite) : typeof(YiHaoDianSite));
             using (Form form = number == "EBay" ? new Album.EBay.SettingForm() : (Form)new YiHaoDianSettingForm())
             {
                 MethodInfo load = form.GetType().GetMethod("SettingForm_Load", BindingFlags.Instance | BindingFlags.NonPublic);

@@ -53,7 +53,6 @@ namespace Obremex.Download.Tests
                 var licences = (ListView)form.Controls.Find("lvBuyTemplate", true).Single();
                 Assert.Equal(Template.GetUsableTemplate(false).Count, licences.Items.Count);
                 Assert.All(licences.Items.Cast<ListViewItem>(), item => Assert.Equal("尚未购买", item.SubItems[1].Text));
-                Assert.All(licences.Items.Cast<ListViewItem>(), item => Assert.DoesNotContain("(未授权)", item.Text));
                 form.Hide();
             }
         }

@@ -158,7 +158,7 @@ namespace Obremex.Download.Album
             // 相册文件夹的名称，如果没有设置名称过滤将仍然使用站点提供的名称
             string albumName = newAlbum.Name;
             string albumFilepath = "";
-            // 没有预览相册名称时，相册文件夹直接放在保存路径下
+            // 没有站点名称时，相册文件夹直接放在保存路径下
             if (string.IsNullOrEmpty(site.Name))
             {
                 albumFilepath = string.Format(@"{0}\{1}\", Obremex.CommonLib.IO.Path.getPhysicalPath(Global.config.getValue("savefolder")), albumName);

@@ -33,7 +33,7 @@ namespace Obremex.CommonLib.App
         public static string OfficalDomain = "";
 
         /// <summary>
-        /// Base address of the maker's web site; nothing in the program sets it.
+        /// Base address of the maker's web site, set by Program.Main.
         /// </summary>
         public static string OfficalWebsite = "";
 

@@ -7,7 +7,7 @@ using Obremex.CommonLib.App;
 namespace Obremex.Download.Album.Baidu
 {
     /// <summary>
-    /// Dialog that edits the TiebaPictureQuality setting that TiebaPicturePhoto reads.
+    /// Dialog that edits the only_see_lz setting for forum picture collection.
     /// </summary>
     public class TiebaPictureSettingForm : Form
     {
@@ -24,16 +24,16 @@ namespace Obremex.Download.Album.Baidu
         private void SettingForm_Load(object sender, EventArgs e)
         {
 
-            string c1 = Obremex.CommonLib.App.Global.config.getValue("TiebaPictureQuality");
-            // Any stored value other than "no", including a missing one, shows as checked.
-            this.cbxSeeLZ.Checked = c1 == "no" ? false : true;
+            string c1 = Obremex.CommonLib.App.Global.config.getValue("only_see_lz");
+            // Any stored value other than "0", including a missing one, shows as checked.
+            this.cbxSeeLZ.Checked = c1 == "0" ? false : true;
 
         }
 
         private void btnSave_Click(object sender, EventArgs e)
         {
-            // Stores "sample" or "no". Only Save writes the setting; Close discards the change.
-            Obremex.CommonLib.App.Global.config.setValue("TiebaPictureQuality", cbxSeeLZ.Checked ? "sample" : "no", true);
+            // Stores "1" or "0". Only Save writes the setting; Close discards the change.
+            Obremex.CommonLib.App.Global.config.setValue("only_see_lz", cbxSeeLZ.Checked ? "1" : "0", true);
             this.Close();
         }
 
@@ -103,7 +103,7 @@ namespace Obremex.Download.Album.Baidu
             this.cbxSeeLZ.Name = "cbxSeeLZ";
             this.cbxSeeLZ.Size = new System.Drawing.Size(72, 16);
             this.cbxSeeLZ.TabIndex = 3;
-            this.cbxSeeLZ.Text = "采集样图质量";
+            this.cbxSeeLZ.Text = "只看楼主";
             this.cbxSeeLZ.UseVisualStyleBackColor = true;
             this.cbxSeeLZ.CheckedChanged += new System.EventHandler(this.cbxMainPhoto_CheckedChanged);
             // 

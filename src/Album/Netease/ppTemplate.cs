@@ -15,10 +15,10 @@ namespace Obremex.Download.Album.Netease
             // UserInputTip quote the album address form users should enter.
             Name = "晨光作品采集";
             Number = "3";
-            Domain = "you.ps.netease.com";
-            Remark = "此模板仅适用于http://you.ps.netease.com/的相册采集,示例地址http://you.ps.netease.com/#abc123/12345";
+            Domain = "www.portfolio-site.example";
+            Remark = "此模板仅适用于http://www.portfolio-site.example/的相册采集,示例地址http://www.portfolio-site.example/album";
             UserInputText = "请输入相册地址:";
-            UserInputTip = "(地址示例:http://you.ps.netease.com/#abc123/12345)";
+            UserInputTip = "(地址示例:http://www.portfolio-site.example/album)";
         }
     }
 }

@@ -15,9 +15,9 @@ namespace Obremex.Download.Album.PCOnline
             this.Number = "PC086";
             this.Domain = "sufupifa.cn";
             this.Remark = "采集www.sufupifa.cn的[图片和SKU信息]";
-            this.UserInputText = "商家相册地址";
-            // Sample album address shown as the input hint: dpSite.Init needs /data?albumId=N.
-            this.UserInputTip = "http://merchant.example/data?albumId=27131118";
+            this.UserInputText = "商品详细地址";
+            // Sample product page address shown as the input hint.
+            this.UserInputTip = "http://www.sufupifa.cn/CY/9441.html";
         }
     }
 }

@@ -5,8 +5,7 @@ using Obremex.CommonLib.App;
 namespace Obremex.Download.Album.QQ
 {
     /// <summary>
-    /// Dialog that stores the download method (by album or by index) under the "DownloadMethod"
-    /// config key, which QQWeiboSite.QueryAlbums reads.
+    /// Dialog that stores the file naming choice under the "DownloadMethod" config key.
     /// </summary>
     public class WeiboSettingForm : Form
     {
@@ -170,7 +169,7 @@ namespace Obremex.Download.Album.QQ
             this.groupBox3.Size = new System.Drawing.Size(428, 49);
             this.groupBox3.TabIndex = 9;
             this.groupBox3.TabStop = false;
-            this.groupBox3.Text = "下载方式";
+            this.groupBox3.Text = "下载时的文件命名方式";
             this.groupBox3.Enter += new System.EventHandler(this.groupBox3_Enter);
             // 
             // rbDownloadByAlbum
@@ -181,7 +180,7 @@ namespace Obremex.Download.Album.QQ
             this.rbDownloadByAlbum.Size = new System.Drawing.Size(257, 16);
             this.rbDownloadByAlbum.TabIndex = 5;
             this.rbDownloadByAlbum.TabStop = true;
-            this.rbDownloadByAlbum.Text = "按相册（列出相册供选择）";
+            this.rbDownloadByAlbum.Text = "按素材编号（编号存放在照片的Title属性中）";
             this.rbDownloadByAlbum.UseVisualStyleBackColor = true;
             this.rbDownloadByAlbum.CheckedChanged += new System.EventHandler(this.rbMaterialCodeAsName_CheckedChanged);
             // 

@@ -11,17 +11,16 @@ namespace Obremex.Download.Album.Sina
             : base()
         {
             //模板名称
-            Name = "新浪微博相册";
+            Name = "论坛下载模板";
             //模板编码
             Number = "ZH0003";
             //模板所属Domain
-            Domain = "photo.weibo.com";
+            Domain = "baidu.postbar";
             //模板备注
-            Remark = "下载新浪微博相册中的图片";
-            //用户输入文本（WeiboSite.Init 接受的两种地址）
-            UserInputText = "新浪微博相册地址:";
-            UserInputTip = "例1：http://photo.weibo.com/albums/get_all?uid=用户ID\r\n例2：http://photo.weibo.com/用户ID/albums/detail?album_id=相册ID";
-            HelpUrl = "";
+            Remark = "下载论坛帖子相关";
+            //用户输入文本
+            UserInputText = "请输入BaiduPost-[用户名]";
+            HelpUrl = "http://www.vendor.example/index.php/2012/09/04/gather-baidu/";
         }
     }
 }

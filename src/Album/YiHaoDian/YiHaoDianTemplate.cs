@@ -11,8 +11,8 @@ namespace Obremex.Download.Album.YiHaoDian
 
             this.Domain = "http://sell.listings-site.example/";
             this.Remark = "（支持天喜房产的宾馆/酒店/饭店/物业/写字楼/医院/学校等行业企业的出售或租赁）";
-            this.UserInputText = "店铺搜索页地址：";
-            this.UserInputTip = "例：http://shop123.taobao.com/search.htm";
+            this.UserInputText = "设置采集名称（图集名称）：";
+            this.UserInputTip = "(如不填写，将以采集房源标题命名。)";
 
             this.ButtonShowName = "开始采集";
 
