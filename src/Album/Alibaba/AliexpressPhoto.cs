@@ -136,7 +136,6 @@ namespace Obremex.Download.Album.Alibaba
                         , ""
                         ));
                     index++;
-                    m = m.NextMatch();
 
                 }
 
