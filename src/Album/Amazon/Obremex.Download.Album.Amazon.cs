@@ -60,7 +60,7 @@ namespace Obremex.Download.Album.Amazon
                 Match aMatch = Regex.Match(content, "aplus\\s+iframe(?=[\\s\\S]*?>)[\\s\\S]*?src=\"/gp/aw/h/(\\w+)/", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (aMatch.Success)
                 {
-                    string aId = aMatch.Value;
+                    string aId = aMatch.Groups[1].Value;
 
                     int page = 1;
                     Match aImgMatch = Regex.Match(content, @"(?<=<noscript>[\s\S]*?<img\s+src=)""http://ecx.images-amazon.com/images/G/\S*(?=""[\s\S]*?</noscript>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
@@ -124,7 +124,7 @@ namespace Obremex.Download.Album.Amazon
             if(string.IsNullOrEmpty(assetsJson))
             {
                 //"colorImages":{"initial":[
-                string zi = RegexHelper.MatchOnce(content, @"(?<=colorImages""\s*:\s*\{\s*""initial$)[\s\S]*?(?=\]\},)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string zi = RegexHelper.MatchOnce(content, @"(?<=colorImages""\s*:\s*\{\s*""initial""\s*:\s*\[)[\s\S]*?(?=\]\},)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 MatchCollection mc = RegexHelper.Match(zi, @"(?<=\{)\s*""[\s\S]*?""\s*(?=\})", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 foreach (Match m in mc)
                 {
@@ -135,7 +135,8 @@ namespace Obremex.Download.Album.Amazon
                     // Empty "key":"" pairs are removed, so {"thumb":"","hiRes":"x"} keeps only
                     // "hiRes":"x".
                     string url = Regex.Replace(m.Value, "\"(\\w+)\":\"\",?", "");
-                    album.AddPhoto(createPhoto(album, name, position, url, "第1页"));
+                    url = RegexHelper.MatchOnce(url, "(?<=\")https?://[^\"]*?(?=\")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    album.AddPhoto(createPhoto(album, name, position, url, "第1页" + name));
                 }
                 return;
             }
@@ -250,7 +251,7 @@ namespace Obremex.Download.Album.Amazon
             }
 
             //3.直接的图片网址
-            mc = RegexHelper.Match(prodDescHtml, @"(?<=title="")(http:|https):[^\""]*?\.(jpg|jpeg|png)(?="")", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+            mc = RegexHelper.Match(prodDescHtml, @"(?<=title="")(http|https):[^\""]*?\.(jpg|jpeg|png)(?="")", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             foreach (Match m in mc)
             {
                 string value = m.Value;
@@ -269,7 +270,7 @@ namespace Obremex.Download.Album.Amazon
                 MatchCollection fragments = RegexHelper.Match(block, "<div[^>]*?>[^<]*(<[^>]*>)*[^<]*?</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 foreach (Match f in fragments)
                 {
-                    if(!f.Value.Contains("<img"))
+                    if(f.Value.Contains("<img"))
                     {
                         string src = RegexHelper.MatchOnce(f.Value, "(?<=\\s+src=\")[\\s\\S]*?(?=\")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         if (!string.IsNullOrEmpty(src))
@@ -285,7 +286,7 @@ namespace Obremex.Download.Album.Amazon
                 // block.
                 if(fragments.Count==0)
                 {
-                    fragments = RegexHelper.Match(block, "<div[^>]*?>([\\s\\s])*?</div>", RegexOptions.IgnoreCase | RegexOptions.Multiline);
+                    fragments = RegexHelper.Match(block, "<div[^>]*?>([\\s\\S])*?</div>", RegexOptions.IgnoreCase | RegexOptions.Multiline);
                     foreach (Match f in fragments)
                     {
                         string src = f.Value;
