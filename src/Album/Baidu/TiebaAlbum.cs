@@ -60,7 +60,7 @@ namespace Obremex.Download.Album.Baidu
                 {
                     startIndex = photoCount;
                 }
-                string photoUrl = string.Format("http://tieba.baidu.com/f/profile/ajax?un={0}&pn={1}&problem=&tbs=&action=my_post", qmUsername, this.Id, startIndex, endIndex);
+                string photoUrl = string.Format("http://tieba.baidu.com/f/profile/ajax?un={0}&pn={1}&problem=&tbs=&action=my_post", qmUsername, j + 1, startIndex, endIndex);
                 string photoList = Parent.webRequest.getStringData(photoUrl, Parent.cc, "UTF-8", 2);
 
                 if (!string.IsNullOrEmpty(photoList))
