@@ -67,7 +67,7 @@ namespace Obremex.Download.Album.Baidu
             else
             {
                 authorRime = Obremex.CommonLib.Util.RegexHelper.MatchOnce(htmlContent,
-@"uid=.+(?=</a>).(?=</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
+@"uid=[^>]*>(.+?)(?=</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
             }
             // Both objects get the same Id so the preview and the album stay matched.
             previewAlbum.Id = authorRime;
