@@ -176,8 +176,8 @@ namespace Obremex.Download.Album
             #region Face
             List<Dictionary> dataSource5 = new List<Dictionary>();
             dataSource5.Add(new Dictionary { Key = "", Name = "不筛选面部", Value = "" });
-            dataSource5.Add(new Dictionary { Key = "FaceTight", Name = "头部及上半身", Value = "face:Face" });
-            dataSource5.Add(new Dictionary { Key = "FaceHead", Name = "只有面部", Value = "face:Head" });
+            dataSource5.Add(new Dictionary { Key = "FaceTight", Name = "只有面部", Value = "face:Face" });
+            dataSource5.Add(new Dictionary { Key = "FaceHead", Name = "头部及上半身", Value = "face:Head" });
 
             //设置数据源
             this.cbxFace.DataSource = dataSource5;
