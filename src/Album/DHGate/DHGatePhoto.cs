@@ -29,7 +29,7 @@ namespace Obremex.Download.Album.DHGate
                 Match m = Regex.Match(content, "bimg[1-5]\":\"([^\"]*)");
                 while (m.Success)
                 {
-                    string url = m.Value;
+                    string url = m.Groups[1].Value;
                     string id = photoId.ToString();
                     photos.Add(Photo.createPhoto(album, id, photoId, url, "主图", "", "", null, ""));
                     m = m.NextMatch();
@@ -149,9 +149,9 @@ namespace Obremex.Download.Album.DHGate
                 return photos;
             }
 
-            // Each color block runs up to its price key; the price tag, color name and color id
+            // Each color block runs through its price value; the price tag, color name and color id
             // are read from that block alone.
-            MatchCollection mColorTags = Tools.RegexHelper.Instance.Match(picBlockHtml, @"_colors:\{\s+?[^:]*(?=\s+?price:)");
+            MatchCollection mColorTags = Tools.RegexHelper.Instance.Match(picBlockHtml, @"_colors:\{[\s\S]+?price:[^@]*@");
             
 
             foreach (Match mColorTag in mColorTags)
