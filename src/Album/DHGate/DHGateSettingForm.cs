@@ -258,7 +258,7 @@ namespace Obremex.Download.Album.DHGate
             Global.config.setValue("isDescriptionOrigin", cbxDescription.Checked ? "True" : "False", true);
             Global.config.setValue("isDescriptionTopOrigin", cbxDescriptionTop.Checked ? "True" : "False", true);
             Global.config.setValue("isDescriptionBottomOrigin", cbxDescriptionBottom.Checked ? "True" : "False", true);
-            Global.config.setValue("isTitleAsNameOrigin", rbMaterialCodeAsName.Checked ? "True" : "False", true);
+            Global.config.setValue("isTitleAsNameOrigin", rbTitleAsName.Checked ? "True" : "False", true);
             lblStatus.Text = "保存设置完成！";
             this.Close();
         }
