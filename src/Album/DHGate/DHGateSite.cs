@@ -261,7 +261,7 @@ namespace Obremex.Download.Album.DHGate
 
             //从match中按宝贝图片和宝贝url匹配
             System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(match.Value,
-                @"<a\s+(.+?(?=</a>)",
+                @"<a\s+(.+?)(?=</a>)",
                 System.Text.RegularExpressions.RegexOptions.IgnoreCase |
                 System.Text.RegularExpressions.RegexOptions.Singleline);
             if (!m.Success)
