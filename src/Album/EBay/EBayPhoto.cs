@@ -68,7 +68,7 @@ namespace Obremex.Download.Album.EBay
                         string valueK = mc4.Value;
                         mc4 = mc4.NextMatch();
 
-                        string urlk = string.Format(@"http://{0}/{1}?_fv={2}", site.Domain, valueK, valueDistinct);
+                        string urlk = string.Format(@"http://{0}/{1}?_fv={2}", site.Domain, valueK, HttpUtility.UrlEncode(valueDistinct));
 
                         string contentk = album.Parent.webRequest.getStringData(urlk, null, Encoding.GetEncoding("UTF-8"));
 
