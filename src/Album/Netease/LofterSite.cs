@@ -205,11 +205,11 @@ namespace Obremex.Download.Album.Netease
                     continue;
 
 
-                string name = _m_name.Value;
-                string album_id = _m_album_id.Value;
-                string pic_count = _m_pics.Value;
-                string preview_url = _m_preview_url.Value;
-               string class_name = _m_class_name.Value;
+                string name = _m_name.Groups[1].Value;
+                string album_id = _m_album_id.Groups[2].Value;
+                string pic_count = _m_pics.Groups[1].Value;
+                string preview_url = _m_preview_url.Groups[1].Value;
+               string class_name = _m_class_name.Groups[1].Value;
 
                 bool b_rights = false;
                 string attack_url = "";
@@ -222,10 +222,10 @@ namespace Obremex.Download.Album.Netease
                 Match m_attack_id = Regex.Match(group_content, @"href=" + "\"" + @"http://(.*?)" + "\"" + ".*?");
                 if ( m_attack_id.Success )
                 {
-                    if( !string.IsNullOrEmpty  (m_attack_id.Value))
+                    if( !string.IsNullOrEmpty  (m_attack_id.Groups[1].Value))
                     {
                         b_rights = true;
-                        attack_url = "http://" + m_attack_id.Value;
+                        attack_url = "http://" + m_attack_id.Groups[1].Value;
                     }
                 }
 
