@@ -99,6 +99,8 @@ namespace Obremex.Download.Album.Others
                 string tmpUrl = obj2.ToString();
                 if (!String.IsNullOrEmpty(tmpUrl))
                 {
+                    if (!tmpUrl.Contains("://"))
+                        tmpUrl = getAbsPath(url, tmpUrl);
                     createPhotos(album, tmpUrl);
                 }
             }
