@@ -55,7 +55,9 @@ namespace Obremex.Download.Album.Others
                             // Strips every copy of the first HTML tag found in the title; other
                             // tags remain.
                             string title1 = RegexHelper.MatchOnce(title, "</?\\w+[^>]*>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                            title = title.Replace(title1, "");
+                            if (!string.IsNullOrEmpty(title1)) {
+                                title = title.Replace(title1, "");
+                            }
 
                             string vid = "";
                             JValue jv2 = jo1["vid"] as JValue;
