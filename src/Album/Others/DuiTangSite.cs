@@ -112,7 +112,7 @@ namespace Obremex.Download.Album.Others
             }
 
             string userName = RegexHelper.MatchOnce(content, "<div class=\"focus-nav-txt-tle\">(.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-            // The count must be an integer, or int.Parse below throws.
+            // A missing or unreadable count is taken as 0.
             string photoCount = RegexHelper.MatchOnce(content, "共计有<strong class=\"red\">(.*?)</strong>款", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             string albumTitle = RegexHelper.MatchOnce(content, "<div class=\"focus-nav-txt-con\">(.*?)</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
@@ -125,7 +125,9 @@ namespace Obremex.Download.Album.Others
             art.PreviewUrl = "";
             art.AuthMode = AuthMode.Public;
             art.HasRight = true;
-            art.PhotoCount = int.Parse(photoCount);
+            int count;
+            int.TryParse(photoCount, System.Globalization.NumberStyles.Integer | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out count);
+            art.PhotoCount = count;
             art.Description = albumTitle;
             PreviewAlbums.Add(art);
         }
