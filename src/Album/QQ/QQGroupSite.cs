@@ -141,14 +141,14 @@ namespace Obremex.Download.Album.QQ
 
                 // Nickname and gender come from the item whose UE equals userId. The online flag
                 // comes from the first item.
-                XmlNode node_nickName = xml_doc_bawdgeInfo.SelectSingleNode("root/userInfo/item[UE[text()='"+node_userId.InnerText+"']]/T");
-                this.Attributes.Add("TargetQQ_Nickname", node_nickName.InnerText);
+                XmlNode node_nickName = node_userId == null ? null : xml_doc_bawdgeInfo.SelectSingleNode("root/userInfo/item[UE[text()='"+node_userId.InnerText+"']]/T");
+                if (node_nickName != null) this.Attributes.Add("TargetQQ_Nickname", node_nickName.InnerText);
 
-                XmlNode node_gander = xml_doc_bawdgeInfo.SelectSingleNode("root/userInfo/item[UE[text()='" + node_userId.InnerText + "']]/E");
-                this.Attributes.Add("TargetQQ_Gander", node_gander.InnerText);
+                XmlNode node_gander = node_userId == null ? null : xml_doc_bawdgeInfo.SelectSingleNode("root/userInfo/item[UE[text()='" + node_userId.InnerText + "']]/E");
+                if (node_gander != null) this.Attributes.Add("TargetQQ_Gander", node_gander.InnerText);
 
                 XmlNode node_online = xml_doc_bawdgeInfo.SelectSingleNode("root/userInfo/item/L");
-                this.Attributes.Add("TargetQQ_Online", node_online.InnerText);
+                if (node_online != null) this.Attributes.Add("TargetQQ_Online", node_online.InnerText);
             }
             // This must run before QueryAlbumsBySilent or AuthAlbum, because both call getGTK from
             // this script.
@@ -334,6 +334,7 @@ namespace Obremex.Download.Album.QQ
             }
 
             string block = StringHelper.getBlockContent(html, @"^\{", @"\}$");
+            if (string.IsNullOrEmpty(block)) return;
             JObject obj_json = JObject.Parse(block);
             if (obj_json == null) return;
             JObject data_json = obj_json["data"] as JObject;
@@ -353,7 +354,9 @@ namespace Obremex.Download.Album.QQ
                     , frndkey, targetQQ, gtk, pos_album, count_album);
 
                 string json_album = this.piwr.getStringData(getAlbumList_url2, null, Encoding.UTF8);
+                if (string.IsNullOrEmpty(json_album)) return;
                 string json_album_block = StringHelper.getBlockContent(json_album, @"^\{", @"\}$");
+                if (string.IsNullOrEmpty(json_album_block)) return;
                 JObject obj_album_json = JObject.Parse(json_album_block);
                 // If any part of a page is missing, the whole listing ends, and albums already
                 // added are kept.
