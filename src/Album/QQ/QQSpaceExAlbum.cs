@@ -214,7 +214,7 @@ namespace Obremex.Download.Album.QQ
                                 }
                             }
                             string cString2 = StringHelper.getBlockContent(content2, "showOriginal(", "");
-                            JObject soJO = JObject.Parse(cString2);
+                            JObject soJO = string.IsNullOrEmpty(cString2) ? null : JObject.Parse(cString2);
                             if (soJO != null)
                             {
                                 JObject data_JO2 = soJO[""] as JObject;
