@@ -207,7 +207,7 @@ namespace Obremex.Download.Album.RenRen
             {
                 string line = m.Value;
 
-                string id = Obremex.CommonLib.Util.RegexHelper.MatchOnce(line, @"albumid:""(?<value>.+)"",", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string id = Obremex.CommonLib.Util.RegexHelper.MatchOnce(line, @"albumid:""(?<value>.+?)"",", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
                 if (!string.IsNullOrEmpty(id))
                 {
