@@ -178,10 +178,15 @@ namespace Obremex.Download.Album.RenRen
             }
             string url = string.Format(listUrlFormat, this.UserId, start, count);
             string result = this.webRequest.getStringData(url, this.cc, System.Text.Encoding.GetEncoding("UTF-8"));
-            // When the paged API returns nothing, the unpaged page is fetched instead and the
-            // homeAlbumList data embedded in it is parsed. This branch never recurses.
+            // When the paged API returns nothing for the first page, the unpaged page is fetched
+            // instead and the homeAlbumList data embedded in it is parsed. This branch never
+            // recurses.
             if (string.IsNullOrEmpty(result))
             {
+                if (start > 0)
+                {
+                    return;
+                }
                 url = string.Format("http://app.change.com/api/photo/list/?site_member_id={0}", this.UserId);
                 result = this.webRequest.getStringData(url, this.cc, Encoding.GetEncoding("UTF-8"));
                 if (string.IsNullOrEmpty(result))
@@ -207,7 +212,7 @@ namespace Obremex.Download.Album.RenRen
                     pre.ClassName = "个人相册";
                     pre.Url = "";
                     pre.PreviewUrl = cover;
-                    pre.PhotoCount = int.Parse(photoCount);
+                    pre.PhotoCount = string.IsNullOrEmpty(photoCount) ? 0 : int.Parse(photoCount);
                     pre.HasRight = true;
                     pre.GenerateLocalAlbumFolderPhotoCount(this, true);
                     this.PreviewAlbums.Add(pre);
@@ -220,10 +225,9 @@ namespace Obremex.Download.Album.RenRen
                 Match m2 = Regex.Match(result, "(?<=\\{)+?.+?(?=})", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 while (m2.Success)
                 {
-                    // isLoadMore becomes true only when this page had at least one match and the
-                    // viewer is not the owner. The first page without a match ends the recursion,
+                    // isLoadMore becomes true only when this page yielded at least one album and the
+                    // viewer is not the owner. The first page without an album ends the recursion,
                     // and each further page adds one call level.
-                    isLoadMore = !isOwner;
                     string m8 = m2.Value;
                     m2 = m2.NextMatch();
                     Match m6 = Regex.Match(m8, "(?<=\"id\":)\\d+");
@@ -236,6 +240,7 @@ namespace Obremex.Download.Album.RenRen
                             Match m5 = Regex.Match(m8, "(?<=\"title\":\").+?(?=\",)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                             if (m5.Success)
                             {
+                                isLoadMore = !isOwner;
                                 // When no cover ending in jpg is found, m9.Value is empty and the
                                 // preview has no cover.
                                 Match m9 = Regex.Match(m8, "(?<=\"cover\":\").+?jpg(?=\",)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
