@@ -67,9 +67,9 @@ namespace Obremex.Download.Album.Searcher
                 // The match advances before the checks below, so the continue statements never
                 // revisit the same item.
                 mItem = mItem.NextMatch();
-                // Only links beginning with "http:" are captured. Any other item gives an empty
-                // URL and is skipped.
-                Match mURL = Regex.Match(htmlItem, @"(?<=<a\shref="")http:(.|\n)*?(?="")");
+                // Only links beginning with "http:" or "https:" are captured. Any other item gives
+                // an empty URL and is skipped.
+                Match mURL = Regex.Match(htmlItem, @"(?<=<a\shref="")https?:(.|\n)*?(?="")");
                 string sURL = mURL.Success ? mURL.Value : "";
                 if (string.IsNullOrEmpty(sURL))
                     continue;
