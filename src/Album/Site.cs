@@ -371,10 +371,9 @@ namespace Obremex.Download.Album
             CookieCollection cookies = this.cc.GetCookies(new System.Uri("http://" + domain));
             foreach (Cookie cke in cookies)
             {
-                cke.Value = HttpUtility.UrlDecode(cke.Value);
                 // Values are URL-decoded before joining, giving "a=1;b=2;" with a trailing
                 // semicolon. With no cookies the result is "".
-                cookies_string += string.Format("{0}={1};", cke.Name, cke.Value);
+                cookies_string += string.Format("{0}={1};", cke.Name, HttpUtility.UrlDecode(cke.Value));
             }
             return cookies_string;
         }
