@@ -73,7 +73,7 @@ namespace Obremex.Download.Album.Taobao
                         Match nameMatch = Regex.Match(shopNameMatch.Value, "title=\"(.*?)\"", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         if (nameMatch.Success)
                         {
-                            albumName = nameMatch.Value.Trim();
+                            albumName = nameMatch.Groups[1].Value.Trim();
                         }
                     }
                 }
@@ -144,10 +144,11 @@ namespace Obremex.Download.Album.Taobao
                     string jsUrl = RegexHelper.MatchOnce(html, @"<script charset=""utf-8"" type=""text/javascript"" src=""(.*?)""></script>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     if (!String.IsNullOrEmpty(jsUrl))
                     {
-                        string DescriptionUrl = RegexHelper.MatchOnce(jsUrl, @"(?<=var desc=').*?(?=';)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                        string jsContent = site.webRequest.getStringData(jsUrl, site.cc, Encoding.UTF8);
+                        string DescriptionUrl = RegexHelper.MatchOnce(jsContent, @"(?<=var desc=').*?(?=';)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         if (String.IsNullOrEmpty(DescriptionUrl))
                         {
-                            DescriptionUrl = RegexHelper.MatchOnce(jsUrl, @"(?<=""url"":"").*?(?="")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                            DescriptionUrl = RegexHelper.MatchOnce(jsContent, @"(?<=""url"":"").*?(?="")", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                         }
                         else
                         {
