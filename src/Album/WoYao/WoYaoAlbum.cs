@@ -243,7 +243,7 @@ namespace Obremex.Download.Album.WoYao
                         if (match.Value.Contains("photo_id"))
                         {
                             string gf = RegexHelper.MatchOnce(match.Value, @"photo_id=(?<v>\d+)", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-                            gf = @"http://api.weibo.com/2/photo/list.json?source=APP_KEY&uid=1234567890&need_count=1&count=50&trim_list=0&pid=" + gf;
+                            gf = @"http://api.weibo.com/2/photo/list.json?source=APP_KEY&uid=" + site.UserId + @"&need_count=1&count=50&trim_list=0&pid=" + gf;
                             // The nested call fetches this list address as its page and keeps its
                             // own hs and pageIndex. Its photos are therefore numbered from 1 and
                             // checked for duplicates only among themselves. The recursion ends
