@@ -398,7 +398,7 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
 
             Match content_match = null;
             // Plain "Taobao" does not contain "Taobao." (with the dot), so it takes the
-            // J_ShopSearchResult branch and the tmall URL form below.
+            // J_ShopSearchResult branch and the taobao URL form below.
             if (Type.Contains("Taobao."))
             {
                 content_match = Regex.Match(
@@ -427,7 +427,7 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
 
             Match albumMatch = Regex.Match(
                content_match.Value,
-               @"<a \s+href="".+?""\sstyle=""background-image:url\(.+?\)"">",
+               @"<a\s+href="".+?""\sstyle=""background-image:url\(.+?\)"">",
                RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (!albumMatch.Success)
             {
@@ -435,7 +435,7 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
                 // block.
                 albumMatch = Regex.Match(
                 content_match.Value,
-                @"<a \s+data-p=""1-48-5"" href="".+?""\sstyle=""background-image:url\(.+?\)"">",
+                @"<a\s+data-p=""1-48-5"" href="".+?""\sstyle=""background-image:url\(.+?\)"">",
                 RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (!albumMatch.Success)
                 {
@@ -514,7 +514,7 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
 
                     String aUrl;
 
-                    if (Type.Contains("Taobao."))
+                    if (!Type.Contains("Taobao."))
                     {
                         // The href value is placed into the URL as the category id.
                         aUrl = string.Format("http://shop{0}.taobao.com/category-{1}-1120261301.htm?scene=taobao_shop&tsearch=y&pageNo=1#anchor", userId, tempUrl);
@@ -554,14 +554,15 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
 
             if (pageListMatch.Success)
             {
-                // Only the first numbered page link is examined. If it is not the next page, or it
-                // is not a shop taobao category URL, scanning stops here.
+                // Numbered page links are examined until the next page is found. If none is a shop
+                // taobao category URL for the next page, scanning stops here.
                 Match pageItemMatch = Regex.Match(pageListMatch.Value,
                     @"(?<=<a href="").+?(?="" onclick="".+?"">\d+</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                if (pageItemMatch.Success)
+                while (pageItemMatch.Success)
                 {
                     Match pageUrlMatch = Regex.Match(pageItemMatch.Value,
                     @"http://shop\d+\.taobao\.com/category-\w+-\w+.htm\?scene=taobao_shop&tsearch=y&pageNo=\d+#anchor", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    pageItemMatch = pageItemMatch.NextMatch();
                     if (pageUrlMatch.Success)
                     {
                         string pageValue = pageUrlMatch.Value;
@@ -585,6 +586,7 @@ pageContent, @"(?<=<ul class=""J_TWidget.+?""><li class=""item curr""><b></b><a 
                                 {
                                     this.detachAlbumsByCategoryPage(pageHtml, page, categoryName, curIndex, totalCount);
                                 }
+                                break;
                             }
                         }
                     }
