@@ -97,8 +97,15 @@ namespace Obremex.Download
                      if (data != null)
                      {
                          Stream stream = new MemoryStream(data);
-                         Image img = Image.FromStream(stream);
-                         dr.Cells[9].Value = img;
+                         try
+                         {
+                             Image img = Image.FromStream(stream);
+                             dr.Cells[9].Value = new Bitmap(img);
+                             img.Dispose();
+                         }
+                         catch (ArgumentException)
+                         {
+                         }
                          stream.Close();
                      }
                      dr.Height = 75;
@@ -321,7 +328,7 @@ namespace Obremex.Download
                 DataGridViewCheckBoxCell cbx = dr.Cells[0] as DataGridViewCheckBoxCell;
                 if (null == cbx.Value)
                 {
-                    cbx.Value = true;
+                    cbx.Value = cbxSelectAll.Checked;
                 }
                 else
                 {
