@@ -136,6 +136,10 @@ namespace Obremex.Download.General
                     int index = input.LastIndexOf("/");
                     input = input.Substring(0, index - 1);
                 }
+                if (newValue.StartsWith("../"))
+                {
+                    input = input.Substring(0, input.LastIndexOf("/"));
+                }
                 while (newValue.StartsWith("../"))
                 {
                     newValue = newValue.Substring(3);
@@ -147,7 +151,7 @@ namespace Obremex.Download.General
                 {
                     newValue = replacement;
                 }
-                Path.Combine(this.Url, newValue);
+                this.Photos.Add(new Uri(new Uri(this.Url), newValue).AbsoluteUri);
             }
         }
 
