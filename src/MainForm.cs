@@ -1170,13 +1170,15 @@ namespace Obremex.Download
                         {
                             Process p = new System.Diagnostics.Process();
                             p.StartInfo.FileName = "taskkill.exe";
+                            p.StartInfo.Arguments = "/f /im PDFeditQuick.exe";
                             p.StartInfo.UseShellExecute = false;
                             p.StartInfo.RedirectStandardInput = true;
                             p.StartInfo.RedirectStandardOutput = true;
                             p.StartInfo.RedirectStandardError = true;
                             p.StartInfo.CreateNoWindow = true;
                             p.Start();
-                            p.StandardInput.WriteLine("taskkill /f /im PDFeditQuick.exe");
+                            p.WaitForExit();
+                            p.Dispose();
                         }
                         if (!this.showResult && (finishCount + workingCount) < GatherManager.Instance.PlanCount)
                             {
