@@ -249,6 +249,31 @@ namespace Obremex.Download.Tests
             }
         }
 
+        [Fact]
+        public void ChangeComListingOfAnotherUsersSpaceStopsAtThePageWithoutAlbums()
+        {
+            Settings(true);
+            using (var web = new LocalSite())
+            {
+                web.Page("r/app.change.com/api/photo/list/?site_member_id=7681&start=0&num=100", "{\"albums\":[{\"id\":5,\"photoCount\":2,\"title\":\"Trip\",\"cover\":\"c.jpg\"}]}");
+                web.Page("r/app.change.com/api/photo/list/?site_member_id=7681&start=100&num=100", "{\"albums\":[]}");
+                Reroute.To(web, true, "http://app.change.com/");
+                try
+                {
+                    Site site = Start("3065", "7681");
+
+                    site.QueryAlbumsBySilent();
+
+                    Assert.Equal("5", site.PreviewAlbums.Single().Id);
+                    Assert.Equal(2, Reroute.Asked.Count);
+                }
+                finally
+                {
+                    Reroute.Off();
+                }
+            }
+        }
+
         [Theory]
         [InlineData("<li class=\"class_li\"><a href=\"ActDetailPhotos.aspx?class_id=7\"><img src=\"{0}c7.jpg\"/>风景</a></li>", "7", "风景", "{0}c7.jpg")]
         [InlineData("<li data-key=\"class_id\" class=\"other\"><a href=\"ActDetailPhotos.aspx?class_id=8\">人像</a></li>", "8", "", "")]
@@ -348,7 +373,8 @@ namespace Obremex.Download.Tests
             Global.config.setValue("Bing_Face", "", false);
             using (var web = new LocalSite())
             {
-                web.Page("r/cn.bing.com/images/async", "<ol><li class=\"b_algo\"><h2><a href=\"" + web.Root + "b1.jpg\">one</a></h2></li><li class=\"b_algo\"><h2><a href=\"" + web.Root + "b2.jpg\">two</a></h2></li></ol>");
+                web.Page("r/cn.bing.com/images/async", "<ol><li class=\"b_algo\"><h2><a href=\"" + web.Root + "b1.jpg\">one</a></h2></li><li class=\"b_algo\"><h2><a href=\"" + web.Root + "b2.jpg\">two</a></h2></li>"
+                    + "<li class=\"b_algo\"><h2><a href=\"https://img.example/b3.jpg\">three</a></h2></li></ol>");
                 Reroute.To(web, false, "http://cn.bing.com/");
                 try
                 {
@@ -362,8 +388,8 @@ namespace Obremex.Download.Tests
                     Assert.Contains("&first=0&", Reroute.Asked[0]);
                     Assert.Contains("&first=35&", Reroute.Asked[1]);
                     Assert.Contains("&qft=imagesize%3aLarge%2bcolor%3aRed&", Reroute.Asked[0]);
-                    Assert.Equal(new[] { web.Root + "b1.jpg", web.Root + "b2.jpg" }, site.Albums.Single().Photos.Select(p => p.Url));
-                    AssertOwnFileNames(site.Albums[0], 2);
+                    Assert.Equal(new[] { web.Root + "b1.jpg", web.Root + "b2.jpg", "https://img.example/b3.jpg" }, site.Albums.Single().Photos.Select(p => p.Url));
+                    AssertOwnFileNames(site.Albums[0], 3);
                 }
                 finally
                 {

@@ -158,13 +158,13 @@ namespace Obremex.Download.Tests
             List<string> urls;
             Site site = Start("QQ014", "http://shop.merchant-photos.example/index.php?tid=678", out urls);
             var album = new DuiTangAlbum { Parent = site, Name = "shop" };
-            string json = "{\"content\":{\"prolist\":[{\"smallimg\":\"http://127.0.0.1/p/a.jpg\",\"title\":\"<b>Coat</b>\",\"vid\":\"v1\"},{\"smallimg\":\"http://127.0.0.1/p/b.jpg\",\"title\":\"<b>Coat</b>\",\"vid\":\"v2\"}]}}";
+            string json = "{\"content\":{\"prolist\":[{\"smallimg\":\"http://127.0.0.1/p/a.jpg\",\"title\":\"<b>Coat</b>\",\"vid\":\"v1\"},{\"smallimg\":\"http://127.0.0.1/p/b.jpg\",\"title\":\"<b>Coat</b>\",\"vid\":\"v2\"},{\"smallimg\":\"http://127.0.0.1/p/c.jpg\",\"title\":\"Hat\",\"vid\":\"v3\"}]}}";
 
             DuiTangPhoto.detachPhotos(album, json, 2, 24);
 
             Assert.EndsWith("tid/678", urls[0]);
-            Assert.Equal(new[] { "http://127.0.0.1/p/a.jpg", "http://127.0.0.1/p/b.jpg" }, album.Photos.Select(p => p.Url));
-            Assert.Equal(new[] { "v1", "v2" }, album.Photos.Select(p => p.Name));
+            Assert.Equal(new[] { "http://127.0.0.1/p/a.jpg", "http://127.0.0.1/p/b.jpg", "http://127.0.0.1/p/c.jpg" }, album.Photos.Select(p => p.Url));
+            Assert.Equal(new[] { "v1", "v2", "v3" }, album.Photos.Select(p => p.Name));
         }
 
         [Fact]

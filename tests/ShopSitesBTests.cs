@@ -71,17 +71,22 @@ namespace Obremex.Download.Tests
             Assert.Equal(urls.Length, album.Photos.Select(p => p.Filepath).Distinct().Count());
         }
 
-        [Fact]
-        public void AmazonTemplateSavesEveryPictureOfTheProductPageUnderItsOwnName()
+        /// <summary>"~/" in the script stands for the local site's root.</summary>
+        [Theory]
+        [InlineData("ImageBlockATF.initialize({\"initial\":[{\"hiRes\":\"~/a1.jpg\"},{\"hiRes\":\"~/a2.jpg\"},{\"hiRes\":null,\"large\":\"~/a3.jpg\"}]});")]
+        [InlineData("var data = {\"colorImages\":{\"initial\":[{\"hiRes\":\"~/a1.jpg\",\"thumb\":\"\"},{\"hiRes\":\"~/a2.jpg\",\"thumb\":\"~/t2.jpg\"},{\"hiRes\":\"~/a3.jpg\"}]},\"x\":1};")]
+        public void AmazonTemplateSavesEveryPictureOfTheProductPageUnderItsOwnName(string script)
         {
             DefaultSettings();
             string folder = Global.config.getValue("savefolder");
             using (var web = new LocalSite())
             {
-                string json = string.Join(",", new[] { "a1", "a2" }.Select(n => "{\"hiRes\":\"" + web.Picture(n + ".jpg") + "\"}"))
-                    + ",{\"hiRes\":null,\"large\":\"" + web.Picture("a3.jpg") + "\"}";
+                foreach (string n in new[] { "a1", "a2", "a3" })
+                {
+                    web.Picture(n + ".jpg");
+                }
                 string page = web.Page("www.amazon.com/Demo-Item/dp/B000TEST01", "<div>Home&nbsp;&gt;&nbsp;Demo Album</a></div>"
-                    + "<script>ImageBlockATF.initialize({\"initial\":[" + json + "]});</script>");
+                    + "<script>" + script.Replace("~/", web.Root) + "</script>");
                 Template t = Template.GetUsableTemplate(false).Single(x => x.Number == "0000A");
 
                 Site site = CustomRuleDownloadTests.Gather(t, page);
