@@ -313,78 +313,78 @@ namespace Obremex.Download.Album.Baidu
                     pi1.SetHeaderValue("Cache-Control", "no-cache"); 
                     // An empty response gets exactly one retry. A second empty response ends
                     // paging.
-                    string Tiebath3065164890atheadJSON1 = pi1.getStringData(getPhotoListUrl, cc, Encoding.Default);
-                    if (string.IsNullOrEmpty(Tiebath3065164890atheadJSON1))
+                    string threadAlbumsJson = pi1.getStringData(getPhotoListUrl, cc, Encoding.Default);
+                    if (string.IsNullOrEmpty(threadAlbumsJson))
                     {
                         //继续
-                         Tiebath3065164890atheadJSON1 = pi1.getStringData(getPhotoListUrl, cc, Encoding.Default);
+                         threadAlbumsJson = pi1.getStringData(getPhotoListUrl, cc, Encoding.Default);
                     }
-                    if (string.IsNullOrEmpty(Tiebath3065164890atheadJSON1)) {
+                    if (string.IsNullOrEmpty(threadAlbumsJson)) {
                         return;
                     }
                     // Only a body starting with {"photo" is parsed. Any other reply ends this and
                     // all later windows without an error.
-                    if (!Tiebath3065164890atheadJSON1.StartsWith("{\"photo\""))
+                    if (!threadAlbumsJson.StartsWith("{\"photo\""))
                     {
                         return;
                     }
-                    JObject Tiebath3065164890atheadJSON2 = JObject.Parse(Tiebath3065164890atheadJSON1) as JObject;
-                    if (Tiebath3065164890atheadJSON2 == null)
+                    JObject threadAlbumsRoot = JObject.Parse(threadAlbumsJson);
+                    if (threadAlbumsRoot == null)
                     {
                         return;
                     }
-                    JObject Tiebath3065164890atheadJSON3 = Tiebath3065164890atheadJSON2["data"] as JObject;
-                    if (Tiebath3065164890atheadJSON3 == null)
+                    JObject threadAlbumsData = threadAlbumsRoot["data"] as JObject;
+                    if (threadAlbumsData == null)
                     {
                         return;
                     }
-                    JObject Tiebath3065164890atheadJSON3Page = Tiebath3065164890atheadJSON3["page"] as JObject;
-                    if (Tiebath3065164890atheadJSON3Page == null)
+                    JObject threadAlbumsPage = threadAlbumsData["page"] as JObject;
+                    if (threadAlbumsPage == null)
                     {
                         return;
                     }
-                    JValue Tiebath3065164890atheadJSON4 = Tiebath3065164890atheadJSON3Page["ref"] as JValue;
-                    JValue Tiebath3065164890atheadJSON5 = Tiebath3065164890atheadJSON3Page["curr"] as JValue;
-                    JValue Tiebath3065164890atheadJSON6 = Tiebath3065164890atheadJSON3Page["total"] as JValue;
-                    JValue Tiebath3065164890atheadJSON7 = Tiebath3065164890atheadJSON3Page["CURRENT_NUM"] as JValue;
+                    JValue pageRef = threadAlbumsPage["ref"] as JValue;
+                    JValue pageCurr = threadAlbumsPage["curr"] as JValue;
+                    JValue pageTotal = threadAlbumsPage["total"] as JValue;
+                    JValue pageCurrentNum = threadAlbumsPage["CURRENT_NUM"] as JValue;
                
                     // The page values may come as JSON strings or numbers, and both become int. A
                     // string that is not an integer throws FormatException.
-                    if (Tiebath3065164890atheadJSON4.Type == JTokenType.String)
+                    if (pageRef.Type == JTokenType.String)
                     {
-                        col1 = int.Parse(Tiebath3065164890atheadJSON4.Value.ToString());
+                        col1 = int.Parse(pageRef.Value.ToString());
                     }
                     else {
-                        col1 = (int)((long)Tiebath3065164890atheadJSON4.Value);
+                        col1 = (int)((long)pageRef.Value);
                     }
-                    if (Tiebath3065164890atheadJSON5.Type == JTokenType.String)
+                    if (pageCurr.Type == JTokenType.String)
                     {
-                        col2 = int.Parse(Tiebath3065164890atheadJSON5.Value.ToString());
-                    }
-                    else
-                    {
-                        col2 = (int)((long)Tiebath3065164890atheadJSON5.Value);
-                    }
-                    if (Tiebath3065164890atheadJSON6.Type == JTokenType.String)
-                    {
-                        col3 = int.Parse(Tiebath3065164890atheadJSON6.Value.ToString());
+                        col2 = int.Parse(pageCurr.Value.ToString());
                     }
                     else
                     {
-                        col3 = (int)((long)Tiebath3065164890atheadJSON6.Value);
+                        col2 = (int)((long)pageCurr.Value);
                     }
-                    if (Tiebath3065164890atheadJSON7.Type == JTokenType.String)
+                    if (pageTotal.Type == JTokenType.String)
                     {
-                        col4 = int.Parse(Tiebath3065164890atheadJSON7.Value.ToString());
+                        col3 = int.Parse(pageTotal.Value.ToString());
                     }
                     else
                     {
-                        col4 = (int)((long)Tiebath3065164890atheadJSON7.Value);
+                        col3 = (int)((long)pageTotal.Value);
+                    }
+                    if (pageCurrentNum.Type == JTokenType.String)
+                    {
+                        col4 = int.Parse(pageCurrentNum.Value.ToString());
+                    }
+                    else
+                    {
+                        col4 = (int)((long)pageCurrentNum.Value);
                     }
                     // "list" holds the albums returned directly. "tids" holds the ids of all
                     // albums, and the rest are fetched by POST in batches below.
-                    JArray Tiebath3065164890atheadJSON8 = Tiebath3065164890atheadJSON3["list"] as JArray;
-                    if (Tiebath3065164890atheadJSON8 == null)
+                    JArray threadAlbumList = threadAlbumsData["list"] as JArray;
+                    if (threadAlbumList == null)
                     {
                         return;
                     }
@@ -393,10 +393,10 @@ namespace Obremex.Download.Album.Baidu
                     // keepParse starts from this page's list and is then overwritten by each
                     // batch. Whichever response is parsed last decides whether the next window is
                     // requested.
-                    keepParse = parseAlbums(Tiebath3065164890atheadJSON8);
+                    keepParse = parseAlbums(threadAlbumList);
                     //剩余的，一批30个
-                    JArray Tiebath3065164890atheadJSON8Remain = Tiebath3065164890atheadJSON3["tids"] as JArray;
-                    if (Tiebath3065164890atheadJSON8Remain == null)
+                    JArray remainTids = threadAlbumsData["tids"] as JArray;
+                    if (remainTids == null)
                     {
                         return;
                     }
@@ -406,8 +406,8 @@ namespace Obremex.Download.Album.Baidu
                     int fetchCount = 30;
                     int fetchBegin = fetchCount + 1;
                     int batchCount = 60;
-                    int remainfetchCount = Tiebath3065164890atheadJSON8Remain.Count - fetchCount;
-                    int times = (Tiebath3065164890atheadJSON8Remain.Count - 30) / batchCount;
+                    int remainfetchCount = remainTids.Count - fetchCount;
+                    int times = (remainTids.Count - 30) / batchCount;
                     while (remainfetchCount > 0)
                     {
                         remainfetchCount -= batchCount;
@@ -416,12 +416,12 @@ namespace Obremex.Download.Album.Baidu
                         for (int i = 0; i < batchCount; i++)
                         {
                             // Stops at the end of the tids array even when the batch is not full.
-                            if (fetchBegin > Tiebath3065164890atheadJSON8Remain.Count - 1)
+                            if (fetchBegin > remainTids.Count - 1)
                             {
                                 break;
                             }
-                            JValue Tiebath3065164890atheadJSON8RemainTid = Tiebath3065164890atheadJSON8Remain[fetchBegin] as JValue;
-                            String tidJSON = Tiebath3065164890atheadJSON8RemainTid.Value as String;
+                            JValue remainTid = remainTids[fetchBegin] as JValue;
+                            String tidJSON = remainTid.Value as String;
                             // Tids already seen are left out of the POST, so a batch can shrink or
                             // end up empty.
                             if (!htPreviewAlbums.ContainsKey(tidJSON))
@@ -466,63 +466,63 @@ namespace Obremex.Download.Album.Baidu
 
                                     continue;
                                 }
-                                JObject Tiebath3065164890JSON1 = JObject.Parse(strTiebaPostJSON2) as JObject;
-                                if (Tiebath3065164890JSON1 == null)
+                                JObject postRoot = JObject.Parse(strTiebaPostJSON2);
+                                if (postRoot == null)
                                 {
                                     return;
                                 }
-                                JObject Tiebath3065164890JSON2 = Tiebath3065164890JSON1["data"] as JObject;
-                                if (Tiebath3065164890JSON2 == null)
+                                JObject postData = postRoot["data"] as JObject;
+                                if (postData == null)
                                 {
                                     return;
                                 }
-                                JArray Tiebath3065164890JSON3 = Tiebath3065164890JSON2["list"] as JArray;
-                                if (Tiebath3065164890JSON3 == null)
+                                JArray postAlbumList = postData["list"] as JArray;
+                                if (postAlbumList == null)
                                 {
                                     return;
                                 }
-                                keepParse = parseAlbums(Tiebath3065164890JSON3);
+                                keepParse = parseAlbums(postAlbumList);
                                 //再取下一批的 ，再来Post，再取list,再存储
-                                JObject Tiebath3065164890JSON5 = Tiebath3065164890JSON2["page"] as JObject;
-                                if (Tiebath3065164890JSON5 == null)
+                                JObject postPage = postData["page"] as JObject;
+                                if (postPage == null)
                                 {
                                     return;
                                 }
-                                JValue Tiebath3065164890JSON6 = Tiebath3065164890JSON5["ref"] as JValue;
-                                JValue Tiebath3065164890JSON7 = Tiebath3065164890JSON5["curr"] as JValue;
-                                JValue Tiebath3065164890JSON8 = Tiebath3065164890JSON5["total"] as JValue;
-                                JValue Tiebath3065164890JSON9 = Tiebath3065164890JSON5["CURRENT_NUM"] as JValue;
-                                if (Tiebath3065164890JSON6.Type == JTokenType.String)
+                                JValue postPageRef = postPage["ref"] as JValue;
+                                JValue postPageCurr = postPage["curr"] as JValue;
+                                JValue postPageTotal = postPage["total"] as JValue;
+                                JValue postPageCurrentNum = postPage["CURRENT_NUM"] as JValue;
+                                if (postPageRef.Type == JTokenType.String)
                                 {
-                                    col1 = int.Parse(Tiebath3065164890JSON6.Value.ToString());
+                                    col1 = int.Parse(postPageRef.Value.ToString());
                                 }
                                 else
                                 {
-                                    col1 = (int)((long)Tiebath3065164890JSON6.Value);
+                                    col1 = (int)((long)postPageRef.Value);
                                 }
-                                if (Tiebath3065164890JSON7.Type == JTokenType.String)
+                                if (postPageCurr.Type == JTokenType.String)
                                 {
-                                    col2 = int.Parse(Tiebath3065164890JSON7.Value.ToString());
-                                }
-                                else
-                                {
-                                    col2 = (int)((long)Tiebath3065164890JSON7.Value);
-                                }
-                                if (Tiebath3065164890JSON8.Type == JTokenType.String)
-                                {
-                                    col3 = int.Parse(Tiebath3065164890JSON8.Value.ToString());
+                                    col2 = int.Parse(postPageCurr.Value.ToString());
                                 }
                                 else
                                 {
-                                    col3 = (int)((long)Tiebath3065164890JSON8.Value);
+                                    col2 = (int)((long)postPageCurr.Value);
                                 }
-                                if (Tiebath3065164890JSON9.Type == JTokenType.String)
+                                if (postPageTotal.Type == JTokenType.String)
                                 {
-                                    col4 = int.Parse(Tiebath3065164890JSON9.Value.ToString());
+                                    col3 = int.Parse(postPageTotal.Value.ToString());
                                 }
                                 else
                                 {
-                                    col4 = (int)((long)Tiebath3065164890JSON9.Value);
+                                    col3 = (int)((long)postPageTotal.Value);
+                                }
+                                if (postPageCurrentNum.Type == JTokenType.String)
+                                {
+                                    col4 = int.Parse(postPageCurrentNum.Value.ToString());
+                                }
+                                else
+                                {
+                                    col4 = (int)((long)postPageCurrentNum.Value);
                                 }
                             }
                         }
