@@ -20,7 +20,7 @@ namespace Obremex.Download.General
         private Button btnClose;
         private Button btnDetach;
         public List<string> Photos;
-        private string ds;
+        private string url;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
@@ -163,12 +163,12 @@ namespace Obremex.Download.General
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return this.ds;
+                return this.url;
             }
             [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
-                this.ds = value;
+                this.url = value;
             }
         }
     }
