@@ -56,22 +56,22 @@ namespace Obremex.Download.Album.Baidu
             }
             // The author comes from the apply-id link text, with a fallback to the uid pattern. If
             // neither matches, the Id becomes an empty string.
-            string authorRime = "";
+            string authorName = "";
             string v1 = Obremex.CommonLib.Util.RegexHelper.MatchOnce(htmlContent,
  @"class=""apply-id"".+</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
             if (!string.IsNullOrEmpty(v1))
             { 
-                authorRime = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(v1,
+                authorName = Obremex.Download.Tools.RegexHelper.Instance.MatchOnce(v1,
 @"(?<=>)(.+?)(?=</a>)");
             }
             else
             {
-                authorRime = Obremex.CommonLib.Util.RegexHelper.MatchOnce(htmlContent,
+                authorName = Obremex.CommonLib.Util.RegexHelper.MatchOnce(htmlContent,
 @"uid=[^>]*>(.+?)(?=</a>)", RegexOptions.IgnoreCase | RegexOptions.Singleline); //RegexOptions.Singleline 
             }
             // Both objects get the same Id so the preview and the album stay matched.
-            previewAlbum.Id = authorRime;
-            this.Id = authorRime;
+            previewAlbum.Id = authorName;
+            this.Id = authorName;
             this.GenerateName(notFindMatch.Value);
             TiebaPicturePhoto.createPhotos(this, previewAlbum.Url, previewAlbum.PhotoCount, 1);
         
