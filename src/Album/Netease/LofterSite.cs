@@ -212,20 +212,20 @@ namespace Obremex.Download.Album.Netease
                string class_name = _m_class_name.Groups[1].Value;
 
                 bool b_rights = false;
-                string attack_url = "";
+                string album_url = "";
                 // The page parameter comes from album_index, which grows once per accepted entry.
                 // The first accepted entry requests page 1, the second page 2.
                 string class_url = string.Format(@"http://www.lofter.com/group/{0}/{1}?type=group&lograph=1&page={2}", UserId, album_id, (album_index++).ToString());
                 string group_content = piwr.getStringData(class_url, cc);
                 // Any absolute http link on the group page marks the album as readable. Without
                 // one it is treated as password protected.
-                Match m_attack_id = Regex.Match(group_content, @"href=" + "\"" + @"http://(.*?)" + "\"" + ".*?");
-                if ( m_attack_id.Success )
+                Match m_album_link = Regex.Match(group_content, @"href=" + "\"" + @"http://(.*?)" + "\"" + ".*?");
+                if ( m_album_link.Success )
                 {
-                    if( !string.IsNullOrEmpty  (m_attack_id.Groups[1].Value))
+                    if( !string.IsNullOrEmpty  (m_album_link.Groups[1].Value))
                     {
                         b_rights = true;
-                        attack_url = "http://" + m_attack_id.Groups[1].Value;
+                        album_url = "http://" + m_album_link.Groups[1].Value;
                     }
                 }
 
@@ -235,7 +235,7 @@ namespace Obremex.Download.Album.Netease
                 // Index is 1-based, by position in PreviewAlbums.
                 preview.Index = PreviewAlbums.Count + 1;
                 preview.ClassName = class_name;
-                preview.Url = attack_url;
+                preview.Url = album_url;
                 preview.PreviewUrl = preview_url;
                 preview.PhotoCount = int.Parse(pic_count);
                 preview.HasRight = b_rights;
