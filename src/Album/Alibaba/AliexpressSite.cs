@@ -185,7 +185,7 @@ namespace Obremex.Download.Album.Alibaba
 
             string html = webRequest.getStringData(aurl, null, Encoding.GetEncoding("utf-8"));
 
-            JObject json = JObject.Parse(html) as JObject;
+            JObject json = JObject.Parse(html);
             if (json == null)
             {
                 return;
