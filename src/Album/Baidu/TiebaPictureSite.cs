@@ -407,7 +407,7 @@ namespace Obremex.Download.Album.Baidu
                     int fetchBegin = fetchCount + 1;
                     int batchCount = 60;
                     int remainfetchCount = remainTids.Count - fetchCount;
-                    int times = (remainTids.Count - 30) / batchCount;
+                    int times = (remainTids.Count - fetchCount) / batchCount;
                     while (remainfetchCount > 0)
                     {
                         remainfetchCount -= batchCount;
