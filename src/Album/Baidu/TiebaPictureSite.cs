@@ -454,8 +454,8 @@ namespace Obremex.Download.Album.Baidu
                             // response go out as pn, ps, pe and ref. Each POST therefore follows
                             // on from the last page state.
                             string formData = string.Format("ie=utf-8&picture_source=m&type=bw&scene=page&abt=pb&rn=200&pn={0}&ps={1}&pe={2}&ref={3}&from=index&last=false&cur_count=32&tids=[{4}]", col1, col2, col3, col4, threadAlbum);
-                            string thandsFullPagePhoto = string.Format("http://tieba.baidu.com/photo/detail?tids=[{0}]", strUid);
-                            String strTiebaPostJSON2 = pi2.PostData(thandsFullPagePhoto, formData, cc, Encoding.Default);
+                            string photoDetailUrl = string.Format("http://tieba.baidu.com/photo/detail?tids=[{0}]", strUid);
+                            String strTiebaPostJSON2 = pi2.PostData(photoDetailUrl, formData, cc, Encoding.Default);
                             if (!string.IsNullOrEmpty(strTiebaPostJSON2))
                             {
                                 // A reply that is not a photo document skips only this batch.
