@@ -326,14 +326,7 @@ namespace Obremex.Download
             foreach (DataGridViewRow dr in listRow)
             {
                 DataGridViewCheckBoxCell cbx = dr.Cells[0] as DataGridViewCheckBoxCell;
-                if (null == cbx.Value)
-                {
-                    cbx.Value = cbxSelectAll.Checked;
-                }
-                else
-                {
-                    cbx.Value = cbxSelectAll.Checked;
-                }
+                cbx.Value = cbxSelectAll.Checked;
 
                 PreviewAlbum album = dr.Tag as PreviewAlbum;
                 if (cbxSelectAll.Checked)
