@@ -42,19 +42,19 @@ namespace Obremex.Download.Album.Netease
                 var match_SRC = regex_SRC.Match(strSub);
                 for (; match_SRC.Success; match_SRC = match_SRC.NextMatch())
                 {
-                var default_url = match_SRC.Value;
+                    var default_url = match_SRC.Value;
                 
 
-                if (!string.IsNullOrEmpty(default_url))
-                {
-                    var regex_TIME = new Regex(@"(?<=<span\sclass=""date-time"">)[^""\r\n\t<\s,_]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                    var match_TIME = regex_TIME.Match(strSub);
-                    var time = match_TIME.Success ? match_TIME.Value : "";
-                    // Photo ids are the 1-based running index as text, one per photo URL.
-                    album.AddPhoto(Photo.createPhoto(album, photoIndex.ToString(), photoIndex, default_url, time, "", "", null, ""));
-                    album.Parent.LastMessage = string.Format("第{0}/{1}个相册: {2}[第{3}张]相片分析结果 {4}", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, photoIndex, "");
-                    photoIndex++;
-                }
+                    if (!string.IsNullOrEmpty(default_url))
+                    {
+                        var regex_TIME = new Regex(@"(?<=<span\sclass=""date-time"">)[^""\r\n\t<\s,_]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                        var match_TIME = regex_TIME.Match(strSub);
+                        var time = match_TIME.Success ? match_TIME.Value : "";
+                        // Photo ids are the 1-based running index as text, one per photo URL.
+                        album.AddPhoto(Photo.createPhoto(album, photoIndex.ToString(), photoIndex, default_url, time, "", "", null, ""));
+                        album.Parent.LastMessage = string.Format("第{0}/{1}个相册: {2}[第{3}张]相片分析结果 {4}", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, photoIndex, "");
+                        photoIndex++;
+                    }
                 }
             }
             return album;
