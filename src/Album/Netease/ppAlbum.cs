@@ -10,8 +10,8 @@ namespace Obremex.Download.Album.Netease
     public class ppAlbum : Album
     {
         /// <summary>
-        /// Fetches the album page and adds one photo per photo URL in each matching block. albumIndex is used only in
-        /// the progress text.
+        /// Fetches the album page and adds one photo per photo URL in each matching block. albumIndex
+        /// is used only in the progress text.
         /// </summary>
         public static Album createAlbum(ppSite site, PreviewAlbum previewAlbum, string url, int albumIndex)
         {
@@ -40,6 +40,9 @@ namespace Obremex.Download.Album.Netease
                 // /photo, and every such URL in a block is used.
                 var regex_SRC = new Regex(@"(?<=(original-src=\\"")|(src=))[^/""]*/photo[^""]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 var match_SRC = regex_SRC.Match(strSub);
+                var regex_TIME = new Regex(@"(?<=<span\sclass=""date-time"">)[^""\r\n\t<\s,_]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                var match_TIME = regex_TIME.Match(strSub);
+                var time = match_TIME.Success ? match_TIME.Value : "";
                 for (; match_SRC.Success; match_SRC = match_SRC.NextMatch())
                 {
                     var default_url = match_SRC.Value;
@@ -47,9 +50,6 @@ namespace Obremex.Download.Album.Netease
 
                     if (!string.IsNullOrEmpty(default_url))
                     {
-                        var regex_TIME = new Regex(@"(?<=<span\sclass=""date-time"">)[^""\r\n\t<\s,_]*", RegexOptions.IgnoreCase | RegexOptions.Singleline);
-                        var match_TIME = regex_TIME.Match(strSub);
-                        var time = match_TIME.Success ? match_TIME.Value : "";
                         // Photo ids are the 1-based running index as text, one per photo URL.
                         album.AddPhoto(Photo.createPhoto(album, photoIndex.ToString(), photoIndex, default_url, time, "", "", null, ""));
                         album.Parent.LastMessage = string.Format("第{0}/{1}个相册: {2}[第{3}张]相片分析结果 {4}", albumIndex, album.Parent.SelectedAlbums.Count, album.Name, photoIndex, "");

@@ -354,7 +354,6 @@ namespace Obremex.Download.Album.QQ
                     , frndkey, targetQQ, gtk, pos_album, count_album);
 
                 string json_album = this.piwr.getStringData(getAlbumList_url2, null, Encoding.UTF8);
-                if (string.IsNullOrEmpty(json_album)) return;
                 string json_album_block = StringHelper.getBlockContent(json_album, @"^\{", @"\}$");
                 if (string.IsNullOrEmpty(json_album_block)) return;
                 JObject obj_album_json = JObject.Parse(json_album_block);
