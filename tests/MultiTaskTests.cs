@@ -1,6 +1,8 @@
+using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Obremex.Download.Album;
 using Obremex.Download.MultiTask;
@@ -75,6 +77,32 @@ namespace Obremex.Download.Tests
                 Assert.All(Rows(screen), r => Assert.StartsWith("成功: 2, 下载: 2", (string)r.Cells[2].Value));
                 Assert.Equal(4, Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories).Length);
                 screen.Hide();
+            }
+        }
+
+        [Fact]
+        public void NewTaskDialogAddsNothingAndStaysOpenWhileALineCannotBeGathered()
+        {
+            using (var dialog = new NewTaskForm())
+            {
+                var save = typeof(NewTaskForm).GetMethod("btnSave_Click", BindingFlags.Instance | BindingFlags.NonPublic);
+                // Before Load binds the list, as when no usable template is installed, no template is chosen.
+                Find<TextBox>(dialog, "tbxUserInput").Text = "http://127.0.0.1/one.html";
+                save.Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                Assert.Empty(dialog.items);
+
+                dialog.Show();
+                Find<ComboBox>(dialog, "cbxTemplate").SelectedValue = "1.01";
+                Find<TextBox>(dialog, "tbxUserInput").Text = "http://127.0.0.1/one.html\nnot an address";
+                var timer = new Timer { Interval = 100 };
+                timer.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList().ForEach(f => f.Close());
+                timer.Start();
+                save.Invoke(dialog, new object[] { dialog, EventArgs.Empty });
+                timer.Stop();
+
+                Assert.Empty(dialog.items);
+                Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
+                Assert.True(dialog.Visible);
             }
         }
 

@@ -119,9 +119,10 @@ namespace Obremex.Download.Tests
         }
 
         [Theory]
-        [InlineData("rbDownloadByIndex", "http://someone.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex=1&fansuin=someone&", "http://weibo.com/", 2)]
-        [InlineData("rbDownloadByAlbum", "http://weibo.com/someone/photos", "http://someone.v.t.qq.com/", 0)]
-        public void QQWeiboGathersTheWayItsSettingsDialogSays(string choice, string asked, string notAsked, int pictures)
+        [InlineData("rbDownloadByIndex", "http://someone.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex=1&fansuin=someone&", "http://weibo.com/", 2, "someone")]
+        [InlineData("rbDownloadByIndex", "http://someone.v.t.qq.com/asyn/getalbumlist.php?fopageid=-&pageindex=1&fansuin=someone&", "http://weibo.com/", 2, "http://t.qq.com/someone")]
+        [InlineData("rbDownloadByAlbum", "http://weibo.com/someone/photos", "http://someone.v.t.qq.com/", 0, "someone")]
+        public void QQWeiboGathersTheWayItsSettingsDialogSays(string choice, string asked, string notAsked, int pictures, string input)
         {
             using (var web = new LocalWeb())
             using (var dialog = new WeiboSettingForm())
@@ -138,7 +139,7 @@ namespace Obremex.Download.Tests
                     web.Picture("http://t1.qpic.cn/p/" + n + "/x500.jpg");
                 }
 
-                Run("QQWEIBO_DOWNLOAD", "someone");
+                Run("QQWEIBO_DOWNLOAD", input);
 
                 Assert.True(web.Asked(asked));
                 Assert.False(web.Asked(notAsked));

@@ -100,6 +100,7 @@ namespace Obremex.Download.Tests
         [InlineData("RenRenPage", "(UserInputText)", typeof(PublicPageSite), "http://photo.renren.com/GetAlbumListHandler.do?offset=1&count=18&owner=107045618")]
         [InlineData("3065", "7681", typeof(Obremex.Download.Album.RenRen.SpaceAlbumSite), "http://id.change.com/7681/album/")]
         [InlineData("PocoAct", "http://act.poco.cn/act/ActDetailAlbums.aspx?album_uid=123456&page_index=1", typeof(Obremex.Download.Album.Poco.ActSite), "http://act.poco.cn/act/ActDetailAlbums.aspx?album_uid=123456")]
+        [InlineData("PocoAct", "http://act.poco.cn/act/ActDetailAlbums.aspx?album_uid=123456", typeof(Obremex.Download.Album.Poco.ActSite), "http://act.poco.cn/act/ActDetailAlbums.aspx?album_uid=123456")]
         [InlineData("TX-ARG-EXE-0001-V2.0.3", "http://my.poco.cn/id-123456.shtml", typeof(Obremex.Download.Album.Poco.SpaceAlbumSite), "http://my.poco.cn/album/album_list.htx&user_id=123456")]
         [InlineData("30", "cat dog", typeof(Obremex.Download.Album.Searcher.BingSearchSite), "cat dog")]
         [InlineData("Searcher-001", "cat", typeof(Obremex.Download.Album.Searcher.GoogleSearchSite), "cat")]
@@ -137,6 +138,32 @@ namespace Obremex.Download.Tests
                     Assert.Equal("123456", site.PreviewAlbums.Single().Id);
                     Assert.Equal(new[] { web.Root + "t1.jpg", web.Root + "t2.jpg" }, site.Albums.Single().Photos.Select(p => p.Url));
                     AssertOwnFileNames(site.Albums[0], 2);
+                }
+                finally
+                {
+                    Reroute.Off();
+                    GatherManager.Instance.Cancel(false);
+                }
+            }
+        }
+
+        [Fact]
+        public void TiebaUserListingGoesPastALaterPageThatGivesNothing()
+        {
+            Settings(true);
+            using (var web = new LocalSite())
+            {
+                string profile = web.Page("profile.html", "<script>var PageData = { un: 'TBUSER', };</script>");
+                web.Page("r/tieba.baidu.com/home/main", "<script>TB.user.m = 31</script><ul id=\"photo-list\" class=\"clearfix\"><li><a class=\"theme-wid\" href=\"/p/123456\"><img src=\"c.jpg\" title=\"First post\"/></a></li></ul>");
+                Reroute.To(web, false, "http://tieba.baidu.com/");
+                try
+                {
+                    Site site = Start("BaiduPost", profile);
+
+                    Assert.True(site.QueryAlbums());
+
+                    Assert.Equal("123456", site.PreviewAlbums.Single().Id);
+                    Assert.Contains("http://tieba.baidu.com/f/profile/ajax?un=TBUSER&pn=2&problem=&tbs=&action=my_post", Reroute.Asked);
                 }
                 finally
                 {
@@ -222,7 +249,7 @@ namespace Obremex.Download.Tests
             using (var web = new LocalSite())
             {
                 web.Page("r/id.change.com/7681/myqicb", "<script>curl(\"7681\", 1);</script>");
-                web.Page("r/photo.renren.com/photo/7681/album-9/bypage/ajax/v7", "{\"photos\":[{\"id\":\"1\",\"photoUrl\":\"" + web.Root + "t1.jpg\",\"content\":\"\"},{\"id\":\"2\",\"photoUrl\":\"" + web.Root + "t2.jpg\",\"content\":\"\"}]}");
+                web.Page("r/photo.renren.com/photo/7681/album-9/bypage/ajax/v7", "{\"photos\":[{\"id\":\"1\",\"photoUrl\":\"" + web.Root + "t1.jpg\",\"content\":\"\"},{\"id\":\"2\",\"photoUrl\":\"" + web.Root + "t2.jpg\"}]}");
                 web.Page("r/photo.renren.com/photo/7681/photo-1/view", "var sources={\"original\":\"" + web.Root + "o1.jpg\"};");
                 Reroute.To(web, false, "http://id.change.com/", "http://photo.renren.com/");
                 try

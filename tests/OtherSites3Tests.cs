@@ -113,8 +113,11 @@ namespace Obremex.Download.Tests
             Assert.Equal("427551", site.UserId);
         }
 
-        [Fact]
-        public void WoYaoPageWithoutUserInfoListsNothingAndDoesNotThrow()
+        /// <summary>The album list itself is asked of the site's own host, which is not served here.</summary>
+        [Theory]
+        [InlineData("<html><body>closed</body></html>", null)]
+        [InlineData("<div class=\"userinfo2\">\n<div class=\"tit\">我要相册（2）</div>\n<div class=\"operateBlock\"></div><div class=\"subFun\">店铺：<a href=\"shop.html\">Demo Shop</a><h1 class=\"switch\">", "我要相册_Demo Shop")]
+        public void WoYaoProfilePageNamesTheSiteAfterItsShopAndAPageWithoutUserInfoListsNothing(string page, string name)
         {
             Idle();
             Global.config.setValue("AUTO_SELECT_ALL", "1", false);
@@ -123,10 +126,11 @@ namespace Obremex.Download.Tests
             {
                 List<string> urls;
                 Site site = Start("woyao_v1_a", "http://suruitu.woyao.com/album/427551/card/0", out urls);
-                site.StartUrls = new List<string> { web.Page("album/427551/card/0", "<html><body>closed</body></html>") };
+                site.StartUrls = new List<string> { web.Page("album/427551/card/0", page) };
 
                 Assert.True(site.QueryAlbums());
 
+                Assert.Equal(name, site.Name);
                 Assert.Empty(site.PreviewAlbums);
                 Assert.Equal(new[] { "album/427551/card/0" }, web.Requests);
             }

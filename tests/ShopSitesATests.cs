@@ -115,10 +115,12 @@ namespace Obremex.Download.Tests
                 {
                     site.cc.Add(new Cookie("c" + i, "1", "/", "127.0.0.1"));
                 }
-                web.Page(listing, "<div class=\"page\"><span class=\"page-next\"><a href=\"" + listing + "?p=2\">2</a></span></div>");
+                web.Page(listing, "<div class=\"page\"><span class=\"page-next\"><a href=\"" + listing + "?p=2\">2</a></span></div>"
+                    + "<div class=\"bdrcnd-search\"><a class=\"skip\" href=\"" + web.Root + "skip.htm\">跳转</a></div>");
 
                 Assert.True(site.QueryAlbums());
                 Assert.Contains(listing, web.Requests);
+                Assert.Contains("skip.htm", web.Requests);
             }
         }
 
@@ -211,10 +213,11 @@ namespace Obremex.Download.Tests
             {
                 Global.config.setValue("AUTO_SELECT_ALL", "1", false);
                 Site site = Create("1012", "http://www.yupoo.com/categories/5");
-                site.StartUrls = new List<string> { web.Page("list.html", "<ul><li>§positem-itemwrapper<a class=\"album_title\" href=\"/albums/9.html\">Nine</a></li></ul>") };
+                site.StartUrls = new List<string> { web.Page("list.html", "<ul><li>§positem-itemwrapper<a class=\"album_title\" href=\"/albums/9.html\">Nine</a></li></ul><a class=\"cls_last\" href=\"/categories/5?page=2\">尾页</a>") };
+                web.Page("list.html?page=2", "<ul><li>§positem-itemwrapper<a class=\"album_title\" href=\"/albums/10.html\">Ten</a></li></ul>");
 
                 Assert.True(site.QueryAlbums());
-                Assert.Equal(new[] { web.Root + "albums/9.html" }, site.PreviewAlbums.Select(a => a.Url));
+                Assert.Equal(new[] { web.Root + "albums/9.html", web.Root + "albums/10.html" }, site.PreviewAlbums.Select(a => a.Url));
             }
         }
 

@@ -51,17 +51,21 @@ namespace Obremex.Download.MultiTask
                 if (string.IsNullOrEmpty(line))
                     continue;
                 Album.Template template = this.cbxTemplate.SelectedItem as Album.Template;
+                // No template is chosen when none is installed.
+                if (template == null)
+                    return;
                 // Each line gets its own site instance, so attributes set by getStartURL stay per
                 // line.
                 Album.Site site = template.CreateSiteInstance(this.cbxTemplate.SelectedValue.ToString(), null);
                 MultiTaskItem item = new MultiTaskItem();
                 item.site = site;
-                // A line that fails Init stops the loop. Items already added remain, and the
-                // dialog still closes with OK.
+                // A line that fails Init drops the items already added and leaves the dialog
+                // open, so the input can be corrected.
                 if (!site.Init(line))
                 {
                     MessageBox.Show("采集地址错误，请检查！");
-                    break;
+                    items.Clear();
+                    return;
                 }
 
                 // Sites needing login are matched by Number, so each logs in once, after all lines

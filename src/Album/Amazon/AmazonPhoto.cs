@@ -63,7 +63,7 @@ namespace Obremex.Download.Album.Amazon
                     string aId = aMatch.Groups[1].Value;
 
                     int page = 1;
-                    Match aImgMatch = Regex.Match(content, @"(?<=<noscript>[\s\S]*?<img\s+src=)""http://ecx.images-amazon.com/images/G/\S*(?=""[\s\S]*?</noscript>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    Match aImgMatch = Regex.Match(content, @"(?<=<noscript>[\s\S]*?<img\s+src="")http://ecx.images-amazon.com/images/G/\S*(?=""[\s\S]*?</noscript>)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     while (aImgMatch.Success)
                     {
                         string href = aImgMatch.Value;
@@ -71,7 +71,7 @@ namespace Obremex.Download.Album.Amazon
 
                         aImgMatch = aImgMatch.NextMatch();
 
-                        string url = string.Format("{0}/gp/aw/h/{1}/?reflectid=a+_amztf_fopitshdr__aplusclipid={2}", site.Domain, href, aId);
+                        string url = string.Format("{0}/gp/aw/h/{1}/?reflectid=a+_amztf_fopitshdr__aplusclipid={2}", site.Domain, aId, href);
                         // Each A+ page is fetched and decoded as gb2312 before its image tags are
                         // matched.
                         string aHtml = album.Parent.webRequest.getStringData(url, null, Encoding.GetEncoding("gb2312"));

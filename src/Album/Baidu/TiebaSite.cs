@@ -215,8 +215,10 @@ namespace Obremex.Download.Album.Baidu
                 {
                     string albumListUrl = string.Format("http://tieba.baidu.com/f/profile/ajax?un={0}&pn={1}&problem=&tbs=&action=my_post", qmUsername, j);
                     string d = webRequest.getStringData(albumListUrl, null, "UTF-8", 2);
-                    // The HTML fragment sits in no.data of the JSON reply. A reply missing either
-                    // level is skipped.
+                    // The HTML fragment sits in no.data of the JSON reply. An empty reply, or one
+                    // missing either level, is skipped.
+                    if (string.IsNullOrEmpty(d))
+                        continue;
                     Newtonsoft.Json.Linq.JObject o = Newtonsoft.Json.Linq.JObject.Parse(d);
                     if (o == null)
                         continue;

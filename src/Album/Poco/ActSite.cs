@@ -46,7 +46,7 @@ namespace Obremex.Download.Album.Poco
             }
             if (args.StartsWith("http://"))
             {
-                string userId = RegexHelper.MatchOnce(args, @"act/ActDetailAlbums.aspx\?album_uid=([\d]+)&", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string userId = RegexHelper.MatchOnce(args, @"act/ActDetailAlbums.aspx\?album_uid=([\d]+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (!string.IsNullOrEmpty(userId))
                 {
                     SetAttributeStringValue("UserId", userId);

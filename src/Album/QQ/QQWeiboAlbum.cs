@@ -91,7 +91,7 @@ namespace Obremex.Download.Album.QQ
                         long size = 1;
 
                         JValue jv_size_id = pic_size["id"] as JValue;
-                        if ((jv_size_id != null) && (jv_size_id.HasValues))
+                        if ((jv_size_id != null) && (jv_size_id.Type == JTokenType.Integer))
                             size = (long)jv_size_id.Value;
 
                         // The mapping is id 1 to big, 2 to middle and 3 to small. A missing id
@@ -265,7 +265,7 @@ namespace Obremex.Download.Album.QQ
                             long size = 1;
 
                             JValue jv_size_id = pic_size["id"] as JValue;
-                            if ((jv_size_id != null) && (jv_size_id.HasValues))
+                            if ((jv_size_id != null) && (jv_size_id.Type == JTokenType.Integer))
                                 size = (long)jv_size_id.Value;
 
                             string url_type = "original";

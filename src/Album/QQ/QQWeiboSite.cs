@@ -111,11 +111,11 @@ namespace Obremex.Download.Album.QQ
             }
 
             this.Attributes.Clear();
-            // A full URL is used as the main page as is. TargetAccount stays empty, since
-            // Attributes was just cleared.
+            // A full URL is used as the main page as is. Its first path segment is the account.
             if (args.ToLower().StartsWith("http://"))
             {
                 this.MainPageUrl = args;
+                this.SetAttributeStringValue("TargetAccount", RegexHelper.MatchOnce(args, @"^http://[^/]+/([^/?#]+)", RegexOptions.IgnoreCase));
 
             }
             else

@@ -76,7 +76,7 @@ namespace Obremex.Download.Album.RenRen
                                 string photo_url = value_photo_url.Value as string;
 
                                 JValue value_content = obj_photo["content"] as JValue;
-                                string photo_name = value_content.Value as string;
+                                string photo_name = value_content?.Value as string;
                                 string fullsize_url = "";
 
                                 string photo_page_url = string.Format("http://photo.renren.com/photo/{0}/photo-{1}/view", site.UserId, photo_id);

@@ -347,7 +347,7 @@ namespace Obremex.Download.Album.Taobao
             text2 = RegexHelper.MatchOnce(text, "\\\"skuBase\\\":.*?\"info\":\".*?(\"propertyMemoMap\"|<\\\\/div>\".*?\\}\\}\\}\\]\\}){1}", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             if (string.IsNullOrEmpty(text2))
             {
-                text2 = RegexHelper.MatchOnce(text, "(?<=<ul\\s+class=\\\"J_TSaleProp tb-img.*?</ul>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                text2 = RegexHelper.MatchOnce(text, "(?<=<ul\\s+class=\\\"J_TSaleProp tb-img).*?</ul>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
             }
 
             if (!string.IsNullOrEmpty(text2))

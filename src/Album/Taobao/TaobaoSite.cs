@@ -746,7 +746,7 @@ namespace Obremex.Download.Album.Taobao
             // is turned into "%20" before parsing.
             if (!string.IsNullOrEmpty(elmArea1))
             {
-                string elmArea2 = RegexHelper.MatchOnce(elmArea1, "<a class=\"skip\".*?</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                string elmArea2 = RegexHelper.MatchOnce(elmArea1, "<a class=\"skip\"[^>]*?href=\"(.*?)\"", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                 if (elmArea2.StartsWith("/search"))
                 {
                     elmArea2 = "http://www." + Domain + elmArea2;

@@ -204,7 +204,7 @@ namespace Obremex.Download.Album.WoYao
             string content = webRequest.getStringData(url, this.cc, this.CurrentTemplate.CharSet, 2);
             if (String.IsNullOrEmpty(content))
                 return;
-            string divInfo = RegexHelper.MatchOnce(content, @"<div class=""userinfo2""(.*?)<div class=""operateBlock""", RegexOptions.Multiline);
+            string divInfo = RegexHelper.MatchOnce(content, @"<div class=""userinfo2""(.*?)<div class=""operateBlock""", RegexOptions.Singleline);
             if (String.IsNullOrEmpty(divInfo))
                 return;
             string strAlbumNum = RegexHelper.MatchOnce(divInfo, @"<div class=""tit"">我要相册（(\d+)）</div>", RegexOptions.IgnoreCase | RegexOptions.Singleline);

@@ -167,9 +167,8 @@ namespace Obremex.Download.Album.Yupoo
                             this.Name = "categories-" + Site.CheckName(match_Category.Value);
                         }
                        
-                        // Categories read only the start page. Owners below also walk the later
-                        // pages.
-                        this.PreviewAlbums.AddRange(v_query4CategoryPage(startUrl));
+                        // Categories, like owners below, also walk the later pages.
+                        www_queryPreview4Category(startUrl);
                         if (frm.ShowDialog() == DialogResult.Cancel)
                             return false;
                         break;
