@@ -303,7 +303,7 @@ namespace Obremex.Download.Tests
 
         [Theory]
         [InlineData("<li class=\"class_li\"><a href=\"ActDetailPhotos.aspx?class_id=7\"><img src=\"{0}c7.jpg\"/>风景</a></li>", "7", "风景", "{0}c7.jpg")]
-        [InlineData("<li data-key=\"class_id\" class=\"other\"><a href=\"ActDetailPhotos.aspx?class_id=8\">人像</a></li>", "8", "", "")]
+        [InlineData("<li data-key=\"class_id\" class=\"other\"><a href=\"ActDetailPhotos.aspx?class_id=8\">人像</a></li>", "8", "人像", "")]
         public void PocoActivityAlbumsAndPhotosAreGathered(string listItem, string id, string name, string cover)
         {
             Settings(false);

@@ -49,6 +49,7 @@ namespace Obremex.Download.Tests
         [InlineData("Alibaba", "http://www.1688.com/page/searchcollection.htm?keywords=iPhone+6", "keywords", "iPhone 6", "http://www.1688.com/page/searchcollection.htm?keywords=iPhone+6")]
         [InlineData("Aliexpress", "http://www.aliexpress.com/store/123456", "type", "shop", "http://www.aliexpress.com/store/123456")]
         [InlineData("Aliexpress", "http://www.aliexpress.com/store/product/demo-item/123456_32123456789.html", "type", "album", "http://www.aliexpress.com/store/product/demo-item/123456_32123456789.html")]
+        [InlineData("Aliexpress", "http://www.aliexpress.com/category/100003109/women-clothing.html", "type", "category", "http://www.aliexpress.com/category/100003109/women-clothing.html")]
         [InlineData("1012", "http://v.yupoo.com/photos/demo/123-1.html", "PatternIndex", "albums", "http://v.yupoo.com/photos/demo/123-1.html?page=1")]
         [InlineData("JD", "http://item.jd.com/100012.html", "MallType", "network", "http://item.jd.com/100012.html")]
         public void PromptInputGivesTheSiteTypeAndStartAddress(string number, string input, string key, string type, string start)

@@ -20,7 +20,6 @@ namespace Obremex.Download.Album.Alibaba
         public static List<Photo> createMainPagePhoto(Album album, string content)
         {
             List<Photo> photoList = new List<Photo>();
-            AliexpressSite site = album.Parent as AliexpressSite;
             if (!string.IsNullOrEmpty(content))
             {
                 int i = 1;
@@ -56,14 +55,12 @@ namespace Obremex.Download.Album.Alibaba
 
                     int j = 1;
                     // window.runParams.imageBigViewURL[6] = "http://g05.a.alicdn.com/kf/HTB14lnpGpXXXXaZXFXXq6xXFXXXv/Vticance-Casual-Vest-Standing-Collar-Sleeveless-Pudding-Jacket-Women-Parka-Lightweight-Quilted-Waistcoat-Outerwear.jpg";
-                    Match mn1 = Regex.Match(content, @"""http://.+?jpg[^""]*?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    Match mn1 = Regex.Match(scontent, @"(?<="")http://.+?jpg[^""]*?", RegexOptions.IgnoreCase | RegexOptions.Singleline);
 
                     while (mn1.Success)
                     {
                         string surl = mn1.Value;
                         mn1 = mn1.NextMatch();
-
-                        surl = String.Format(@"http://{0}{1}", site.CurrentTemplate.Domain, surl, scontent);
 
                         // These pages are decoded as GBK, while the product page is read as UTF-8.
                         string html = album.Parent.webRequest.getStringData(surl, null, Encoding.GetEncoding("gbk"));

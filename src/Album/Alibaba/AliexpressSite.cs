@@ -43,9 +43,9 @@ namespace Obremex.Download.Album.Alibaba
                 this.Attributes.Add("domain", m1.Value);
             }
 
-            // Any address that does not start with this exact http store prefix is rejected,
+            // Any address that does not start with this exact http host prefix is rejected,
             // whatever the patterns below would match.
-            if (!url.StartsWith("http://www.aliexpress.com/store/"))
+            if (!url.StartsWith("http://www.aliexpress.com/"))
             {
                 return false;
             }

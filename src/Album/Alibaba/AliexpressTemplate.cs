@@ -14,7 +14,7 @@ namespace Obremex.Download.Album.Alibaba
             Name = "速卖通";
             // 与 Template.CreateSiteInstance 中的站点代号相同，也是授权模块号
             Number = "Aliexpress";
-            // 不带协议的主机名：AliexpressPhoto 以 "http://{0}{1}" 拼接地址
+            // 不带协议的主机名
             Domain = "www.aliexpress.com";
             Remark = "支持速卖通店铺首页与单个商品页的图片采集";
             // 提示的两种地址与 AliexpressSite.Init 接受的格式一致（店铺、商品）

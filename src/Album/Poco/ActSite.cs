@@ -162,7 +162,7 @@ namespace Obremex.Download.Album.Poco
                     if (string.IsNullOrEmpty(item)) { continue; }
                     string class_id = RegexHelper.MatchOnce(item, "class_id=(\\d+)", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     if (string.IsNullOrEmpty(class_id)) { continue; }
-                    string href = RegexHelper.MatchOnce(item, "<a href[\\W\\w]+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+                    string href = RegexHelper.MatchOnce(item, "<a href[\\W\\w]+?</a>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     if (string.IsNullOrEmpty(href)) { continue; }
                     string class_name = RegexHelper.MatchOnce(href, ">(([\\S\\s])+?)</[a-zA-Z]+?>", RegexOptions.IgnoreCase | RegexOptions.Singleline);
                     PreviewAlbum previewAlbum = new PreviewAlbum();
